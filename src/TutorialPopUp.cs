@@ -1,0 +1,73 @@
+using UnityEngine;
+using System.Collections;
+
+public class TutorialPopUp : MonoBehaviour
+{
+    public UILabel TopLabel;
+    public UILabel BottomLabel;
+    
+    public UIPanel MainPanel; 
+
+    /// <summary>
+    /// True from FadeOutPanel until the fade ends, so isActive reports false during the fade.
+    /// </summary>
+    private bool isFadeing;
+
+    public float fadeTime = 5.0f;
+
+    public void PupUpTutorial(string top, string bottom)
+    {
+        TopLabel.text = top;
+        BottomLabel.text = bottom;
+
+        MainPanel.gameObject.SetActive(true);
+    }
+
+    public void TurnOffPopUp()
+    {
+        // Alpha is reset so a later show is not left partly faded.
+        MainPanel.alpha = 1;
+        MainPanel.gameObject.SetActive(false);
+    }
+
+    public void FadeOutPanel()
+    {
+        isFadeing = true;
+        MainPanel.alpha = 1;
+        // When inactive no coroutine runs, so isFadeing stays true and isActive keeps returning
+        // false.
+        if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(FadeOut());
+        }
+    }
+
+    public bool isActive()
+    {
+        if (isFadeing)
+        {
+            return false;
+        }
+        else
+        {
+            return MainPanel.gameObject.activeSelf;
+        }
+    }
+
+    IEnumerator FadeOut()
+    {
+        float tempAlpha = MainPanel.alpha;
+        float t = 0.0f;
+        while (t < 1.0f)
+        {
+            float newAlpha = Mathf.Lerp(tempAlpha, 0.0f, t);
+            MainPanel.alpha = newAlpha;
+            yield return 0;
+            // With the default 5 s, alpha falls from 1 to 0 over about five seconds.
+            t += Time.deltaTime * (1.0f / fadeTime);
+        }
+
+        MainPanel.gameObject.SetActive(false);
+        isFadeing = false;
+    }
+}
