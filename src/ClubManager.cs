@@ -1,5 +1,4 @@
 using System.Linq;
-using SELSALIO.Helpers;
 using System.Collections.Generic;
 
 /// <summary>

@@ -220,7 +220,7 @@ public class ConnectionScreensNew : MonoBehaviour
     void OpenNetworkConnectionScreen()
     {
         Debug.Log("OpenNetworkConnectionScreen");
-        if (ConnectedStatus.Instance.currentState == ConnectedStatus.ConnectedState.BoxConnected)
+        if (ConnectedStatus.Instance.currentState == ConnectedStatus.BOX_CONNECTION_STATE.CONNECTED)
         {
             Debug.Log("OpenNetworkConnectionScreen : Box Connected");
             if (shouldBridge)
@@ -307,7 +307,7 @@ public class ConnectionScreensNew : MonoBehaviour
 
     public bool IsConnected()
     {
-        if (ConnectedStatus.Instance.currentState == ConnectedStatus.ConnectedState.BoxConnected) return true;
+        if (ConnectedStatus.Instance.currentState == ConnectedStatus.BOX_CONNECTION_STATE.CONNECTED) return true;
         return false;
     }
 

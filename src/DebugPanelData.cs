@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ConstValues;
 using Security;
 using DalviRelWrapper;
 using UnityEngine;
@@ -294,7 +293,7 @@ public class DebugPanelData
         Ui.MMSDataToggles.ProfileHistoryToggle.value = mms.mFeatureFlags.Profile_History;
         Ui.MMSDataToggles.ProfileClubsToggle.value = mms.mFeatureFlags.Profile_About;
         Ui.MMSDataToggles.ProfileStatsToggle.value = mms.mFeatureFlags.Profile_Stats;
-        Ui.MMSDataToggles.ProfileSkyGolf360LinkToggle.value = mms.mFeatureFlags.Profile_SkyGolf360Link;
+        Ui.MMSDataToggles.ProfileSelviZo360LinkToggle.value = mms.mFeatureFlags.Profile_SelviZo360Link;
         Ui.MMSDataToggles.CoursePlayWGTCTTHSingleToggle.value = mms.mFeatureFlags.CoursePlay_WGT_CTTH_SingleCourse;
         Ui.MMSDataToggles.CoursePlayWGTCTTHAllToggle.value = mms.mFeatureFlags.CoursePlay_WGT_CTTH_AllCourses;
         Ui.MMSDataToggles.CoursePlayWGTStrokePlayAllToggle.value = mms.mFeatureFlags.CoursePlay_WGT_StrokePlay_AllCourses;
@@ -440,7 +439,7 @@ public class DebugPanelData
         mms.mFeatureFlags.Profile_History = Ui.MMSDataToggles.ProfileHistoryToggle.value;
         mms.mFeatureFlags.Profile_About = Ui.MMSDataToggles.ProfileClubsToggle.value;
         mms.mFeatureFlags.Profile_Stats = Ui.MMSDataToggles.ProfileStatsToggle.value;
-        mms.mFeatureFlags.Profile_SkyGolf360Link = Ui.MMSDataToggles.ProfileSkyGolf360LinkToggle.value;
+        mms.mFeatureFlags.Profile_SelviZo360Link = Ui.MMSDataToggles.ProfileSelviZo360LinkToggle.value;
         mms.mFeatureFlags.CoursePlay_WGT_CTTH_SingleCourse = Ui.MMSDataToggles.CoursePlayWGTCTTHSingleToggle.value;
         mms.mFeatureFlags.CoursePlay_WGT_CTTH_AllCourses = Ui.MMSDataToggles.CoursePlayWGTCTTHAllToggle.value;
         mms.mFeatureFlags.CoursePlay_WGT_StrokePlay_AllCourses = Ui.MMSDataToggles.CoursePlayWGTStrokePlayAllToggle.value;

@@ -170,7 +170,7 @@ public class GameTypeTarget : IGameTypeInterface
 				if(date != "InvalidEntry")
 				{
 					uiMiniScoreBoard.UpdateDataRow(i, 1, date);
-					int score = scoreCard.GetPlayerScoreAtLeaderboardPlace((uint)(i+1));
+					int score = (int)scoreCard.GetPlayerScoreAtLeaderboardPlace((uint)(i+1));
 					uiMiniScoreBoard.UpdateDataRow(i, 2, score + " PTS");
 				}
 				else
@@ -304,7 +304,7 @@ public class GameTypeTarget : IGameTypeInterface
 
                 // Zooms in only when the predicted resting spot is within the outer ring radius.
                 // Otherwise it keeps the wide 45-degree view.
-                if ((currentBall.GetTrajectory().GetRestingPosition() - pin.transform.position).magnitude < ring02_RadiusYards)
+                if ((currentBall.GetTrajectory().GetRestingPosition() - pin.transform.position).magnitude * 1.09361f < ring02_RadiusYards)
                 {
                     golfCameraManager.SetCameraBehavior(CGolfCamera.CAMERA_BEHAVIOR.CAMERA_45_DEGREES_ZOOM);
                     golfCameraManager.LookAtTarget(true);

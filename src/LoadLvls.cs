@@ -149,7 +149,7 @@ public class LoadLvls : MonoBehaviour
         // A second readiness check at launch time: the challenge entry points and
         // LoadSkillsAssessment reach here without the earlier IsMMSReady test, and connectivity is
         // checked only here.
-        if(ConnectedStatus.Instance.currentState == ConnectedStatus.ConnectivityState.Connected && Security.SecurityWrapperService.Instance.IsMMSReady == true)
+        if(ConnectedStatus.Instance.currentState == ConnectedStatus.BOX_CONNECTION_STATE.CONNECTED && Security.SecurityWrapperService.Instance.IsMMSReady == true)
         {
             // The account is created before LoadLevel so it runs before the game scene is
             // scheduled.

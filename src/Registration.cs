@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+namespace Network {
 public class Registration : APIBaseClass {
 
 	private static Registration _singleton = null;
@@ -45,4 +46,5 @@ public class Registration : APIBaseClass {
 			Messenger<Dictionary<string,string>>.Broadcast(MESSAGE_EVENTS.REGISTER_DALVIREL, registrationData);
 		}
 	}
+}
 }

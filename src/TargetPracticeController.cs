@@ -1,5 +1,4 @@
 using Data;
-using DataStructures;
 using System;
 using System.Collections;
 using System.Collections.Generic;

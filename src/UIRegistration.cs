@@ -2,10 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Network;
 using Security;
-using Timing;
 using UnityEngine;
-using Connection;
-using ComplexVersion;
 
 public class UIRegistration : MonoBehaviour
 {

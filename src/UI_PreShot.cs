@@ -79,7 +79,7 @@ public class UI_PreShot // : Shows UI panel for the pre shot
             }
 
             string scoreTypeDisplay = string.Empty;
-            if (pointsType == CGameScoreCard.POINTS_TYPE.DIST)
+            if (pointsType == CGameScoreCard.POINTS_TYPE.YARDS)
             {
                 scoreTypeDisplay = YardsConverter.Instance.GetUnits("YDS");
             }

@@ -65,7 +65,7 @@ public class iTextSharpPdfService
                 foreach (string fileName in fileNames)
                 {
                     reader = new PdfReader(fileName);
-                    ((PdfCopy) writer).AddDocument(reader);
+                    for (int page = 1; page <= reader.NumberOfPages; page++) ((PdfCopy) writer).AddPage(((PdfCopy) writer).GetImportedPage(reader, page));
                     reader.Close();
                 }
             }
@@ -129,7 +129,7 @@ public class iTextSharpPdfService
                     img.ScaleToFit(pdfDoc.PageSize.Width * textureWidthInPercent, pdfDoc.PageSize.Height * textureHeightInPercent);
                     img.SetAbsolutePosition(pdfDoc.PageSize.Width * xInPercent, pdfDoc.PageSize.Height * yInPercent);
                     img.Border = 15;
-                    img.BorderColor = iTextSharp.text.BaseColor.WHITE;
+                    img.BorderColor = iTextSharp.text.BaseColor.White;
                     img.BorderWidth = 3f;
 
                     var content = writer.DirectContent;
@@ -226,7 +226,8 @@ public class iTextSharpPdfService
         {
             var reader = new PdfReader(pathToTemplate);
 
-            var stamper = new PdfStamper(reader, new FileStream(destinationPath, FileMode.Create));
+            var output = new FileStream(destinationPath, FileMode.Create);
+            var stamper = new PdfStamper(reader, output);
             var fields = stamper.AcroFields;
 
             foreach(var pair in values)
@@ -238,6 +239,7 @@ public class iTextSharpPdfService
             // the values with no editable fields.
             stamper.FormFlattening = true;
             stamper.Close();
+            output.Close();
             reader.Close();
         }));
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logging;
 namespace Data {
     /// <summary>
     /// Maps to the "User" table; properties without DataColumn are not stored locally, and only

@@ -1,0 +1,5 @@
+// Callback types of the Messenger tables, with no to three arguments.
+public delegate void Delegate();
+public delegate void Delegate<T>(T arg1);
+public delegate void Delegate<T, U>(T arg1, U arg2);
+public delegate void Delegate<T, U, V>(T arg1, U arg2, V arg3);
