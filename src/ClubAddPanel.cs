@@ -25,9 +25,8 @@ public class ClubAddPanel : MonoBehaviour
     public void Init()
     {
         typeList.value = "IRON";
-        // Called after the type is set to IRON, so the number list is left empty and disabled
-        // until the type changes again.
-        SetToNA();
+        // The number list follows the type, also when setting it fired no onChange.
+        SetClubNumbersItems();
         nameInput.value = string.Empty;
     }
 

@@ -28,7 +28,7 @@ public class ClubEditPanel : MonoBehaviour
         ourClub = club;
         // The number list is rebuilt for the club's type before its number is applied; the other
         // order would overwrite the number with the first entry.
-        typeList.value = ourClub.type;
+        typeList.value = ourClub.type.ToUpper();
         SetClubNumbersItems();
         numberList.value = ourClub.number;
         nameInput.value = ourClub.clubName;

@@ -183,17 +183,17 @@ public class ClubUIManager : MonoBehaviour
             Debug.Log("call to GetAllClubs returned an empty list!!");
         }
 
-        // Each club fills the row with the same index, so in the bag view there must be no more
-        // equipped clubs than maxInBag rows.
+        // Each club fills the row with the same index; in the bag view, equipped clubs beyond the
+        // maxInBag rows are left out.
         for (int i = 0; i < ClubHolder.Count; i++)
         {
-            clubRows[i].SetUpRowData(ClubHolder[i]);
-
-            if (i >= ClubHolder.Count)
+            if (i >= clubRows.Count)
             {
                 Debug.Log("More clubs equipped than clubs allowed");
                 break;
             }
+
+            clubRows[i].SetUpRowData(ClubHolder[i]);
         }
     }
     #endregion

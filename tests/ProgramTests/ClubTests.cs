@@ -1,0 +1,196 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ClubTests : TestGame
+{
+    readonly List<string> log = new List<string>();
+
+    public ClubTests()
+    {
+        ForgetClubManager();
+        Engine.LogHandler = log.Add;
+    }
+
+    public override void Dispose()
+    {
+        Engine.LogHandler = System.Console.WriteLine;
+        ForgetClubManager();
+        base.Dispose();
+    }
+
+    List<string> Exceptions
+    {
+        get { return log.Where(l => l.StartsWith("Exception")).ToList(); }
+    }
+
+    // A restart of the program also drops its plain (non-engine) singletons.
+    static void ForgetClubManager()
+    {
+        typeof(ClubManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    void RestartProgram()
+    {
+        Restart();
+        ForgetClubManager();
+    }
+
+    // Main with the clubs menu slid in, as the dashboard opens it.
+    static ClubUIManager OpenClubs()
+    {
+        LoadScene("Main");
+        GameObject panel = Resources.FindObjectsOfTypeAll<UI_ClubPanel>().Single(p => p.gameObject.scene.IsValid()).gameObject;
+        NGUITools.AddMissingComponent<SlideInAndOut>(panel).SlideIn();
+        Engine.RunSeconds(1f);
+        return ClubUIManager.instance;
+    }
+
+    static List<ClubRow_Manager> Rows(ClubUIManager manager)
+    {
+        var rows = new List<ClubRow_Manager>();
+        for (int i = 0; i < manager.RowStartLocation.childCount; i++)
+        {
+            rows.Add(manager.RowStartLocation.GetChild(i).GetComponent<ClubRow_Manager>());
+        }
+        return rows;
+    }
+
+    // The names the list shows, one per row; null for an empty row.
+    static List<string> Names(ClubUIManager manager)
+    {
+        return Rows(manager).Select(r => r.clubRowFilled.gameObject.activeSelf ? r.clubRowFilled.clubName : null).ToList();
+    }
+
+    static ClubRow_Manager Row(ClubUIManager manager, string name)
+    {
+        return Rows(manager).Single(r => r.clubRowFilled.gameObject.activeSelf && r.clubRowFilled.clubName == name);
+    }
+
+    // A choice from a popup list: only an item it offers, and only while it takes taps.
+    static void Pick(UIPopupList list, string item)
+    {
+        Assert.Contains(item, list.items);
+        Collider collider = list.GetComponent<Collider>();
+        Assert.True(collider == null || collider.enabled);
+        list.value = item;
+    }
+
+    // A press: the handler its button calls, then time for the slides and the rows' rebuild.
+    static void Handle(System.Action handler)
+    {
+        handler();
+        Engine.RunSeconds(1f);
+    }
+
+    [Fact]
+    public void ClubAddedThroughTheAddPanelIsInTheBagAfterARestart()
+    {
+        ClubUIManager manager = OpenClubs();
+        Handle(manager.SwapToManageClubsScreen);
+        Handle(Row(manager, "4 IRON").UnEquipClub);
+        Handle(manager.SwapToMyBagScreen);
+        Assert.Null(Names(manager)[13]);
+
+        Rows(manager)[13].SendMessage("OnClick");
+        Engine.RunSeconds(1f);
+        ClubAddPanel add = manager.addClubSubPanel.GetComponent<ClubAddPanel>();
+        Assert.Equal("IRON", add.typeList.value);
+        Pick(add.numberList, "3");
+        add.nameInput.value = "MY 3 IRON";
+        Handle(add.Submit);
+        Handle(Row(manager, "MY 3 IRON").EquipClub);
+
+        RestartProgram();
+        manager = OpenClubs();
+
+        Assert.Equal("MY 3 IRON", Names(manager)[13]);
+        Assert.DoesNotContain("4 IRON", Names(manager));
+        Assert.Equal("3 Iron", Row(manager, "MY 3 IRON").clubRowFilled.clubIconManager.clubTypeAndName.text);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void EditAndDeleteShowInTheListsAndLast()
+    {
+        ClubUIManager manager = OpenClubs();
+        Handle(manager.SwapToManageClubsScreen);
+
+        ClubRow_Manager row = Row(manager, "7 IRON");
+        Handle(row.RequestEditClubPanel);
+        ClubEditPanel edit = row.editPanel;
+        Pick(edit.numberList, "6");
+        edit.nameInput.value = "OLD 6 IRON";
+        Handle(edit.Submit);
+        Assert.Equal("6", Row(manager, "OLD 6 IRON").clubRowFilled.clubNumber);
+
+        Handle(Row(manager, "LOB WEDGE").RequestEditClubPanel);
+        Handle(edit.DeleteClub);
+        List<string> list = Names(manager);
+        Assert.Equal(13, list.Count);
+        Assert.Contains("OLD 6 IRON", list);
+        Assert.DoesNotContain("7 IRON", list);
+        Assert.DoesNotContain("LOB WEDGE", list);
+
+        Handle(manager.SwapToMyBagScreen);
+        Assert.Equal(list.Concat(new string[] { null }), Names(manager));
+        Assert.Equal("13", manager.totalClubsInBag.text);
+
+        RestartProgram();
+        manager = OpenClubs();
+        Handle(manager.SwapToManageClubsScreen);
+        Assert.Equal(list, Names(manager));
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void EquippingPastTheBagsLimitIsHeldBack()
+    {
+        ClubUIManager manager = OpenClubs();
+        Handle(manager.SwapToManageClubsScreen);
+        Handle(manager.RequestAddClubPanel);
+        ClubAddPanel add = manager.addClubSubPanel.GetComponent<ClubAddPanel>();
+        Pick(add.typeList, "WOOD");
+        Pick(add.numberList, "5");
+        Handle(add.Submit);
+
+        ClubRow_Manager row = Row(manager, "5 Wood");
+        Assert.True(row.clubRowFilled.clubIconManager.addClubToBagButton.gameObject.activeSelf);
+        Handle(row.EquipClub);
+
+        Assert.False(ClubManager.instance.GetClub("5 Wood").isEquipped);
+        Assert.Equal("14", manager.totalClubsInBag.text);
+        Assert.Equal(ClubRow_Manager.ROW_MANAGED_SUBSTATE.UNEQUIPPED, row.manageSubState);
+        Assert.True(row.clubRowFilled.clubIconManager.addClubToBagButton.gameObject.activeSelf);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void BagViewWithMoreEquippedClubsThanRowsShowsTheFirstOnes()
+    {
+        ClubUIManager manager = OpenClubs();
+        // Only the model lets a bag grow past its limit.
+        ClubManager.instance.AddClubToCollection(new Club("3 IRON", "Iron", "3"));
+        ClubManager.instance.AddToBag("3 IRON");
+
+        Handle(manager.SwapToMyBagScreen);
+
+        Assert.Equal(ClubManager.instance.GetEquippedClubs().Take(14).Select(c => c.clubName), Names(manager));
+    }
+
+    [Fact]
+    public void BagShowsTheDefaultClubsAndManageListsAll()
+    {
+        ClubUIManager manager = OpenClubs();
+
+        Assert.Equal(14, Names(manager).Count);
+        Assert.Equal("DRIVER", Names(manager)[0]);
+        Assert.Equal("14", manager.totalClubsInBag.text);
+
+        Handle(manager.SwapToManageClubsScreen);
+        Assert.Equal(14, Names(manager).Count);
+        Assert.Empty(Exceptions);
+    }
+}
