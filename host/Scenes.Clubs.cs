@@ -48,6 +48,58 @@ public static partial class Scenes
         manager.clubRowPrefab = row;
     }
 
+    // Inspector values: the clubs the range's club list offers, and its club compare slots.
+    static readonly string[] ClubButtonNames = { "DRIVER", "3 WOOD", "5 WOOD", "HYBRID", "4 IRON", "5 IRON", "6 IRON", "7 IRON",
+        "8 IRON", "9 IRON", "PITCHING WEDGE", "SAND WEDGE", "LOB WEDGE", "PUTTER" };
+    const int ClubCompareSlots = 5;
+
+    static partial void BuildRangeClubs()
+    {
+        Transform root = Obj("UIWrapper", null, typeof(UIRoot)).transform;
+
+        // The club choice the game types show and hide; the HUD's popup and the numbers' popup keep each
+        // other in step.
+        GameObject select = ClubsObj("ClubPopUpPrefab", root, typeof(ClubPopUpManager));
+        ClubPopUpManager manager = select.GetComponent<ClubPopUpManager>();
+        manager.mainPopUp = ClubsPopUp(select.transform, "MainPopUp", out manager._clubCompareButton);
+        manager.numericPopUp = ClubsPopUp(select.transform, "NumericPopUp", out manager._siblingClubCompareButton);
+        manager.mainPopUp.sibling = manager.numericPopUp;
+        manager.numericPopUp.sibling = manager.mainPopUp;
+    }
+
+    static ClubPopUp ClubsPopUp(Transform parent, string name, out UIWidget compareButton)
+    {
+        ClubPopUp popUp = ClubsObj(name, parent, typeof(ClubPopUp)).GetComponent<ClubPopUp>();
+        popUp.popUpPanel = ClubsObj("popUpPanel", popUp.transform, typeof(UIWidget));
+        popUp.popUpPanel.SetActive(false);
+        var buttons = new System.Collections.Generic.List<ButtonImageToggle>();
+        var compare = new ButtonImageToggle[ClubCompareSlots];
+        for (int i = 0; i < ClubButtonNames.Length + ClubCompareSlots; i++)
+        {
+            ButtonImageToggle button = ClubsObj(i < ClubButtonNames.Length ? ClubButtonNames[i] : "CompareClub", popUp.popUpPanel.transform,
+                typeof(ButtonImageToggle)).GetComponent<ButtonImageToggle>();
+            button.buttonText = ClubsObj("Label", button.transform, typeof(UILabel)).GetComponent<UILabel>();
+            button.buttonText.text = i < ClubButtonNames.Length ? ClubButtonNames[i] : string.Empty;
+            buttons.Add(button);
+            if (i >= ClubButtonNames.Length)
+            {
+                compare[i - ClubButtonNames.Length] = button;
+            }
+        }
+        popUp.buttons = buttons.ToArray();
+        popUp.compareClubButtons = compare;
+        // No club chosen yet: a reference to nothing, which compares equal to null as an empty field does
+        // (the engine fills every empty reference field of a scene object).
+        GameObject none = new GameObject("None", typeof(ButtonImageToggle));
+        popUp.currentSelectedClub = none.GetComponent<ButtonImageToggle>();
+        UnityEngine.Object.DestroyImmediate(none);
+
+        // ClubPopUpManager tints the button and its first child; ClubPopUp finds it by name.
+        compareButton = ClubsObj("ClubCompareButton", popUp.transform, typeof(UIWidget)).GetComponent<UIWidget>();
+        ClubsObj("Label", compareButton.transform, typeof(UILabel));
+        return popUp;
+    }
+
     static GameObject ClubsObj(string name, Transform parent, params Type[] components)
     {
         GameObject go = new GameObject(name, components);
