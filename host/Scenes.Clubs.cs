@@ -10,7 +10,7 @@ public static partial class Scenes
 
     static partial void BuildMainClubs()
     {
-        Transform root = Obj("UIWrapper", null, typeof(UIRoot)).transform;
+        Transform root = Obj("UI Root", null, typeof(UIRoot)).transform;
 
         // The clubs menu slides in from the dashboard; on waking it turns on the club manager.
         GameObject panel = ClubsObj("ClubsPanel", root, typeof(UI_ClubPanel), typeof(SlideInAndOutInfo));
@@ -55,11 +55,9 @@ public static partial class Scenes
 
     static partial void BuildRangeClubs()
     {
-        Transform root = Obj("UIWrapper", null, typeof(UIRoot)).transform;
-
-        // The club choice the game types show and hide; the HUD's popup and the numbers' popup keep each
-        // other in step.
-        GameObject select = ClubsObj("ClubPopUpPrefab", root, typeof(ClubPopUpManager));
+        // The club choice that the game types show and hide; the HUD's popup and the numbers' popup keep
+        // each other in step.
+        GameObject select = Obj("ClubPopUpPrefab", Obj("UI Root", null, typeof(UIRoot)).transform, typeof(ClubPopUpManager));
         ClubPopUpManager manager = select.GetComponent<ClubPopUpManager>();
         manager.mainPopUp = ClubsPopUp(select.transform, "MainPopUp", out manager._clubCompareButton);
         manager.numericPopUp = ClubsPopUp(select.transform, "NumericPopUp", out manager._siblingClubCompareButton);
