@@ -536,10 +536,7 @@ public class DebugPanelData
         mms.GraceDays = (short)ConvertToInt(Ui.MMSDataInputs.GraceDaysInput.value);
         mms.NewSystemGraceDays = (short)ConvertToInt(Ui.MMSDataInputs.NewSystemGraceDaysInput.value);
         mms.TotalShotsTaken = (short)ConvertToInt(Ui.MMSDataInputs.TotalShotsTakenInput.value);
-        // FeatureFlags is always taken from MMSDataStruct's flags, even when mms is
-        // DefaultMMSDataStruct, so saving as default stores the live struct's flag array rather
-        // than the one just edited into the default's mFeatureFlags.
-        mms.FeatureFlags = MMSDataStruct.mFeatureFlags.GetBitArray();
+        mms.FeatureFlags = mms.mFeatureFlags.GetBitArray();
     }
 
     /// <summary>
@@ -567,9 +564,9 @@ public class DebugPanelData
     }
 
     /// <summary>
-    /// Hides every button first so buttons left over from a longer previous list disappear. The
-    /// list of buttons is never filled in this class, so each box in BoxList needs a button at the
-    /// same index; the onClick assignment replaces any earlier handler.
+    /// Hides every button first so buttons left over from a longer previous list disappear. A box
+    /// without a button yet gets a new one in the connection panel; the onClick assignment replaces
+    /// any earlier handler.
     /// </summary>
     private void UpdateConnectionPanel()
     {
@@ -581,6 +578,12 @@ public class DebugPanelData
         var buttonNumber = 0;
         foreach (RIPECommBoxDataParamsType item in boxList)
         {
+            if (buttonNumber == _connectButtons.Count)
+            {
+                var button = new GameObject("ConnectTo" + buttonNumber, typeof(UIEventListener), typeof(UILabel));
+                button.transform.parent = Ui.ConnectionPanel.transform;
+                _connectButtons.Add(button.GetComponent<UIEventListener>());
+            }
             NGUITools.SetActive(_connectButtons[buttonNumber].gameObject, true);
             var label = _connectButtons[buttonNumber].GetComponent<UILabel>();
             label.text = item.boxName;

@@ -1,0 +1,42 @@
+// The shared overlays of both scenes: UIData builds them from Resources/Prefabs under the scene's UIRoot
+// ("UIWrapper", which the accounts part shares on Main). The debug panel stays off, as UIData's default has it.
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static partial void BuildMainOverlays()
+    {
+        BuildOverlays();
+    }
+
+    static partial void BuildRangeOverlays()
+    {
+        BuildOverlays();
+    }
+
+    static void BuildOverlays()
+    {
+        Obj("UIWrapper", null, typeof(UIRoot));
+        PrepareOverlayPrefabs();
+        // Each scene holds a UIData: the first one is kept across scenes, a later copy destroys itself.
+        new GameObject("UIData", typeof(UIData));
+    }
+
+    /// <summary>
+    /// What the prefab files can't hold, as the prefabs were saved: the windows start hidden, the debug
+    /// panel with its panel and box list closed, and the popup names its button prefab (Inspector value).
+    /// </summary>
+    static void PrepareOverlayPrefabs()
+    {
+        foreach (string window in new[] { "UpgradeRequiredWindow", "MainInformationWindow", "EvaluationPeriodWindow", "MenuPopup" })
+        {
+            Resources.Load<GameObject>("Prefabs/" + window).SetActive(false);
+        }
+        typeof(MenuPopupUI).GetField("_pathToButton", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(Resources.Load<MenuPopupUI>("Prefabs/MenuPopup"), "Prefabs/MenuPopupButton");
+        DebugPanelUI debugPanel = Resources.Load<DebugPanelUI>("Prefabs/DebugPanel");
+        debugPanel.Panel.SetActive(false);
+        debugPanel.ConnectionPanel.SetActive(false);
+    }
+}
