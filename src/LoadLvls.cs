@@ -78,7 +78,7 @@ public class LoadLvls : MonoBehaviour
             SetGameImprovementPanelActive(true);
         }
         else
-            MonoSingleton<UIData>.Singleton.UpgradeRequiredWindowData.Show(CManagerTrackedGameObjects.instance.FindGameObject("Main_UI").GetComponent<MainMenu>().buttonChallenges.gameObject);
+            MonoSingleton<UIData>.Singleton.UpgradeRequiredWindowData.Show(CManagerTrackedGameObjects.instance.FindGameObject("Main_UI").GetComponent<MainMenu>().buttonGameImprovement.gameObject);
     }
 
     /// <summary>

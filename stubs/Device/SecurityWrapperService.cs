@@ -114,12 +114,23 @@ namespace Security
             Connect();
         }
 
-        /// <summary>The box joins the given network and is reached through it.</summary>
+        /// <summary>
+        /// The box joins the given network and is reached through it. When Device.cfg names its network
+        /// (network=SSID:password), the box can join that one only: with other data it is lost until found again.
+        /// </summary>
         public RIPEErrType BoxSetNetworkConfig(RIPENetworkConfigType config)
         {
             LastNetworkConfig = config;
             IsBoxForcedInAPMode = false;
-            Connect();
+            string network = Setting("network", string.Empty);
+            if (network.Length == 0 || network == config.SSID + ":" + config.password)
+            {
+                Connect();
+                return RIPEErrType.RIPE_ERR_SUCCESS;
+            }
+            IsConnected = false;
+            IsLicenseChecking = false;
+            IsDiscovering = true;
             return RIPEErrType.RIPE_ERR_SUCCESS;
         }
 
