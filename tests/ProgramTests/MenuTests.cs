@@ -93,6 +93,7 @@ public class MenuTests : TestGame
         Assert.True(Engine.RunUntil(() => SecurityWrapperService.Instance.IsMMSReady, 2f));
         SecurityWrapperService.Instance.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Challenges_LongDrive, true);
 
+        // Past the membership gate, the launch (VerifyESN) wants the licence checked: the stand-in's never is.
         levels.LoadLongDrivChallenge();
         Assert.False(UpgradeWindow.Root.activeSelf);
         Assert.Equal("Please Verify Device Connectivity", menu.connectivityUserFeedback.text);
@@ -100,6 +101,7 @@ public class MenuTests : TestGame
         Assert.False(menu.connectivityUserFeedback.gameObject.activeSelf);
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
 
+        // The mode chosen and the range loaded by the handlers the launch itself calls.
         CGameSelectManager.instance.SetGameModeLongDrive();
         levels.Load(LoadLvls.GameLevelName);
         Assert.True(MonoSingleton<UIData>.Singleton.LoadingPanelData.LoadingPanelUi.gameObject.activeSelf);
