@@ -29,7 +29,6 @@ public class MenuTests : TestGame
     {
         File.WriteAllLines(Path.Combine(DataFolder, "Device.cfg"), deviceSettings);
         LoadScene("Main");
-        EnsureOverlays();
         LoginManager login = UnityEngine.Object.FindObjectOfType<LoginManager>();
         if (login != null)
         {
@@ -261,21 +260,5 @@ public class MenuTests : TestGame
         about.transform.Find("CloseButton").gameObject.SendMessage("OnClick");
         Engine.RunSeconds(1f);
         Assert.False(about.gameObject.activeSelf);
-    }
-
-    // Until the overlays part (UIData on the Main scene, with its window prefabs) is in this branch, the scene
-    // gets a UIData here as a scene would hold it, with one-component prefabs; once it is, this does nothing.
-    static void EnsureOverlays()
-    {
-        if (UnityEngine.Object.FindObjectOfType<UIData>() != null) return;
-        string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs");
-        foreach (string prefab in new[] { "UpgradeRequiredWindow:UpgradeRequiredWindowUI", "MainInformationWindow:MainInformationWindowUI",
-            "EvaluationPeriodWindow:EvaluationPeriodWindowUI", "BatteryPanel:BatteryPanelUI", "MenuPopup:MenuPopupUI", "LoadingPanel:LoadingPanelUi" })
-        {
-            string[] parts = prefab.Split(':');
-            string file = Path.Combine(folder, parts[0] + ".prefab");
-            if (!File.Exists(file)) File.WriteAllText(file, parts[1]);
-        }
-        Engine.CreateSceneObject("UIData", typeof(UIData));
     }
 }
