@@ -120,6 +120,11 @@ public class AccountTests : TestGame
         Assert.True(Engine.RunUntil(() => Dashboard.activeInHierarchy, 2f));
         Assert.Equal(Player.currentPlayerProfile.customerID, account.GetProperty("customerid").GetString());
         Assert.False(string.IsNullOrEmpty(Player.SessionId));
+
+        // Back from a game, the scene opens on the dashboard.
+        StartMain();
+        Assert.True(Dashboard.activeInHierarchy);
+        Assert.False(Login.gameObject.activeSelf);
     }
 
     [Fact]

@@ -78,8 +78,8 @@ public class DataTests : TestGame
         Assert.Equal(262f, DatabaseManager.GetChallengeHistory(first.Id).GetBestScore(Activity.ChallengesSubType.LongestDrive));
         Assert.Equal(new[] { 262f, 240f }, DatabaseManager.GetTopScores(Activity.ChallengesSubType.LongestDrive, 8,
             DatabaseManager.QueryType.Max, true).Select(s => s.highScore));
-        Assert.Equal(new[] { 240f, 262f }, DatabaseManager.GetChallengeTopScores(Activity.ChallengesSubType.LongestDrive, 8,
-            DatabaseManager.QueryType.Max, true).Select(s => s.Score));
+        Assert.Equal(new[] { 262f, 240f }, DatabaseManager.GetChallengeTopScores(Activity.ChallengesSubType.LongestDrive, 8,
+            DatabaseManager.QueryType.Max, false).Select(s => s.Score));
     }
 
     [Fact]
@@ -130,16 +130,24 @@ public class DataTests : TestGame
             Restart();
             Assert.Equal(91.44f, units.GetDistance(100f), 3);
             Assert.Equal(160.934f, units.GetSpeed(100f), 3);
-            Assert.Equal("OFFLINE (m)", units.GetUnits("OFFLINE (yd)"));
             Assert.Equal("BALL SPEED KPH", units.GetUnits("BALL SPEED MPH"));
             Assert.Equal("m", YardsConverter.CurrentDistanceUnitsShort);
+
+            // A label written in yards, as a screen holds it, follows the units (UnitsLabelConverter).
+            GameObject labelObject = new GameObject("CarryLabel");
+            labelObject.SetActive(false);
+            labelObject.AddComponent<UnitsLabelConverter>();
+            UILabel label = labelObject.GetComponent<UILabel>();
+            label.text = "CARRY (yd)";
+            labelObject.SetActive(true);
+            Assert.Equal("CARRY (m)", label.text);
 
             units.IsMetricsEnabled = false;
             units.IsKPHEnabled = false;
             Assert.Equal(4, announced);
+            Assert.Equal("CARRY (yd)", label.text);
             Assert.Equal(100f, units.GetDistance(100f));
             Assert.Equal(100f, units.GetSpeed(100f));
-            Assert.Equal("OFFLINE (yd)", units.GetUnits("OFFLINE (m)"));
             Assert.Equal("BALL SPEED MPH", units.GetUnits("BALL SPEED KPH"));
         }
         finally
