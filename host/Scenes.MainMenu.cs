@@ -12,8 +12,8 @@ public static partial class Scenes
 
     static partial void BuildMainMenu()
     {
-        Transform uiWrapper = Obj("UIWrapper", null, typeof(UIRoot)).transform;
-        GameObject mainUI = Obj("Main_UI", uiWrapper, typeof(MainMenu), typeof(LoadLvls));
+        Transform uiRoot = Obj("UI Root", null, typeof(UIRoot)).transform;
+        GameObject mainUI = Obj("Main_UI", uiRoot, typeof(MainMenu), typeof(LoadLvls));
         MainMenu menu = mainUI.GetComponent<MainMenu>();
         UIRegistration registration = MenuFind<UIRegistration>();
 
@@ -40,7 +40,7 @@ public static partial class Scenes
         GameObject toggle = MenuChild(mainUI.transform, "ConnectionButton", typeof(ConnectionButtonToggle));
         toggle.GetComponent<ConnectionButtonToggle>().connectedState = MenuChild(toggle.transform, "connectedState", typeof(UISprite));
         MenuChild(mainUI.transform, "UnitLevelingView", typeof(UnitLevelingView));
-        MenuChild(uiWrapper, "AlignmentModeNotification", typeof(AlignmentModeNotificationUI));
+        MenuChild(uiRoot, "AlignmentModeNotification", typeof(AlignmentModeNotificationUI));
 
         // About slides in from its dashboard button (not a membership feature: the button's gate is off) and out
         // from its close button.
@@ -53,7 +53,7 @@ public static partial class Scenes
 
         // Pairing: the current screens, opened from the dashboard or from device registration.
         ConnectionScreensNew screens = MenuFind<ConnectionScreensNew>()
-            ?? MenuChild(uiWrapper, "ConnectionScreensNew", typeof(ConnectionScreensNew)).GetComponent<ConnectionScreensNew>();
+            ?? MenuChild(uiRoot, "ConnectionScreensNew", typeof(ConnectionScreensNew)).GetComponent<ConnectionScreensNew>();
         screens.gameObject.SetActive(false);
         screens.MainUI = menu;
         screens.registrationScreens = registration;
@@ -65,7 +65,7 @@ public static partial class Scenes
         }
 
         // The older pairing wizard: searching, network data, connected.
-        GameObject wizard = MenuChild(uiWrapper, "ConnectionScreens", typeof(ConnectionScreens));
+        GameObject wizard = MenuChild(uiRoot, "ConnectionScreens", typeof(ConnectionScreens));
         wizard.SetActive(false);
         ConnectionScreens legacy = wizard.GetComponent<ConnectionScreens>();
         legacy.MainUI = mainUI;

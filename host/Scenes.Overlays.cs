@@ -1,5 +1,5 @@
 // The shared overlays of both scenes: UIData builds them from Resources/Prefabs under the scene's UIRoot
-// ("UIWrapper", which the accounts part shares on Main). The debug panel stays off, as UIData's default has it.
+// ("UI Root", which the other parts share). The debug panel stays off, as UIData's default has it.
 using System.Reflection;
 using UnityEngine;
 
@@ -17,7 +17,7 @@ public static partial class Scenes
 
     static void BuildOverlays()
     {
-        Obj("UIWrapper", null, typeof(UIRoot));
+        Obj("UI Root", null, typeof(UIRoot));
         PrepareOverlayPrefabs();
         // Each scene holds a UIData: the first one is kept across scenes, a later copy destroys itself.
         new GameObject("UIData", typeof(UIData));
