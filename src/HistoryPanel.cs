@@ -183,7 +183,7 @@ public class HistoryPanel : MonoBehaviour
     public void DeleteSession()
     {
         // Uses the year and month-day last stored by SetCurrentSelected, not a row's activity id.
-        // Both stay empty until a session has been opened through GetShotsHistory.
+        // Both stay empty until a session has been opened through OpenSessionHistory.
         DatabaseManager.MarkSessionDeleted(_selectedHistoryType, currentYearSelected, currentMonthDaySelected);
         PopulateTables();
     }
@@ -299,6 +299,7 @@ public class HistoryPanel : MonoBehaviour
         }
         else
         {
+            SetCurrentSelected(sessionDate.Year.ToString(), sessionDate.Month, sessionDate.Day);
             flightData = historyActivityData.ShotsData;
         }
 

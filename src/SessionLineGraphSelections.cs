@@ -204,7 +204,7 @@ public class SessionLineGraphSelections : MonoBehaviour
                 //if data sort list name match the selection name - add the swing to the club group list (struct)
                 if (selections[j].flightData.clubName == d.clubLabel)
                 {
-                    d.dataListTFlightData.Add(selections[j].flightData);
+                    d.dataListSessionRow.Add(selections[j]);
                 }
             }
         }

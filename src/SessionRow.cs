@@ -117,7 +117,7 @@ public class SessionRow : MonoBehaviour
         rollLabel.text = ClampFloatToString(YardsConverter.Instance.GetDistance(data.roll));
         flightLabel.text = data.travelTime.ToString("F1");
         descentLabel.text = ClampFloatToString(data.descentAngle);
-        heightLabel.text = ClampFloatToString(data.maxHeight);
+        heightLabel.text = ClampFloatToString(YardsConverter.Instance.GetDistance(data.maxHeight));
         ptiLabel.text = data.smashFactor.ToString("0.00");
         totalLabel.text = ((Int32.Parse(carryLabel.text) +
                             Int32.Parse(rollLabel.text)).ToString());
