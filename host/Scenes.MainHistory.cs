@@ -27,12 +27,13 @@ public static partial class Scenes
         graph.rowTable.columns = 1; // Inspector value: one table row a line
         graph.headerRowPrefab = HistoryObj("SessionRowLabel", graphTemplates, typeof(UIWidget), typeof(SessionRowLabel));
         graph.shotRowPrefab = HistoryObj("SessionRow", graphTemplates, typeof(UIWidget), typeof(SessionRow));
-        // A row makes its graphs when first selected: references to nothing, which compare equal to null as the
-        // prefab's empty fields do (the engine fills every empty reference field of a scene object).
-        GameObject none = new GameObject("None");
+        // A row makes its graphs when first selected, and a swing row is given its table row when listed: references
+        // to nothing, which compare equal to null as the prefab's empty fields do (the engine fills every empty
+        // reference field of a scene object). The owners set at run time point at the owners here.
+        GameObject none = new GameObject("None", typeof(SessionRow));
         SessionRow row = graph.shotRowPrefab.GetComponent<SessionRow>();
         row.topGraph = row.sideGraph = none;
-        UnityEngine.Object.DestroyImmediate(none);
+        row.parentGraph = graph;
         GameObject dot = HistoryObj("Dot", graphTemplates, typeof(UITexture));
         graph.topLineGraph = HistoryLineGraph("TopLineGraph", animation.graphPanel.transform, dot);
         graph.sideLineGraph = HistoryLineGraph("SideLineGraph", animation.graphPanel.transform, dot);
@@ -46,6 +47,8 @@ public static partial class Scenes
         selections.swingrow = HistoryObj("SwingRow", graphTemplates, typeof(LineGraphSwingSelection));
         LineGraphSwingSelection swing = selections.swingrow.GetComponent<LineGraphSwingSelection>();
         swing.graphMain = graph;
+        swing.rowData = none.GetComponent<SessionRow>();
+        UnityEngine.Object.DestroyImmediate(none);
         swing.selectedBG = HistoryObj("SelectedBG", swing.transform);
         HistoryObj("Highlight", swing.selectedBG.transform, typeof(UISprite));
         HistoryObj("YrdBG", swing.selectedBG.transform, typeof(UISprite));
@@ -65,6 +68,7 @@ public static partial class Scenes
         panelTemplates.gameObject.SetActive(false);
         panel.historyRow = HistoryObj("HistoryRow", panelTemplates, typeof(UIWidget), typeof(UIDragScrollView), typeof(HistoryRowLabels));
         HistoryRowLabels rowLabels = panel.historyRow.GetComponent<HistoryRowLabels>();
+        rowLabels.HistoryManager = panel;
         // The icons of a row are buttons (with colliders) for the views below.
         rowLabels.PgAvaialbeSprite = HistoryIcon("PgAvailable", panel.historyRow.transform);
         rowLabels.ClosestToPinSprite = HistoryIcon("ClosestToPin", panel.historyRow.transform);

@@ -152,7 +152,22 @@ public class HistoryTests : TestGame
         Assert.All(lines, l => Assert.True(l.GetComponent<LineRenderer>().positionCount > 1));
         Transform list = graph.lineGraphSelections.rowPanel.transform;
         Assert.Equal(new[] { "Driver", "7 Iron" }, list.GetComponentsInChildren<SetRowLabel>().Select(r => r.rowLabel.text));
-        Assert.Equal(new[] { "1", "3", "2" }, list.GetComponentsInChildren<LineGraphSwingSelection>().Select(s => s.shotNumLabel.text));
+        LineGraphSwingSelection[] swings = list.GetComponentsInChildren<LineGraphSwingSelection>();
+        Assert.Equal(new[] { "1", "3", "2" }, swings.Select(s => s.shotNumLabel.text));
+
+        // Picking a swing in the list highlights its lines alone.
+        swings[2].Selected();
+        Assert.Equal(new[] { false, false, true }, swings.Select(s => s.selected));
+        Assert.Equal((Color)swings[2].rowData.GreenColor, swings[2].rowData.topGraph.GetComponent<LineRenderer>().startColor);
+        Assert.Equal((Color)graph.unselectedGraphColor, swings[0].rowData.topGraph.GetComponent<LineRenderer>().startColor);
+
+        // The table slides between the graph and the spreadsheet view.
+        SessionHistoryAnimation slide = graph.GetComponentInChildren<SessionHistoryAnimation>();
+        slide.TransitionToExcel();
+        Assert.False(slide.graphStatsPanel.activeSelf);
+        slide.TransitionToGraph();
+        Engine.RunSeconds(1f);
+        Assert.True(slide.graphStatsPanel.activeSelf && !slide.excelButton.activeSelf);
     }
 
     [Fact]
