@@ -11,7 +11,7 @@ public static partial class Scenes
 
     static partial void BuildMainHistory()
     {
-        Transform root = Obj("UIWrapper", null, typeof(UIRoot)).transform;
+        Transform root = Obj("UI Root", null, typeof(UIRoot)).transform;
 
         // The session table, opened from a history row; its toggle object slides in.
         GameObject graphGo = HistoryObj("SessionHistoryPanel", root, typeof(SessionGraph));
