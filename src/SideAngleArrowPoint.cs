@@ -17,8 +17,9 @@ public class SideAngleArrowPoint : MonoBehaviour
     void Update()
     {
         // Polled every frame against the latest flight. A positive side value flips the arrow 180
-        // degrees; zero or negative leaves it at 0.
-        if (CFlightDataStorage.instance.GetMostRecentFlight().side > 0)
+        // degrees; zero, negative or no flight leaves it at 0.
+        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        if (flight != null && flight.side > 0)
         {
             arrow.transform.localEulerAngles = new Vector3(0, 0, 180);
         }

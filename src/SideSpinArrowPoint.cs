@@ -25,8 +25,9 @@ public class SideSpinArrowPoint : MonoBehaviour
     //based on if the side spin is negative or positive, set the x position of the three different arrows accordingley
     void Update()
     {
-        // Polled every frame. Zero side spin is treated as left spin.
-        if (CFlightDataStorage.instance.GetMostRecentFlight().sideSpin > 0)
+        // Polled every frame. Zero side spin, or no flight yet, is treated as left spin.
+        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        if (flight != null && flight.sideSpin > 0)
         {
             RightSpin();
         }
