@@ -101,6 +101,7 @@ public static partial class Scenes
         settings.pin = markers;
         settings.centerline = centerLine;
         pin.GetComponent<PinManager>().settings = settings;
+        pin.GetComponent<PinManager>().yardMarkers = markers;
         // The choices each list offers (membership removes some).
         settings.cameraAngleMenu = RangePopup(settingsObject, "CameraAngle", "FIRST PERSON", "DYNAMIC", "DOWNRANGE", "FOLLOW BALL", "45 DEGREE");
         settings.tracerMenu = RangePopup(settingsObject, "Tracers", "SINGLE SHOT", "5 SHOTS", "50 SHOTS");

@@ -74,7 +74,7 @@ public class CFlightDataStorage
     }
 
     /// <summary>
-    /// Average carry plus roll of the valid shots, in yards; 0 with none.
+    /// Average carry plus roll of the valid shots, in the distance units shown; 0 with none.
     /// </summary>
     public float GetAVGTotalDistance()
     {
@@ -88,11 +88,11 @@ public class CFlightDataStorage
                 count++;
             }
         }
-        return count > 0 ? sum / count : 0.0f;
+        return count > 0 ? YardsConverter.Instance.GetDistance(sum / count) : 0.0f;
     }
 
     /// <summary>
-    /// Average carry of the valid shots, in yards; 0 with none.
+    /// Average carry of the valid shots, in the distance units shown; 0 with none.
     /// </summary>
     public float GetAVGTotalCarry()
     {
@@ -106,7 +106,7 @@ public class CFlightDataStorage
                 count++;
             }
         }
-        return count > 0 ? sum / count : 0.0f;
+        return count > 0 ? YardsConverter.Instance.GetDistance(sum / count) : 0.0f;
     }
 
     public void ClearAllData()

@@ -53,6 +53,27 @@ public class RangeTests : TestGame
         return flight;
     }
 
+    static void LeaveByPauseMenu()
+    {
+        PauseMenu menu = CManagerTrackedGameObjects.instance.FindGameObject("PauseMenu").GetComponent<PauseMenu>();
+        menu.gameObject.SetActive(true);
+        menu.LoadMainMenu();
+        Engine.RunFrames(3);
+    }
+
+    /// <summary>Offline login of a player kept in the local database.</summary>
+    static void LogIn(int id, string name)
+    {
+        Data.User user = Data.DataEntry.GetInstance<Data.User>(id);
+        user.UserName = name;
+        user.Email = name + "@example.com";
+        DatabaseManager.InsertOrUpdate(user);
+        ApplicationDataManager.instance.SetOfflineModeTo(true);
+        ApplicationDataManager.instance.BuildPlayerProfile(name);
+        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
+        ApplicationDataManager.instance.StartSession();
+    }
+
     static string Shown(NumericData gauge)
     {
         return gauge.transform.Find("dataAmount").GetComponent<UILabel>().text;
@@ -84,6 +105,153 @@ public class RangeTests : TestGame
         Assert.Equal(Round(slow.carry), Shown(hud.secondaryDistanceDisplay));
         Assert.Equal(Round(Mathf.Abs(slow.sideSpin)), Shown(hud.sideSpin));
         Assert.Equal(Round((fast.carry + fast.roll + slow.carry + slow.roll) / 2f), Shown(hud.avgTotal));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AFasterBallAtTheSameAnglesAndSpinCarriesFarther()
+    {
+        StartPractice();
+
+        TFlightData slower = Shoot(50f, 13f, 1f, 3500f, 300f);
+        TFlightData faster = Shoot(60f, 13f, 1f, 3500f, 300f);
+
+        Assert.True(faster.carry > slower.carry + 10f);
+        Assert.True(faster.maxHeight > slower.maxHeight);
+        Assert.True(faster.travelTime > slower.travelTime);
+    }
+
+    [Fact]
+    public void AShotIsStoredInTheLoggedInPlayersActivityAndDeletingItUpdatesTheAverages()
+    {
+        LogIn(7, "range");
+        StartPractice();
+        NumericDisplays hud = NumericDisplays.instance;
+
+        TFlightData first = Shoot(55f);
+        Data.Shot stored = SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity();
+        Assert.Equal(first.esnShotId, stored.Id);
+        Assert.Equal(first.carry, stored.Carry);
+        TFlightData second = Shoot(65f);
+        Assert.Equal(Round((first.carry + first.roll + second.carry + second.roll) / 2f), Shown(hud.avgTotal));
+
+        hud.DeleteCurrentShot();
+        Engine.RunSeconds(1f);
+
+        Assert.Equal(new[] { first }, CFlightDataStorage.instance.GetFlights());
+        Assert.Equal(Round(first.carry + first.roll), Shown(hud.avgTotal));
+        Assert.True(Data.DataEntry.GetInstance<Data.Shot>(second.esnShotId).IsDeleted);
+        Assert.False(hud.deleteShotButton.gameObject.activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ReplayFliesTheLastShotAgainWithoutStoringAnotherShot()
+    {
+        StartPractice();
+        TFlightData shot = Shoot(58f);
+        GameObject original = shot.ballRigidBody.gameObject;
+        Vector3 rest = original.transform.position;
+
+        NumericDisplays.instance.ReplayShot();
+        Engine.RunFrames(2);
+        GameObject replay = GameObject.Find("Prop_Ball::Replay");
+        Assert.False(original.activeSelf);
+        Engine.RunSeconds(shot.travelTime / 2f);
+        Assert.True(replay.transform.position.y > 1f);
+
+        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady, 30f));
+        Assert.True(replay == null);
+        Assert.True(original.activeSelf);
+        Assert.Equal(rest, original.transform.position);
+        Assert.Single(CFlightDataStorage.instance.GetFlights());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ThePauseMenuLeavesForMainAndEndsTheActivity()
+    {
+        LogIn(8, "pause");
+        StartPractice();
+        Shoot(55f);
+        Data.Shot stored = SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity();
+
+        LeaveByPauseMenu();
+
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+        Assert.Null(SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity());
+        Assert.Empty(CFlightDataStorage.instance.GetFlights());
+        Assert.NotEqual(default(System.DateTime), stored.Activity.EndTime);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ASettingChangeIsKeptForThePlayerAndReadBackWhenTheRangeStartsAgain()
+    {
+        LogIn(9, "settings");
+        StartPractice();
+        Assert.Equal("NONE", PauseSettings.instance.windDirectionMenu.value);
+        PauseSettings.instance.windDirectionMenu.value = "SOUTH";
+        LeaveByPauseMenu();
+        Restart();
+
+        StartPractice();
+        Assert.Equal("NONE", PauseSettings.instance.windDirectionMenu.value);
+        LeaveByPauseMenu();
+        LogIn(9, "settings");
+        StartPractice();
+
+        Assert.Equal("SOUTH", PauseSettings.instance.windDirectionMenu.value);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void MembershipRemovesAndLocksTheSettingsItDoesNotGrant()
+    {
+        Security.SecurityWrapperService device = Security.SecurityWrapperService.Instance;
+        device.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Settings_CameraAngle_DownRange, true);
+        device.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Settings_Environmental_Wind, true);
+        device.ForceDirectConnect();
+        StartPractice();
+        PauseSettings settings = PauseSettings.instance;
+        float density = WeatherManager.instance.GetAirDensity();
+
+        settings.cameraAngleMenu.value = "DOWNRANGE";
+        settings.humidityMenu.value = "90%";
+        settings.windDirectionMenu.value = "NORTH";
+        settings.windSpeedMenu.value = "20";
+
+        Assert.Equal(new[] { "DOWNRANGE" }, settings.cameraAngleMenu.items);
+        Assert.Empty(settings.tracerMenu.items);
+        Assert.Equal("50%", settings.humidityMenu.value);
+        Assert.Equal(density, WeatherManager.instance.GetAirDensity());
+        Assert.True(WeatherManager.instance.GetWindVelocity().z < -8f);
+        Assert.False(settings.leftHandToggle.transform.parent.gameObject.activeSelf);
+        Assert.True(settings.gameObject.activeSelf);
+        Transform camera = CManagerTrackedGameObjects.instance.FindGameObject("Camera").transform;
+        Security.SecurityWrapperService.Instance.MakeTestShot(new RIPESpeedParamsType { totalSpeed = 60f, launchAngle = 14f },
+            new RIPESpinParamsType { backSpin = 3000f }, default(RIPEFlightParamsType));
+        Engine.RunSeconds(CFlightDataStorage.instance.GetMostRecentFlight().travelTime * 0.75f);
+        Assert.Equal(settings.golfCamera.downrangeOffset, camera.position);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheNumbersFollowTheMetresAndKphChoice()
+    {
+        YardsConverter.Instance.IsMetricsEnabled = true;
+        YardsConverter.Instance.IsKPHEnabled = true;
+        StartPractice();
+        NumericDisplays hud = NumericDisplays.instance;
+
+        TFlightData shot = Shoot(60f);
+
+        Assert.Equal(Round(shot.totalSpeedMPH * 1.609344f), Shown(hud.ballSpeed));
+        Assert.Equal(Round(shot.carry * 0.9144f), Shown(hud.secondaryDistanceDisplay));
+        Assert.Equal(Round((shot.carry + shot.roll) * 0.9144f), Shown(hud.avgTotal));
+        Assert.Equal("/ KPH", hud.ballSpeed.transform.Find("measurementText").GetComponent<UILabel>().text);
+        RangeMarkers markers = CManagerTrackedGameObjects.instance.FindGameObject("RangeMarkers").GetComponent<RangeMarkers>();
+        Assert.Equal(150f, markers.marker150L.transform.position.z, 3);
         Assert.Empty(errors);
     }
 }
