@@ -19,14 +19,14 @@ public static partial class Scenes
 
         GameObject manager = Obj("GameManager", null, typeof(CGameManager), typeof(CSimulationManager), typeof(TracerManager), typeof(GrassManager));
 
-        // Range markers measured from the tee, the centre line from it, the pin's range tags.
+        // The range markers are measured from the driving pin at the tee, the centre line starts there.
         GameObject drivingPin = Obj("DrivingPin", null);
         drivingPin.transform.position = new Vector3(tee.transform.position.x, 0f, tee.transform.position.z);
         RangeMarkers markers = Obj("RangeMarkers", null, typeof(RangeMarkers)).GetComponent<RangeMarkers>();
         markers.drivingPin = drivingPin;
         DashedCenterLine centerLine = Obj("DashedCenterLine", null, typeof(DashedCenterLine)).GetComponent<DashedCenterLine>();
         centerLine.initialAnchorPositionObj = tee;
-        Obj("YardLinePrefab", null).transform.position = new Vector3(tee.transform.position.x, 0f, 0f);
+        Obj("YardLinePrefab", null).transform.position = tee.transform.position;
 
         Transform ui = Obj("UI Root", null, typeof(UIRoot)).transform;
         RangeHud(ui);
@@ -43,6 +43,9 @@ public static partial class Scenes
             Obj(panel, hud.transform, typeof(UIPanel));
         }
         NumericDisplays numbers = hud.GetComponent<NumericDisplays>();
+        // The speed dials turn a needle.
+        numbers.ballSpeed = RangeDial(hud.transform, "ballSpeed");
+        numbers.clubSpeed = RangeDial(hud.transform, "clubSpeed");
         numbers.lineGraphManager = RangeGraphs(hud.transform);
         // The numbers between shots (the offline panel): it first wakes when the game shows it,
         // after the HUD has set it up.
@@ -50,6 +53,7 @@ public static partial class Scenes
         numbers.siblingNumericDisplay = offline.GetComponent<NumericDisplayStatic>();
         numbers.siblingNumericDisplay.lineGraphManager = RangeGraphs(offline.transform);
         offline.SetActive(false);
+        // Made before the pause menu, which registers with it when it wakes.
         RangeWire(Obj("UIOfflinePanelAutoHide", ui, typeof(UIOfflinePanelAutoHide)).GetComponent<UIOfflinePanelAutoHide>(), "_offlinePanel", offline);
         Obj("OfflineArrow", hud.transform, typeof(OfflineArrowPoint));
         Obj("SideAngleArrow", hud.transform, typeof(SideAngleArrowPoint));
@@ -66,6 +70,13 @@ public static partial class Scenes
     static void RangeWire(Component target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    static NumericData RangeDial(Transform hud, string name)
+    {
+        NumericData dial = Obj(name, hud, typeof(NumericData)).GetComponent<NumericData>();
+        Obj("Needle", dial.transform, typeof(UI_NeedleAnimator));
+        return dial;
     }
 
     /// <summary>The trajectory view: its line template and the dot that marks a line's ends.</summary>

@@ -40,7 +40,7 @@ public class RangeTests : TestGame
         Engine.RunFrames(3);
     }
 
-    /// <summary>A shot from the device; true once the ball has landed and the numbers are up again.</summary>
+    /// <summary>A shot from the device; its flight, once the ball rests and the numbers are up again.</summary>
     static TFlightData Shoot(float metersPerSecond, float launch = 14f, float side = 0f, float backSpin = 3000f, float sideSpin = 0f)
     {
         Security.SecurityWrapperService.Instance.MakeTestShot(
@@ -105,6 +105,10 @@ public class RangeTests : TestGame
         Assert.Equal(Round(slow.carry), Shown(hud.secondaryDistanceDisplay));
         Assert.Equal(Round(Mathf.Abs(slow.sideSpin)), Shown(hud.sideSpin));
         Assert.Equal(Round((fast.carry + fast.roll + slow.carry + slow.roll) / 2f), Shown(hud.avgTotal));
+        // One tracer by default: the last shot's, ending where its ball rests.
+        LineRenderer tracer = slow.ballRigidBody.GetComponent<LineRenderer>();
+        Assert.Equal(slow.GetRestingPosition(), tracer.GetPosition(tracer.positionCount - 1));
+        Assert.Equal(0, fast.ballRigidBody.GetComponent<LineRenderer>().positionCount);
         Assert.Empty(errors);
     }
 
@@ -135,6 +139,7 @@ public class RangeTests : TestGame
         TFlightData second = Shoot(65f);
         Assert.Equal(Round((first.carry + first.roll + second.carry + second.roll) / 2f), Shown(hud.avgTotal));
 
+        Assert.True(hud.deleteShotButton.gameObject.activeSelf);
         hud.DeleteCurrentShot();
         Engine.RunSeconds(1f);
 
@@ -153,6 +158,7 @@ public class RangeTests : TestGame
         GameObject original = shot.ballRigidBody.gameObject;
         Vector3 rest = original.transform.position;
 
+        Assert.True(NumericDisplays.instance.replayShotButton.gameObject.activeSelf);
         NumericDisplays.instance.ReplayShot();
         Engine.RunFrames(2);
         GameObject replay = GameObject.Find("Prop_Ball::Replay");
