@@ -198,6 +198,8 @@ public class RangeTests : TestGame
         StartPractice();
         Assert.Equal("NONE", PauseSettings.instance.windDirectionMenu.value);
         PauseSettings.instance.windDirectionMenu.value = "SOUTH";
+        PauseSettings.instance.alignmentOnToggle.SetValue(true);
+        PauseSettings.instance.MoveAlignmentToggle();
         LeaveByPauseMenu();
         Restart();
 
@@ -208,6 +210,8 @@ public class RangeTests : TestGame
         StartPractice();
 
         Assert.Equal("SOUTH", PauseSettings.instance.windDirectionMenu.value);
+        Assert.True(PauseSettings.instance.alignmentOnToggle.GetValue());
+        Assert.True(Security.SecurityWrapperService.Instance.AlignmentMode);
         Assert.Empty(errors);
     }
 
