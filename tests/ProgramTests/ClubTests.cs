@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DalviRelWrapper;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ClubTests : TestGame
@@ -10,14 +12,20 @@ public class ClubTests : TestGame
 
     public ClubTests()
     {
-        ForgetClubManager();
+        ForgetStatics();
         Engine.LogHandler = log.Add;
     }
 
     public override void Dispose()
     {
+        // Leaves the range as the game does, so that its singletons are reset for the next test.
+        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
+        {
+            CGameManager.instance.RequestShutdown(false);
+            Engine.RunFrames(3);
+        }
         Engine.LogHandler = System.Console.WriteLine;
-        ForgetClubManager();
+        ForgetStatics();
         base.Dispose();
     }
 
@@ -26,16 +34,17 @@ public class ClubTests : TestGame
         get { return log.Where(l => l.StartsWith("Exception")).ToList(); }
     }
 
-    // A restart of the program also drops its plain (non-engine) singletons.
-    static void ForgetClubManager()
+    // A restart of the program also drops its static state: the clubs read from the store, the open menus.
+    static void ForgetStatics()
     {
         typeof(ClubManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        ((List<SlideInAndOut>)typeof(MenuManager).GetField("activeMenus", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
     void RestartProgram()
     {
         Restart();
-        ForgetClubManager();
+        ForgetStatics();
     }
 
     // Main with the clubs menu slid in, as the dashboard opens it.
@@ -83,6 +92,20 @@ public class ClubTests : TestGame
     {
         handler();
         Engine.RunSeconds(1f);
+    }
+
+    [Fact]
+    public void BagShowsTheDefaultClubsAndManageListsAll()
+    {
+        ClubUIManager manager = OpenClubs();
+
+        Assert.Equal(14, Names(manager).Count);
+        Assert.Equal("DRIVER", Names(manager)[0]);
+        Assert.Equal("14", manager.totalClubsInBag.text);
+
+        Handle(manager.SwapToManageClubsScreen);
+        Assert.Equal(14, Names(manager).Count);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -180,17 +203,94 @@ public class ClubTests : TestGame
         Assert.Equal(ClubManager.instance.GetEquippedClubs().Take(14).Select(c => c.clubName), Names(manager));
     }
 
-    [Fact]
-    public void BagShowsTheDefaultClubsAndManageListsAll()
+    // The range in Practice, as the dashboard starts it, for a player logged in offline.
+    static void StartPractice()
     {
-        ClubUIManager manager = OpenClubs();
+        Data.User user = Data.DataEntry.GetInstance<Data.User>(21);
+        user.UserName = "clubs";
+        user.Email = "clubs@example.com";
+        DatabaseManager.InsertOrUpdate(user);
+        ApplicationDataManager.instance.SetOfflineModeTo(true);
+        ApplicationDataManager.instance.BuildPlayerProfile(user.UserName);
+        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
+        ApplicationDataManager.instance.StartSession();
+        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
+        LoadScene(Scenes.Range);
+        // The practice greens' view, which the range scene holds and a club change tells of; its part of the
+        // scene may not be built yet.
+        if (TargetPracticeController.Instance as Object == null)
+        {
+            Engine.CreateSceneObject("TargetPracticeView", typeof(TargetPracticeView));
+        }
+        Engine.RunFrames(3);
+    }
 
-        Assert.Equal(14, Names(manager).Count);
-        Assert.Equal("DRIVER", Names(manager)[0]);
-        Assert.Equal("14", manager.totalClubsInBag.text);
+    // The club list opened and a club's button pressed.
+    static ButtonImageToggle Choose(ClubPopUp popUp, string club)
+    {
+        popUp.ShowClubPopUp();
+        Engine.Step();
+        ButtonImageToggle button = popUp.buttons.Single(b => b.buttonText.text == club);
+        button.SendMessage("OnClick");
+        Engine.Step();
+        return button;
+    }
 
-        Handle(manager.SwapToManageClubsScreen);
-        Assert.Equal(14, Names(manager).Count);
+    // A shot from the device, until the ball has landed.
+    static TFlightData Shoot(float metersPerSecond)
+    {
+        Security.SecurityWrapperService.Instance.MakeTestShot(
+            new RIPESpeedParamsType { totalSpeed = metersPerSecond, launchAngle = 14f },
+            new RIPESpinParamsType { backSpin = 3000f }, default(RIPEFlightParamsType));
+        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady, 30f));
+        Engine.RunSeconds(1.5f);
+        return flight;
+    }
+
+    [Fact]
+    public void AShotAfterChoosingAClubIsStoredWithItsNameAndItsTracerColour()
+    {
+        StartPractice();
+        ClubPopUp popUp = ClubPopUpManager.instance.mainPopUp;
+        Assert.Equal("Choose Club", popUp.currentClubLabel.text);
+
+        ButtonImageToggle iron = Choose(popUp, "7 IRON");
+        Assert.False(popUp.popUpPanel.activeSelf);
+        Assert.Equal("7 IRON", ClubPopUpManager.instance.numericPopUp.currentClubLabel.text);
+        TFlightData ironShot = Shoot(45f);
+        Assert.Equal("7 IRON", SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity().ClubName);
+
+        ButtonImageToggle driver = Choose(popUp, "DRIVER");
+        TFlightData driverShot = Shoot(70f);
+        Assert.Equal("DRIVER", SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity().ClubName);
+
+        // Each club's tracer takes the colour of the dot on its button.
+        Assert.Equal(Color.white, ironShot.ballRigidBody.GetComponent<CBall>().tracerColor);
+        Assert.Equal("white-dot", iron.clubColorSprite.spriteName);
+        Assert.Equal(new Color(1f, 0.5f, 0f), driverShot.ballRigidBody.GetComponent<CBall>().tracerColor);
+        Assert.Equal("orange-dot", driver.clubColorSprite.spriteName);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void ClubCompareStaysBehindItsMembershipCheck()
+    {
+        Security.SecurityWrapperService.Instance.ForceDirectConnect();
+        StartPractice();
+        ClubPopUp popUp = ClubPopUpManager.instance.mainPopUp;
+        Choose(popUp, "7 IRON");
+        Shoot(45f);
+
+        popUp.ClubCompare();
+        Assert.True(MonoSingleton<UIData>.Singleton.UpgradeRequiredWindowData.Ui.Root.activeSelf);
+        Assert.DoesNotContain(popUp.compareClubButtons, b => b.gameObject.activeSelf);
+
+        Security.SecurityWrapperService.Instance.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Module_ClubCompare, true);
+        popUp.ClubCompare();
+        Assert.True(popUp.compareClubButtons[0].gameObject.activeSelf);
+        Assert.Equal("7 IRON #2", popUp.compareClubButtons[0].buttonText.text);
+        Assert.Equal("7 IRON #2", ClubPopUpManager.instance.numericPopUp.compareClubButtons[0].buttonText.text);
         Assert.Empty(Exceptions);
     }
 }
