@@ -128,6 +128,8 @@ public class DataTests : TestGame
             units.IsKPHEnabled = true;
             Assert.Equal(2, announced);
             Restart();
+            units = YardsConverter.Instance;
+            units.OnUnitsChanged += onChanged;
             Assert.Equal(91.44f, units.GetDistance(100f), 3);
             Assert.Equal(160.934f, units.GetSpeed(100f), 3);
             Assert.Equal("BALL SPEED KPH", units.GetUnits("BALL SPEED MPH"));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,13 +20,41 @@ public abstract class TestGame : IDisposable
         Directory.CreateDirectory(DataFolder);
         Environment.SetEnvironmentVariable("PROGRAM_DATA", DataFolder);
         Scenes.Register();
-        Engine.Reset();
+        Restart();
     }
 
     /// <summary>A restart of the program on the same data folder.</summary>
     protected void Restart()
     {
         Engine.Reset();
+        ResetGameStatics();
+    }
+
+    /// <summary>
+    /// The game's static state as a new process starts with it: static fields cleared, then each
+    /// class's static initializer run again.
+    /// </summary>
+    static unsafe void ResetGameStatics()
+    {
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (Type type in typeof(LoginManager).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            foreach (FieldInfo field in type.GetFields(statics))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+            }
+            if (type.TypeInitializer != null)
+            {
+                ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
+            }
+        }
     }
 
     protected static void LoadScene(string name)
@@ -36,7 +65,7 @@ public abstract class TestGame : IDisposable
 
     public virtual void Dispose()
     {
-        Engine.Reset();
+        Restart();
         try { Directory.Delete(DataFolder, true); } catch (IOException) { }
     }
 }
