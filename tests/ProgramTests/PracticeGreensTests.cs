@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using System.Linq;
+using DalviRelWrapper;
+using Security;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Practice Greens on the range in Practice mode (the mode that the dashboard carries into the range
+/// scene): the green chosen through the HUD's settings button and panel, shots from the device stand-in.
+/// </summary>
+public class PracticeGreensTests : TestGame
+{
+    readonly List<string> errors = new List<string>();
+
+    public PracticeGreensTests()
+    {
+        Engine.LogHandler = line =>
+        {
+            if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
+        };
+    }
+
+    public override void Dispose()
+    {
+        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
+        {
+            CGameManager.instance.RequestShutdown(false);
+            Engine.RunFrames(3);
+        }
+        Engine.LogHandler = System.Console.WriteLine;
+        base.Dispose();
+    }
+
+    /// <summary>The connected device (with the Challenges membership when the test grants it), the player signed in or not, the range in Practice mode.</summary>
+    static void StartPractice(bool member, bool loggedIn)
+    {
+        SecurityWrapperService device = SecurityWrapperService.Instance;
+        device.ConnectToDevice(device.BoxList[0].boxName);
+        device.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Module_Challenges, member);
+        if (loggedIn)
+        {
+            // As LoginManager signs a player in offline.
+            ApplicationDataManager.instance.SetOfflineModeTo(true);
+            ApplicationDataManager.instance.BuildPlayerProfile("golfer");
+            ApplicationDataManager.instance.SetUserLoggedInStatus(true);
+        }
+        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
+        LoadScene(Scenes.Range);
+        Engine.RunFrames(3);
+    }
+
+    static T SceneObject<T>() where T : Component
+    {
+        return Resources.FindObjectsOfTypeAll<T>().Single(c => c.gameObject.scene.IsValid());
+    }
+
+    static T Child<T>(Component parent, string name) where T : Component
+    {
+        return parent.transform.Find(name).GetComponent<T>();
+    }
+
+    static TargetPracticeHudView Hud { get { return SceneObject<TargetPracticeHudView>(); } }
+    static TargetPracticeSettingsView Settings { get { return SceneObject<TargetPracticeSettingsView>(); } }
+
+    /// <summary>A toggle of the settings panel switched on, and the handler its onChange calls.</summary>
+    static void Pick(string toggle, string handler)
+    {
+        Child<UIToggle>(Settings, toggle).value = true;
+        Settings.gameObject.SendMessage(handler);
+    }
+
+    /// <summary>The settings button, a green and a distance on the panel, then Apply.</summary>
+    static void PlaceGreen(string tier, string tierHandler, string field, string fieldHandler, float yards)
+    {
+        Hud.OpenSettings();
+        Pick(tier, tierHandler);
+        Pick(field, fieldHandler);
+        TargetPracticeSettingsView settings = Settings;
+        settings.distanceSlider.value = (yards - settings.minMaxDistance.x) / (settings.minMaxDistance.y - settings.minMaxDistance.x);
+        settings.Apply();
+    }
+
+    /// <summary>A shot from the device, played until the ball rests and the next one is teed; its flight.</summary>
+    static TFlightData Shoot(float side)
+    {
+        SecurityWrapperService.Instance.MakeTestShot(
+            new RIPESpeedParamsType { totalSpeed = 45f, launchAngle = 20f, horizontalAngle = side },
+            new RIPESpinParamsType { backSpin = 6000f }, default(RIPEFlightParamsType));
+        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady, 30f));
+        Engine.RunSeconds(1f);
+        return flight;
+    }
+
+    /// <summary>Where a straight shot comes to rest, in yards down range (the greens' distance).</summary>
+    static float RestYards(TFlightData flight)
+    {
+        return flight.trajectory[flight.trajectory.Count - 1].location.z / 0.9144f;
+    }
+
+    [Fact]
+    public void ShotOnTheGreenIsAHitOneBesideItAMissAndThePerformanceShowsOneOfTwo()
+    {
+        StartPractice(member: true, loggedIn: true);
+        CSimulationManager.instance.SetClubData("7 Iron");
+        // Before any green: a shot of the main activity, not scored.
+        float yards = RestYards(Shoot(0f));
+        TargetPracticeResultView result = SceneObject<TargetPracticeResultView>();
+        Assert.False(result.HitGameObject.activeSelf || result.MissGameObject.activeSelf);
+
+        PlaceGreen("_easyTargetSizeToggle", "OnEasyFieldsClicked", "_easy1Toggle", "Easy1Clicked", yards);
+        Assert.False(Settings.gameObject.activeSelf);
+        Assert.True(Hud.FullVersionGameObject.activeSelf);
+        Assert.Equal("1 EASY", Hud.FieldNameLabel.text);
+        Assert.Equal(Mathf.RoundToInt(yards) + " YDS", Hud.DistanceLabel.text);
+
+        Shoot(0f);
+        Assert.True(result.HitGameObject.activeSelf);
+        Assert.Equal(new[] { "100", "1", "0" }, new[] { Hud.AccuracyLabel.text, Hud.HitsLabel.text, Hud.MissesLabel.text });
+        Shoot(20f);
+        Assert.True(result.MissGameObject.activeSelf && !result.HitGameObject.activeSelf);
+        Assert.Equal(new[] { "50", "1", "1" }, new[] { Hud.AccuracyLabel.text, Hud.HitsLabel.text, Hud.MissesLabel.text });
+        // Closed: the green goes, and a shot on its place is no longer scored.
+        Hud.CloseButtonClicked();
+        Assert.True(Hud.ShortVersionGameObject.activeSelf && !Hud.FullVersionGameObject.activeSelf);
+        Shoot(0f);
+        Assert.False(result.HitGameObject.activeSelf || result.MissGameObject.activeSelf);
+
+        Hud.OpenSettings();
+        Child<UIToggle>(Settings, "_performanceToggle").value = true;
+        Settings.PerformanceClicked();
+        TargetPracticePerformanceItemView item = Assert.Single(Settings.GetComponentsInChildren<TargetPracticePerformanceItemView>());
+        Assert.Equal("TARGET: Easy1 / CLUB: 7 Iron", item.TopLabel.text);
+        Assert.Equal(new[] { Mathf.RoundToInt(yards).ToString(), "2", "1", "1", "50%" },
+            new[] { item.DistanceLabel.text, item.ShotsLabel.text, item.HitsLabel.text, item.MissesLabel.text, item.AccuracyLabel.text });
+        Assert.True(item.Images[0].gameObject.activeSelf && !item.Images[1].gameObject.activeSelf);
+
+        // The session's greens as history reads them after a restart: the sub-activity and its scored shots.
+        int session = SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity().Activity.Id;
+        CGameManager.instance.RequestShutdown(false);
+        Engine.RunFrames(3);
+        Restart();
+        TargetGreenPerformanceData stored = Assert.Single(DatabaseManager.GetTargetGreenPerformanceForParentActivity(session));
+        Assert.Equal((TargetGreenField.Easy1, "7 Iron", 2, 1), (stored.FieldType, stored.ClubName, stored.Shots, stored.Hits));
+        Assert.Equal(yards, stored.Distance, 2);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ChosenFieldAndDistanceComeBackAfterARestart()
+    {
+        StartPractice(member: true, loggedIn: true);
+        PlaceGreen("_hardTargetSizeToggle", "OnHardFieldsClicked", "_hard2Toggle", "Hard8Clicked", 212f);
+        Assert.Equal("8 HARD", Hud.FieldNameLabel.text);
+
+        Restart();
+        StartPractice(member: true, loggedIn: true);
+        Hud.OpenSettings();
+        TargetPracticeSettingsView settings = Settings;
+        Assert.True(settings.gameObject.activeSelf);
+        Assert.True(Child<UIToggle>(settings, "_hardTargetSizeToggle").value && Child<UIToggle>(settings, "_hard2Toggle").value);
+        Assert.False(Child<UIToggle>(settings, "_easy1Toggle").value);
+        Assert.True(settings.transform.Find("HardModeFieldSelector").gameObject.activeSelf);
+        Assert.False(settings.transform.Find("EasyModeFieldSelector").gameObject.activeSelf);
+        Assert.Equal("212", settings.distanceSliderLabel.text);
+
+        settings.Apply();
+        Assert.Equal(TargetGreenField.Hard2, TargetPracticeController.Instance.TargetGreenFieldType);
+        Assert.Equal(212f, TargetPracticeController.Instance.TargetGreenDistance, 3);
+        Assert.Equal("212 YDS", Hud.DistanceLabel.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void WithoutTheMembershipOrALoggedInPlayerTheGreensDoNotOpen()
+    {
+        StartPractice(member: false, loggedIn: true);
+        UpgradeRequiredWindowUI window = MonoSingleton<UIData>.Singleton.UpgradeRequiredWindowData.Ui;
+        Hud.OpenSettings();
+        Assert.False(Settings.gameObject.activeSelf);
+        Assert.True(window.Root.activeInHierarchy);
+        Assert.Equal("UPGRADE REQUIRED", window.Header.text);
+
+        Restart();
+        StartPractice(member: true, loggedIn: false);
+        window = MonoSingleton<UIData>.Singleton.UpgradeRequiredWindowData.Ui;
+        Hud.OpenSettings();
+        Assert.False(Settings.gameObject.activeSelf);
+        Assert.True(window.Root.activeInHierarchy);
+        Assert.Equal(new[] { "WARNING", "You must log in to use Practice Greens" }, new[] { window.Header.text, window.WarningText.text });
+        Assert.Empty(errors);
+    }
+}
