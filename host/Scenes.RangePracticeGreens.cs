@@ -41,7 +41,8 @@ public static partial class Scenes
         RangeWire(green, "_offlineSprite", map);
         RangeWire(view, "_greenTargetView", green);
 
-        Obj("TargetPractice_PreshotButton", ui, typeof(TargetPracticePreShotInerrupt));
+        // Shown by the Target challenge while its pre-shot camera runs.
+        Obj("TargetPractice_PreshotButton", ui, typeof(TargetPracticePreShotInerrupt)).SetActive(false);
     }
 
     /// <summary>
