@@ -82,6 +82,7 @@ public static partial class Scenes
         performanceView.ScrollView = HistoryObj("ScrollView", performance.transform, typeof(UIPanel), typeof(UIScrollView)).GetComponent<UIScrollView>();
         performanceView.Grid = HistoryObj("Grid", performanceView.ScrollView.transform, typeof(UIGrid)).GetComponent<UIGrid>();
         panel.PerformancePanelMenuView = performanceView;
+        PreparePracticeGreenPrefabs();
         performance.SetActive(false);
 
         // A challenge's shots and the player's top scores: the rank row and the shot panel are copied.

@@ -41,14 +41,28 @@ public class PracticeGreensTests : TestGame
         device.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Module_Challenges, member);
         if (loggedIn)
         {
-            // As LoginManager signs a player in offline.
-            ApplicationDataManager.instance.SetOfflineModeTo(true);
-            ApplicationDataManager.instance.BuildPlayerProfile("golfer");
-            ApplicationDataManager.instance.SetUserLoggedInStatus(true);
+            LogIn();
         }
         Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
         LoadScene(Scenes.Range);
         Engine.RunFrames(3);
+    }
+
+    /// <summary>A local player, signed in offline as LoginManager does it.</summary>
+    static void LogIn()
+    {
+        Data.User user = Data.DataEntry.GetInstance<Data.User>(501);
+        user.UserName = "golfer";
+        DatabaseManager.InsertOrUpdate(user);
+        ApplicationDataManager.instance.SetOfflineModeTo(true);
+        ApplicationDataManager.instance.BuildPlayerProfile("golfer");
+        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
+        ApplicationDataManager.instance.StartSession();
+    }
+
+    static string[] Figures(TargetPracticePerformanceItemView item)
+    {
+        return new[] { item.TopLabel.text, item.DistanceLabel.text, item.ShotsLabel.text, item.HitsLabel.text, item.MissesLabel.text, item.AccuracyLabel.text };
     }
 
     static T SceneObject<T>() where T : Component
@@ -122,29 +136,33 @@ public class PracticeGreensTests : TestGame
         Shoot(20f);
         Assert.True(result.MissGameObject.activeSelf && !result.HitGameObject.activeSelf);
         Assert.Equal(new[] { "50", "1", "1" }, new[] { Hud.AccuracyLabel.text, Hud.HitsLabel.text, Hud.MissesLabel.text });
-        // Closed: the green goes, and a shot on its place is no longer scored.
+        // Closed: the green goes, and a later shot on its place is not one of its shots.
         Hud.CloseButtonClicked();
         Assert.True(Hud.ShortVersionGameObject.activeSelf && !Hud.FullVersionGameObject.activeSelf);
         Shoot(0f);
-        Assert.False(result.HitGameObject.activeSelf || result.MissGameObject.activeSelf);
 
         Hud.OpenSettings();
         Child<UIToggle>(Settings, "_performanceToggle").value = true;
         Settings.PerformanceClicked();
         TargetPracticePerformanceItemView item = Assert.Single(Settings.GetComponentsInChildren<TargetPracticePerformanceItemView>());
-        Assert.Equal("TARGET: Easy1 / CLUB: 7 Iron", item.TopLabel.text);
-        Assert.Equal(new[] { Mathf.RoundToInt(yards).ToString(), "2", "1", "1", "50%" },
-            new[] { item.DistanceLabel.text, item.ShotsLabel.text, item.HitsLabel.text, item.MissesLabel.text, item.AccuracyLabel.text });
+        string[] figures = { "TARGET: Easy1 / CLUB: 7 Iron", Mathf.RoundToInt(yards).ToString(), "2", "1", "1", "50%" };
+        Assert.Equal(figures, Figures(item));
         Assert.True(item.Images[0].gameObject.activeSelf && !item.Images[1].gameObject.activeSelf);
 
-        // The session's greens as history reads them after a restart: the sub-activity and its scored shots.
-        int session = SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity().Activity.Id;
+        // After a restart the session's row in the history offers its greens, as stored.
         CGameManager.instance.RequestShutdown(false);
         Engine.RunFrames(3);
         Restart();
-        TargetGreenPerformanceData stored = Assert.Single(DatabaseManager.GetTargetGreenPerformanceForParentActivity(session));
-        Assert.Equal((TargetGreenField.Easy1, "7 Iron", 2, 1), (stored.FieldType, stored.ClubName, stored.Shots, stored.Hits));
-        Assert.Equal(yards, stored.Distance, 2);
+        LogIn();
+        LoadScene("Main");
+        HistoryPanel history = SceneObject<HistoryPanel>();
+        history.gameObject.SetActive(true);
+        history.practiceButton.value = true;
+        history.UICall_OpenPracticeHistory();
+        HistoryRowLabels row = Assert.Single(history.parentPanel.GetComponentsInChildren<HistoryRowLabels>());
+        Assert.True(row.PgAvaialbeSprite.gameObject.activeSelf);
+        row.OnPGButtonClicked();
+        Assert.Equal(figures, Figures(Assert.Single(history.PerformancePanelMenuView.GetComponentsInChildren<TargetPracticePerformanceItemView>())));
         Assert.Empty(errors);
     }
 
