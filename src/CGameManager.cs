@@ -168,6 +168,13 @@ public class CGameManager : MonoBehaviour
                 break;
 
             case GAME_STATE.TAKE_SHOT:
+                // The exit popup's repeat or new challenge ends the challenge before its last
+                // round: GAME_OVER starts it again or shuts it down.
+                if (isChallenge && (UI_PlayAgainManager.instance.isPlayAgain || UI_PlayAgainManager.instance.isNewGame))
+                {
+                    state = GAME_STATE.GAME_OVER;
+                    break;
+                }
                 if (isReplayRequested)
                 {
                     isReplayRequested = false;

@@ -385,6 +385,12 @@ public class CGameScoreCard
             }
         }
 
+        // Points add up, so there the players rank by their total rather than their best shot.
+        if (iPointsType == POINTS_TYPE.POINTS)
+        {
+            list2 = list2.OrderByDescending(player => GetHighestScoreByPlayer(player.playerName)).ToList();
+        }
+
         // From here on, index 0 is the leader, which player1_Name reads.
         _rankedPlayers = list2;
 

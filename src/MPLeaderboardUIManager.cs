@@ -8,6 +8,6 @@ public class MPLeaderboardUIManager : MonoBehaviour {
 	{
 		// Re-reads the first-place name every time the panel is shown, so it reflects the latest
 		// scorecard.
-		winnerLabel.text="WINNER "+CGameScoreCard.instance.GetPlayerNameAtLeaderboardPlace(1).ToUpper();
+		winnerLabel.text="WINNER "+CGameScoreCard.instance.GetPlayerNameByWinningRank(1).ToUpper();
 	}
 }
