@@ -259,6 +259,11 @@ public class UI_Options : MonoBehaviour
 				if (i < _playerHandedness.Count) // This is an atempt to fix second handedness toggle not working
 					_playerHandedness[i] = true;
 			}
+			else if (i > 0 && i < _playerHandedness.Count)
+			{
+				// A player set back to right-handed; the first player's slot keeps the profile's hand.
+				_playerHandedness[i] = false;
+			}
 
 		}
 

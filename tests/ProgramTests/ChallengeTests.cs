@@ -42,31 +42,34 @@ public class ChallengeTests : TestGame
         Engine.RunFrames(3);
     }
 
-    /// <summary>The options panels: players (and who plays left-handed), then the challenge's settings and start.</summary>
-    static void Options(int players, Func<UI_Options, GameObject> settingsPanel, Action<SettingsButtons> start, params int[] lefties)
+    /// <summary>The options panels for the players: one, or several and who of them plays left-handed.</summary>
+    static void Players(int players, params int[] lefties)
     {
         UI_Options options = UI_Options.instance;
         if (players == 1)
         {
             options.DoSPGameOptions();
+            return;
         }
-        else
+        options.DoMPGameOptions();
+        NumPlayerSelect count = options.numPlayersPanel.GetComponent<NumPlayerSelect>();
+        new[] { count.players02, count.players03, count.players04, count.players05, count.players06 }[players - 2].value = true;
+        options.NextPage();
+        foreach (int player in lefties)
         {
-            options.DoMPGameOptions();
-            NumPlayerSelect count = options.numPlayersPanel.GetComponent<NumPlayerSelect>();
-            new[] { count.players02, count.players03, count.players04, count.players05, count.players06 }[players - 2].value = true;
-            options.NextPage();
-            foreach (int player in lefties)
-            {
-                options.handednessToggles[player - 1].SwapState();
-            }
-            options.NextPage();
+            options.handednessToggles[player - 1].SwapState();
         }
-        SettingsButtons settings = settingsPanel(options).GetComponent<SettingsButtons>();
+        options.NextPage();
+    }
+
+    /// <summary>The challenge's settings panel and its start, which shows the tutorial until the game begins.</summary>
+    static void Settings(Func<UI_Options, GameObject> settingsPanel, Action<SettingsButtons> start)
+    {
+        SettingsButtons settings = settingsPanel(UI_Options.instance).GetComponent<SettingsButtons>();
         settings.toggleSlider.value = true; // three shots, not six
         settings.MoveToggle();
         start(settings);
-        Assert.True(options.IsTotorialActive());
+        Assert.True(UI_Options.instance.IsTotorialActive());
         Assert.True(Engine.RunUntil(() => UI_OptionsManager.instance.isReadyForGameStart, 6f));
         Engine.RunFrames(3);
     }
@@ -165,7 +168,8 @@ public class ChallengeTests : TestGame
     public void ClosestToPinIsWonByTheShotNearestThePin()
     {
         Start(m => m.SetGameModeClosestToPin());
-        Options(2, o => o.closestToPinSettingMulti, s => s.StartClosestToPin(), 2);
+        Players(2, 2);
+        Settings(o => o.closestToPinSettingMulti, s => s.StartClosestToPin());
         Assert.Equal(155f * 0.9144f, Find("PinManager").transform.position.z, 2);
 
         TFlightData[] shots = new[] { 50f, 41f, 38f, 43f, 46f, 40f }.Select(v => Shoot(v)).ToArray();
@@ -184,13 +188,19 @@ public class ChallengeTests : TestGame
     public void LongDriveScoresTheDriveInTheFairwayAndZeroOutOfBounds()
     {
         Start(m => m.SetGameModeLongDrive());
-        Options(2, o => o.longDriveSettingsMulti, s => { s.HardToggle.value = true; s.SetDifficultyToHard(); s.StartLongDrive(); });
+        // Player 2 is set left-handed, then back from the settings to right-handed after all.
+        Players(2, 2);
+        UI_Options.instance.PreviousPage();
+        UI_Options.instance.handednessToggles[1].SwapState();
+        UI_Options.instance.NextPage();
+        Settings(o => o.longDriveSettingsMulti, s => { s.HardToggle.value = true; s.SetDifficultyToHard(); s.StartLongDrive(); });
 
         // Player 1's second drive is the longest, but lands 150 yards or more right of the centre line.
         TFlightData[] shots = new[] { new[] { 50f, 0f }, new[] { 52f, 3f }, new[] { 62f, 45f }, new[] { 48f, -2f }, new[] { 51f, 0f }, new[] { 30f, 0f } }
             .Select(s => Shoot(s[0], s[1])).ToArray();
         Func<TFlightData, int> yards = f => Mathf.Abs(Rest(f).x) < 150f * 0.9144f ? Mathf.RoundToInt(f.carry) + Mathf.RoundToInt(f.roll) : 0;
         Assert.True(shots[2].carry > shots.Where(s => s != shots[2]).Max(s => s.carry) && yards(shots[2]) == 0);
+        Assert.DoesNotContain(shots, s => s.isLefty);
 
         List<string> board = EndGameBoard();
         Assert.Equal(new float[] { yards(shots[0]), 0f, yards(shots[4]) }, CGameScoreCard.instance.GetTrackSheetScores("Player1"));
@@ -208,7 +218,8 @@ public class ChallengeTests : TestGame
     public void TargetAddsUpTheRingsPointsAndPlayAgainKeepsThePlayers()
     {
         Start(m => m.SetGameModeTarget());
-        Options(2, o => o.targetPracticeSettingsMulti, s =>
+        Players(2);
+        Settings(o => o.targetPracticeSettingsMulti, s =>
         {
             s.MedToggle.value = true;
             s.SetDifficultyToEMedium();
@@ -244,7 +255,8 @@ public class ChallengeTests : TestGame
     {
         LogIn();
         Start(m => m.SetGameModeLongDrive());
-        Options(1, o => o.longDriveSettings, s => s.StartLongDrive());
+        Players(1);
+        Settings(o => o.longDriveSettings, s => s.StartLongDrive());
         Assert.Equal("ANN LEE SHOT 1", PlayerUp());
         int[] drives = new[] { 48f, 55f, 50f }.Select(v => Shoot(v)).Select(f => Mathf.RoundToInt(f.carry) + Mathf.RoundToInt(f.roll)).ToArray();
         WaitForGameOver();
@@ -256,7 +268,8 @@ public class ChallengeTests : TestGame
         ExitPopup("_exitButton");
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         Start(m => m.SetGameModeLongDrive());
-        Options(1, o => o.longDriveSettings, s => s.StartLongDrive());
+        Players(1);
+        Settings(o => o.longDriveSettings, s => s.StartLongDrive());
         Find("Panel_Leaderboard").GetComponent<UI_LeaderboardPanel_Manager>().Activate();
         Assert.Equal(new[] { "1 " + today + " " + drives.Max() + " YDS", "SHOT 1 ", "SHOT 2 ", "SHOT 3 " }, SinglePlayerBoard("SP_FinalResults"));
         Assert.Empty(errors);
