@@ -232,7 +232,6 @@ public class ChallengeTests : TestGame
         Func<TFlightData, int> points = f => YardsToPin(f) < 15f * 0.337524f ? 100 : YardsToPin(f) < 15f * 0.668431f ? 50 : YardsToPin(f) < 15f ? 25 : 0;
         Assert.Equal(new[] { 100, 50, 0, 50, 0, 50 }, shots.Select(points));
         Assert.Equal(new[] { "WINNER PLAYER2", "1 Player2 150 PTS", "2 Player1 100 PTS" }, EndGameBoard());
-        Assert.Equal("TargetEmpty", Find("targetRings").GetComponent<MeshRenderer>().material.name);
 
         // Play again: the same players from the first round, no scores yet.
         ExitPopup("_repeatGameButton");
@@ -240,7 +239,12 @@ public class ChallengeTests : TestGame
         Assert.False(Find("Panel_Leaderboard").activeSelf);
         Assert.Equal("PLAYER1 SHOT 1", PlayerUp());
         TFlightData again = Shoot(55f);
-        Assert.True(Engine.RunUntil(() => PlayerUp() == "PLAYER2 SHOT 1", 20f));
+        Assert.True(Engine.RunUntil(() => Find("targetRings").GetComponent<MeshRenderer>().material.name == "TargetBullseye", 20f));
+        Assert.True(Engine.RunUntil(() => NextPlayerPopUp.instance.playerLabel.text == "PLAYER2", 20f));
+        Assert.Equal("Round 1", NextPlayerPopUp.instance.roundLabel.text);
+        Assert.Equal("PLAYER2 SHOT 1", PlayerUp());
+        MiniScoreBoardManager mini = Find("Panel_MiniScoreBoard").GetComponent<MiniScoreBoardManager>();
+        Assert.Equal("Player1 " + points(again) + " PTS", mini.row01.column01.text + " " + mini.row01.column02.text);
         Assert.Equal(new float[] { points(again) }, CGameScoreCard.instance.GetTrackSheetScores("Player1"));
 
         // Again before the game's end: it starts over at once.
