@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DalviRelWrapper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,7 +11,6 @@ public class ClubTests : TestGame
 
     public ClubTests()
     {
-        ForgetStatics();
         Engine.LogHandler = log.Add;
     }
 
@@ -25,26 +23,12 @@ public class ClubTests : TestGame
             Engine.RunFrames(3);
         }
         Engine.LogHandler = System.Console.WriteLine;
-        ForgetStatics();
         base.Dispose();
     }
 
     List<string> Exceptions
     {
         get { return log.Where(l => l.StartsWith("Exception")).ToList(); }
-    }
-
-    // A restart of the program also drops its static state: the clubs read from the store, the open menus.
-    static void ForgetStatics()
-    {
-        typeof(ClubManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        ((List<SlideInAndOut>)typeof(MenuManager).GetField("activeMenus", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-    }
-
-    void RestartProgram()
-    {
-        Restart();
-        ForgetStatics();
     }
 
     // Main with the clubs menu slid in, as the dashboard opens it.
@@ -126,7 +110,7 @@ public class ClubTests : TestGame
         Handle(add.Submit);
         Handle(Row(manager, "MY 3 IRON").EquipClub);
 
-        RestartProgram();
+        Restart();
         manager = OpenClubs();
 
         Assert.Equal("MY 3 IRON", Names(manager)[13]);
@@ -161,7 +145,7 @@ public class ClubTests : TestGame
         Assert.Equal(list.Concat(new string[] { null }), Names(manager));
         Assert.Equal("13", manager.totalClubsInBag.text);
 
-        RestartProgram();
+        Restart();
         manager = OpenClubs();
         Handle(manager.SwapToManageClubsScreen);
         Assert.Equal(list, Names(manager));
@@ -216,12 +200,6 @@ public class ClubTests : TestGame
         ApplicationDataManager.instance.StartSession();
         Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
         LoadScene(Scenes.Range);
-        // The practice greens' view, which the range scene holds and a club change tells of; its part of the
-        // scene may not be built yet.
-        if (TargetPracticeController.Instance as Object == null)
-        {
-            Engine.CreateSceneObject("TargetPracticeView", typeof(TargetPracticeView));
-        }
         Engine.RunFrames(3);
     }
 
