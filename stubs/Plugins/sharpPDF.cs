@@ -210,7 +210,9 @@ namespace sharpPDF
                 for (int c = 0; c < Math.Max(1, columns.Count); c++)
                 {
                     var cell = new PdfPCell(new Phrase(columns.Count == 0 ? string.Empty : text(c) ?? string.Empty, font));
-                    cell.Padding = source.cellpadding;
+                    // cellpadding is the room around the text in all, half above and half below: a row
+                    // of 8 pt text with padding 10 keeps within the 3% of an A4 page that callers allow a row.
+                    cell.Padding = source.cellpadding / 2f;
                     cell.BackgroundColor = pdfDocument.ToColor(style.bgColor);
                     cell.BorderWidth = source.borderSize;
                     cell.BorderColor = pdfDocument.ToColor(source.borderColor);
