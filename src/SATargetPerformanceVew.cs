@@ -121,7 +121,8 @@ public class SATargetPerformanceVew : MonoBehaviour
 			_handicapLabel.text = SkillAssessmentTargetSetup.GetHandicapString(setup.AvgHandicapValue);
 			FillShotsTable();
 			DrawGraph();
-			_shotDispersionLabel.text = string.Format("{0:F1}", setup.Dispersion);
+			_shotDispersionLabel.text = string.Format("{0:F1}", YardsConverter.Instance.GetDistance(setup.Dispersion));
+			_shotDispersionUnits.text = YardsConverter.CurrentDistanceUnitsShort;
 		}
 	}
 

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+// Serializable as in NGUI, so that a copied widget's delegate points at the copy of its target.
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
-    MonoBehaviour mTarget;
-    string mMethodName;
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
     Callback mCallback;
 
     public EventDelegate() { }

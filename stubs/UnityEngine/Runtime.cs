@@ -88,7 +88,7 @@ namespace UnityEngine
         internal sealed class Messages
         {
             public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy,
-                OnLevelWasLoaded, OnTriggerEnter, OnTriggerExit;
+                OnLevelWasLoaded, OnTriggerEnter, OnTriggerExit, OnPostRender;
         }
         static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -163,6 +163,10 @@ namespace UnityEngine
                 RunInvokes();
                 RunCoroutines(false);
                 Phase(m => m.LateUpdate);
+                // The frame is drawn: each enabled camera's scripts hear OnPostRender.
+                foreach (var mb in behaviours.ToArray())
+                    if (mb.messages.OnPostRender != null && mb.started && Running(mb) && mb.go.GetComponent(typeof(Camera)) is Camera cam && cam.enabled)
+                        Call(mb, mb.messages.OnPostRender);
                 RunCoroutines(true);
                 ProcessDestroys();
                 TickSceneLoads();

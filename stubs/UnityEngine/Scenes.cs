@@ -131,6 +131,11 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 if (depth >= MaxDepth || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+                // A child that the scene or prefab file names after the field is the one it holds.
+                var held = owner.Find(name);
+                if (held != null)
+                    return t == typeof(GameObject) ? held.gameObject : t == typeof(Transform) ? held
+                        : (object)held.gameObject.GetComponent(t) ?? AddComponent(held.gameObject, t, depth + 1);
                 var go = new GameObject(name);
                 go.transform.SetParent(owner, false, false);
                 if (t == typeof(GameObject)) return go;

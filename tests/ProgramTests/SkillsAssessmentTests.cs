@@ -2,11 +2,225 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DalviRelWrapper;
 using iTextSharp.text.pdf;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Xunit.Abstractions;
 
 public class SkillsAssessmentTests : TestGame
 {
+    readonly List<string> errors = new List<string>();
+    readonly ITestOutputHelper output;
+
+    public SkillsAssessmentTests(ITestOutputHelper output)
+    {
+        this.output = output;
+        Engine.LogHandler = line =>
+        {
+            if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
+            all.Add(line);
+        };
+    }
+    readonly List<string> all = new List<string>();
+
+    public override void Dispose()
+    {
+        foreach (var e in all) output.WriteLine(e);
+        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
+        {
+            CGameManager.instance.RequestShutdown(false);
+            Engine.RunFrames(3);
+        }
+        Engine.LogHandler = System.Console.WriteLine;
+        base.Dispose();
+    }
+
+    static SkillsAssessmentSetupView StartAssessment()
+    {
+        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetModeSkillsAssessment();
+        LoadScene(Scenes.Range);
+        Engine.RunFrames(3);
+        return Object.FindObjectOfType<SkillsAssessmentSetupView>();
+    }
+
+    static T Part<T>(Component view, string path)
+    {
+        return view.transform.Find(path).GetComponent<T>();
+    }
+
+    /// <summary>Opens the popup and clicks the entry of that value.</summary>
+    static void Pick(UICustomPopupList popup, string value)
+    {
+        popup.SendMessage("OnClick");
+        popup.Items.First(item => item.ItemData.ItemValue == value).SendMessage("OnClick");
+    }
+
+    /// <summary>Opens a target's distance popup, moves its slider to the distance and applies it.</summary>
+    static void Slide(UICustomPopupList popup, int yards)
+    {
+        popup.SendMessage("OnClick");
+        UICustomPopupItemBase slider = popup.Items[0];
+        slider.GetComponentInChildren<UISlider>().value = (yards - 10) / 340f;
+        slider.transform.Find("_applyButton").SendMessage("OnClick");
+    }
+
+    static void PickClub(SkillsAssessmentSetupView setup, int target, string club)
+    {
+        Part<UIClubPopup>(setup, "_settingsObject/Target" + target + "/Club").SendMessage("OnClick");
+        // The club list the target popups share moves beside the popup that opens it.
+        UIClupPopupContainer list = setup.GetComponentsInChildren<UIClupPopupContainer>().First(c => c.name == "ClubList");
+        list.OnClubItemClick(Part<UILabel>(list, "Items/" + club));
+    }
+
+    /// <summary>A shot from the device (speed in m/s, side angle in degrees); returns once the next ball is teed or the game is over.</summary>
+    static TFlightData Shoot(float metersPerSecond, float side)
+    {
+        Security.SecurityWrapperService.Instance.MakeTestShot(
+            new RIPESpeedParamsType { totalSpeed = metersPerSecond, launchAngle = 25f, horizontalAngle = side },
+            new RIPESpinParamsType { backSpin = 5000f, sideSpin = 0f },
+            default(RIPEFlightParamsType));
+        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady || CGameManager.instance.IsGameOver, 30f));
+        return flight;
+    }
+
+    static readonly int[] Distances = { 60, 90 };
+    static readonly string[] Clubs = { "PITCHING WEDGE", "9 IRON" };
+    // Per target: two or three near the pin, and one far off that the best three leave out.
+    static readonly (float speed, float side)[][] Shots =
+    {
+        new[] { (24f, 0f), (25f, -6f), (30f, 0f), (24f, 5f) },
+        new[] { (31f, 0f), (36f, 0f), (40f, 15f), (29f, -8f) },
+    };
+
+    /// <summary>
+    /// Sets up two targets (60 yd with the pitching wedge, 90 yd with the 9 iron), four shots each of
+    /// which the best three count, plays them and waits for the final overview. Returns the flights.
+    /// </summary>
+    List<TFlightData>[] PlayShortAssessment(SkillsAssessmentSetupView setup, bool lefty = false,
+        System.Action<SkillsAssessmentNextTargetPopupView> atPopup = null)
+    {
+        Pick(Part<UICustomPopupList>(setup, "_numberOfTargetsPopup"), "2");
+        Pick(Part<UICustomPopupList>(setup, "_shotsPerTargetPopup"), "4");
+        Pick(Part<UICustomPopupList>(setup, "_bestShotsSelectedPopup"), "3");
+        for (int t = 0; t < 2; t++)
+        {
+            Slide(Part<UICustomPopupList>(setup, "_settingsObject/Target" + (t + 1) + "/Distance"), Distances[t]);
+            PickClub(setup, t + 1, Clubs[t]);
+        }
+        Part<UIToggle>(setup, lefty ? "_leftHandToggle" : "_rightHandToggle").SendMessage("OnClick");
+        setup.OnApplyButtonClicked();
+        Engine.RunFrames(3);
+
+        var flights = new[] { new List<TFlightData>(), new List<TFlightData>() };
+        for (int t = 0; t < 2; t++)
+        {
+            foreach (var shot in Shots[t])
+            {
+                flights[t].Add(Shoot(shot.speed, shot.side));
+            }
+            if (t == 0)
+            {
+                SkillsAssessmentNextTargetPopupView popup = null;
+                Assert.True(Engine.RunUntil(() => (popup = Object.FindObjectOfType<SkillsAssessmentNextTargetPopupView>()) != null, 10f));
+                Engine.RunFrames(1);
+                if (atPopup != null) atPopup(popup);
+                Part<UIEventListener>(popup, "_proceedButton").SendMessage("OnClick");
+            }
+        }
+        SAFinalOverview overview = setup.GetComponentInChildren<SAFinalOverview>(true);
+        Assert.True(Engine.RunUntil(() => overview.gameObject.activeInHierarchy, 10f));
+        Engine.RunFrames(5);
+        return flights;
+    }
+
+    /// <summary>Distance to the pin, left/right and short/long of a ball at rest, in yards.</summary>
+    static Vector3 Offsets(TFlightData flight, int targetYards)
+    {
+        Vector3 ball = flight.ballRigidBody.transform.position;
+        float leftRight = ball.x * 1.09361f, shortLong = (ball.z - targetYards * 0.9144f) * 1.09361f;
+        return new Vector3(Mathf.Sqrt(leftRight * leftRight + shortLong * shortLong), leftRight, shortLong);
+    }
+
+    static void LogIn()
+    {
+        ApplicationDataManager data = ApplicationDataManager.instance;
+        data.SetOfflineModeTo(true);
+        data.BuildPlayerProfile("golfer");
+        data.SetUserLoggedInStatus(true);
+        data.StartSession();
+    }
+
+    [Fact]
+    public void ShortAssessmentEndsWithThePerTargetResultsOfItsBestShots()
+    {
+        LogIn();
+        YardsConverter.Instance.IsMetricsEnabled = true;
+        SkillsAssessmentSetupView setup = StartAssessment();
+        SkillsAssessmentHudView hud = Object.FindObjectOfType<SkillsAssessmentHudView>();
+        string[] popupTexts = null;
+        List<TFlightData>[] flights = PlayShortAssessment(setup, false, popup => popupTexts =
+            new[] { "_numberOfTargetLabel", "_distanceLabel", "_clubNameLabel" }.Select(l => Part<UILabel>(popup, l).text).ToArray());
+
+        Assert.Equal(new[] { "TARGET #2", "90", "9 IRON" }, popupTexts);
+        Assert.Equal("2 OF 2", hud.TargetNumberLabel.text);
+        SAGameData game = SkillsAssessmentView.Instance.Controller.GameData;
+        SAFinalOverview overview = setup.GetComponentInChildren<SAFinalOverview>(true);
+        List<SAFinalScreenTargetTableRow> rows = overview.GetComponentsInChildren<SAFinalScreenTargetTableRow>()
+            .Where(r => r.name.EndsWith("(Clone)")).OrderByDescending(r => r.transform.localPosition.y).ToList();
+        Assert.Equal(2, rows.Count);
+        var stored = DatabaseManager.GetHistorySkillAssessments(
+            Data.DataEntry.GetInstance<Data.Shot>(flights[0][0].esnShotId).Activity.ParentActivity.Id, game.GameStartTime);
+        for (int t = 0; t < 2; t++)
+        {
+            // The rules: the three shots nearest the pin count; within 15 yd is a hit.
+            List<Vector3> best = flights[t].Select(f => Offsets(f, Distances[t])).OrderBy(o => o.x).Take(3).ToList();
+            SkillAssessmentTargetSetup target = game.Targets[t];
+            Assert.Equal(best.Select(o => o.x), target.Shots.Select(s => s.DistanceToPin).OrderBy(d => d), new FloatTolerance());
+            Assert.Equal(best.Count(o => o.x <= 15f), target.Hits);
+            Assert.Equal(best.Count(o => o.x > 15f), target.Misses);
+            Assert.Equal(best.Average(o => o.y), target.AvgLeftRight, 3);
+            Assert.Equal(best.Average(o => o.z), target.AvgShortLong, 3);
+            Assert.Equal(SkillAssessmentTargetSetup.GetTendency(best.Average(o => o.y), best.Average(o => o.z)), target.TendencyString);
+
+            // The table row, in metres (distance to the pin in feet).
+            Assert.Equal((Distances[t] * 0.9144f).ToString("F1"), rows[t].TargetDistance.text);
+            Assert.Equal((best.Average(o => o.x) * 3f).ToString("F1"), rows[t].DistanceToPin.text);
+            Assert.Equal(Mathf.RoundToInt(100f * best.Count(o => o.x <= 15f) / 3f) + "%", rows[t].GreenAccuracy.text);
+            Assert.Equal((target.Dispersion * 0.9144f).ToString("F1"), rows[t].ShotDispersion.text);
+
+            // Stored: the sub-activity of each target holds its best shots.
+            Assert.Equal(Distances[t], stored.Targets[t].Distance);
+            Assert.Equal(best.Select(o => o.x), stored.Targets[t].Shots.Select(s => s.DistanceToPin).OrderBy(d => d), new FloatTolerance());
+        }
+        Assert.Equal(3, game.Targets[0].Hits);
+        Assert.Equal(1, game.Targets[1].Misses);
+        Assert.Equal(Mathf.RoundToInt(100f * 5f / 6f).ToString(), Part<UILabel>(overview, "_accuracyLabel").text);
+        // The chart's distance axis: 14 marks, 350 yd at the top of the graph.
+        UIWidget graph = Part<UIWidget>(overview, "_graphWidget");
+        UILabel top = overview.GetComponentsInChildren<UILabel>().First(l => l.name == "Label" && l.text == "350");
+        Assert.Equal(graph.height, top.transform.parent.localPosition.y, 3);
+
+        // The next page: target 1 with its shots and dispersion ellipse, in metres.
+        SkillAssessmentPerformanceView performance = setup.GetComponentInChildren<SkillAssessmentPerformanceView>();
+        Part<UIEventListener>(performance, "_nextTargetButton").SendMessage("OnClick");
+        Engine.RunFrames(5);
+        SATargetPerformanceVew page = performance.GetComponentInChildren<SATargetPerformanceVew>();
+        Assert.Equal("TARGET 1: 54.864 m / CLUB: PITCHING WEDGE", Part<UILabel>(page, "_targetInfoLabel").text);
+        Assert.Equal("100", Part<UILabel>(page, "_greenAccuracyLabel").text);
+        Assert.Equal((game.Targets[0].Dispersion * 0.9144f).ToString("F1"), Part<UILabel>(page, "_shotDispersionLabel").text);
+        Assert.Equal("m", Part<UILabel>(page, "_shotDispersionUnits").text);
+        Assert.Equal(3, page.GetComponentsInChildren<SAPerformanceShotView>().Count(v => v.name.EndsWith("(Clone)")));
+        UITexture ellipse = Part<UITexture>(page, "_dispersionEllipse");
+        Assert.True(Engine.RunUntil(() => ellipse.mainTexture != null, 5f));
+        Assert.Contains(((Texture2D)ellipse.mainTexture).GetPixels32(), c => c.a > 0);
+        Assert.False(Directory.Exists(Path.Combine(DataFolder, "SA Export")));
+        Assert.Empty(errors);
+    }
+
+
     [Fact]
     public void TableReportLaysRowsThatDontFitOnAFurtherPage()
     {
@@ -43,6 +257,12 @@ public class SkillsAssessmentTests : TestGame
         Assert.All(Enumerable.Range(1, firstPageRows), r => Assert.Contains("R" + r + "\n", first));
         Assert.All(Enumerable.Range(firstPageRows + 1, 5), r => Assert.Contains("R" + r + "\n", second));
         Assert.DoesNotContain("R" + (firstPageRows + 1) + "\n", first);
+    }
+
+    class FloatTolerance : IEqualityComparer<float>
+    {
+        public bool Equals(float a, float b) { return System.Math.Abs(a - b) < 0.01f; }
+        public int GetHashCode(float f) { return 0; }
     }
 
     /// <summary>The strings a page shows, one a line: its content and the forms (flattened fields) it draws.</summary>

@@ -1,0 +1,105 @@
+// The Skills Assessment part of the range scene: the view that CGameManager starts in that mode (with
+// its HUD and target info), the green target it places on the range and the mini-map, the hit/miss
+// result, the camera that WidgetScreenshot reads the charts from for the PDF, and the Inspector wiring
+// of its prefabs (set-up, results, next-target popup) that the prefab files can't hold.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    const string SAPrefabs = "Prefabs/SkillsAssessment/";
+
+    static partial void BuildRangeSkillsAssessment()
+    {
+        Transform ui = Obj("UI Root", null, typeof(UIRoot)).transform;
+        SAPreparePrefabs();
+
+        // The green is placed down range from the driving pin; on the mini-map 350 yd are 700 px (Inspector).
+        GreenTargetView greens = Obj("GreenTargetView", ui, typeof(GreenTargetView)).GetComponent<GreenTargetView>();
+        Transform map = SAChild("_offlineSprite", greens.transform).transform;
+        SAChild("0", map);
+        SAChild("350", map).transform.localPosition = new Vector3(0f, 700f, 0f);
+        RangeWire(greens, "_drivingPin", Obj("DrivingPin", null));
+        TargetPracticeResultView result = Obj("TargetPracticeResultView", ui, typeof(TargetPracticeResultView)).GetComponent<TargetPracticeResultView>();
+
+        SkillsAssessmentView view = Obj("SkillsAssessmentView", ui, typeof(SkillsAssessmentView)).GetComponent<SkillsAssessmentView>();
+        view.UiRoot = ui.gameObject;
+        RangeWire(view, "_greenTargetView", greens);
+        RangeWire(view, "_practiceResultView", result);
+
+        // The UI camera, which draws one screen pixel per UI unit (Inspector: orthographic, half the screen high).
+        Camera uiCamera = Obj("UI Camera", ui, typeof(Camera), typeof(WidgetScreenshot)).GetComponent<Camera>();
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = Screen.height / 2f;
+        uiCamera.transform.localPosition = new Vector3(0f, 0f, -100f);
+
+        // Setting a target's club reaches the practice greens' controller and the club popups: made here
+        // when the practice-greens and clubs parts haven't made them (the club popups closed).
+        TargetPracticeView practice = Obj("TargetPracticeView", ui, typeof(TargetPracticeView)).GetComponent<TargetPracticeView>();
+        RangeWire(practice, "_targetPracticeController", Obj("TargetPracticeController", ui, typeof(TargetPracticeController)).GetComponent<TargetPracticeController>());
+        RangeWire(practice, "_targetPracticeResultView", result);
+        RangeWire(practice, "_greenTargetView", greens);
+        if (!Resources.FindObjectsOfTypeAll<ClubPopUpManager>().Any(m => m.gameObject.scene.IsValid()))
+        {
+            GameObject clubs = Obj("ClubPopUpPrefab", ui, typeof(ClubPopUpManager));
+            foreach (string button in new[] { "_clubCompareButton", "_siblingClubCompareButton" })
+            {
+                SAChild("Label", SAChild(button, clubs.transform, typeof(UIWidget)).transform, typeof(UILabel));
+            }
+            foreach (string popUp in new[] { "mainPopUp", "numericPopUp" })
+            {
+                SAChild(popUp, clubs.transform, typeof(ClubPopUp)).SetActive(false);
+            }
+        }
+    }
+
+    /// <summary>A new child; the engine hands it to the field of its name.</summary>
+    static GameObject SAChild(string name, Transform parent, params System.Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    /// <summary>
+    /// The prefabs' Inspector wiring: each popup's item and list prefabs, the targets' popups, the tabs,
+    /// the shared club list with its clubs' names, the slider's change handler and the handedness toggles' group.
+    /// </summary>
+    static void SAPreparePrefabs()
+    {
+        SkillsAssessmentSetupView setup = Resources.Load<SkillsAssessmentSetupView>(SAPrefabs + "SkillsAssessmentSetupView");
+        var listItem = Resources.Load<UICustomPopupItemBase>(SAPrefabs + "PopupListItem");
+        var sliderItem = Resources.Load<UICustomPopupSliderItem>(SAPrefabs + "PopupSliderItem");
+        var listContainer = Resources.Load<UICustomPopupListContainer>(SAPrefabs + "PopupListContainer");
+        var sliderContainer = Resources.Load<UICustomPopupListContainer>(SAPrefabs + "PopupSliderContainer");
+        sliderItem.GetComponentInChildren<UISlider>(true).onChange = new System.Collections.Generic.List<EventDelegate> { new EventDelegate(sliderItem, "OnSliderValueChanged") };
+
+        Transform settings = setup.transform.Find("_settingsObject");
+        var distances = new UICustomPopupList[10];
+        var clubs = new UIClubPopup[10];
+        UIClupPopupContainer clubList = settings.Find("ClubList").GetComponent<UIClupPopupContainer>();
+        for (int i = 0; i < 10; i++)
+        {
+            distances[i] = settings.Find("Target" + (i + 1) + "/Distance").GetComponent<UICustomPopupList>();
+            clubs[i] = settings.Find("Target" + (i + 1) + "/Club").GetComponent<UIClubPopup>();
+            RangeWire(clubs[i], "_clubContainer", clubList);
+        }
+        RangeWire(setup, "_yardagePopups", distances);
+        RangeWire(setup, "_clubsPopups", clubs);
+        foreach (UICustomPopupList popup in setup.GetComponentsInChildren<UICustomPopupList>(true))
+        {
+            bool isDistance = distances.Contains(popup);
+            RangeWire(popup, "_currentItemPrefab", listItem);
+            RangeWire(popup, "_popupItemPrefab", isDistance ? (UICustomPopupItemBase)sliderItem : listItem);
+            RangeWire(popup, "_popupListContainerPrefab", isDistance ? sliderContainer : listContainer);
+        }
+        RangeWire(setup, "_settingsToggle", setup.transform.Find("Tabs/SettingsTab").GetComponent<UIToggle>());
+        RangeWire(setup, "_performanceToggle", setup.transform.Find("Tabs/PerformanceTab").GetComponent<UIToggle>());
+        foreach (UILabel club in clubList.transform.Find("Items").GetComponentsInChildren<UILabel>(true))
+        {
+            club.text = club.name;
+        }
+        setup.transform.Find("_leftHandToggle").GetComponent<UIToggle>().group = 1;
+        setup.transform.Find("_rightHandToggle").GetComponent<UIToggle>().group = 1;
+    }
+}
