@@ -207,7 +207,7 @@ public class SaPdfExportController : PdfExportController {
 			SkillAssessmentTargetSetup target = targets[i];
 			// One key per page side. Because the key includes detailNum, the two targets on a page
 			// never collide.
-			exportData.Add(string.Format(TARGET_DETAIL_STRING_KEY_TEMPLATE, detailNum), string.Format(TARGET_DETAIL_STRING_TEMPLATE, i+1, target.Distance, YardsConverter.CurrentDistanceUnitsShort, target.ClubName));
+			exportData.Add(string.Format(TARGET_DETAIL_STRING_KEY_TEMPLATE, detailNum), string.Format(TARGET_DETAIL_STRING_TEMPLATE, i+1, YardsConverter.Instance.GetDistance(target.Distance), YardsConverter.CurrentDistanceUnitsShort, target.ClubName));
 			exportData.Add(string.Format(TARGET_DISTANCE_TEMPLATE, detailNum), string.Format("{0} {1}", YardsConverter.Instance.GetDistance(target.Distance), YardsConverter.CurrentDistanceUnitsLong));
 			exportData.Add(string.Format(TARGET_DISTANCE_UNITS_TEMPLATE, detailNum), YardsConverter.CurrentDistanceUnitsLong);
 			exportData.Add(string.Format(GREEN_ACCURACY_TEMPLATE, detailNum), target.GreenAccuracy.ToString("P1"));
@@ -290,7 +290,7 @@ public class SaPdfExportController : PdfExportController {
 				break;
 
 			SkillAssessmentTargetSetup target = targets[i];
-			exportData.Add(string.Format(TARGET_DETAIL_STRING_KEY_TEMPLATE, detailNum), string.Format(TARGET_DETAIL_STRING_TEMPLATE, i+1, target.Distance, YardsConverter.CurrentDistanceUnitsShort, target.ClubName));
+			exportData.Add(string.Format(TARGET_DETAIL_STRING_KEY_TEMPLATE, detailNum), string.Format(TARGET_DETAIL_STRING_TEMPLATE, i+1, YardsConverter.Instance.GetDistance(target.Distance), YardsConverter.CurrentDistanceUnitsShort, target.ClubName));
 			exportData.Add(string.Format(BALL_SPEED_UNITS_TEMPLATE, detailNum), YardsConverter.CurrentSpeedUnits);
 			exportData.Add(string.Format(CLUB_SPEED_UNITS_TEMPLATE, detailNum), YardsConverter.CurrentSpeedUnits);
 			exportData.Add(string.Format(HEIGHT_UNITS_TEMPLATE, detailNum), YardsConverter.CurrentDistanceUnitsShort);

@@ -385,8 +385,7 @@ public class SkillsAssessmentSetupView : MonoBehaviour
 			List<string> clubsList = savedSetup.GetField("ClubsList").list.Select(o => o.str).ToList();
 			var shotsPerTarget = (int)savedSetup.GetField("ShotsPerTarget").n;
 			var bestShotsSelected = (int)savedSetup.GetField("BestShotsSelected").n;
-			// Reads the "BestShotsSelected" field for handedness.
-			var isLeftHanded = savedSetup.GetField("BestShotsSelected").b;
+			var isLeftHanded = savedSetup.GetField("IsLefty").b;
 
 			for (var i = 0; i < distancesList.Count; i++)
 			{

@@ -7,27 +7,21 @@ using iTextSharp.text.pdf;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 public class SkillsAssessmentTests : TestGame
 {
     readonly List<string> errors = new List<string>();
-    readonly ITestOutputHelper output;
 
-    public SkillsAssessmentTests(ITestOutputHelper output)
+    public SkillsAssessmentTests()
     {
-        this.output = output;
         Engine.LogHandler = line =>
         {
             if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
-            all.Add(line);
         };
     }
-    readonly List<string> all = new List<string>();
 
     public override void Dispose()
     {
-        foreach (var e in all) output.WriteLine(e);
         if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
         {
             CGameManager.instance.RequestShutdown(false);
@@ -144,19 +138,15 @@ public class SkillsAssessmentTests : TestGame
         return new Vector3(Mathf.Sqrt(leftRight * leftRight + shortLong * shortLong), leftRight, shortLong);
     }
 
-    static void LogIn()
+    [Fact]
+    public void ShortAssessmentEndsWithThePerTargetResultsOfItsBestShots()
     {
+        // Logged in offline, as the login screen does it, so that the shots are stored.
         ApplicationDataManager data = ApplicationDataManager.instance;
         data.SetOfflineModeTo(true);
         data.BuildPlayerProfile("golfer");
         data.SetUserLoggedInStatus(true);
         data.StartSession();
-    }
-
-    [Fact]
-    public void ShortAssessmentEndsWithThePerTargetResultsOfItsBestShots()
-    {
-        LogIn();
         YardsConverter.Instance.IsMetricsEnabled = true;
         SkillsAssessmentSetupView setup = StartAssessment();
         SkillsAssessmentHudView hud = Object.FindObjectOfType<SkillsAssessmentHudView>();
@@ -198,6 +188,8 @@ public class SkillsAssessmentTests : TestGame
         Assert.Equal(3, game.Targets[0].Hits);
         Assert.Equal(1, game.Targets[1].Misses);
         Assert.Equal(Mathf.RoundToInt(100f * 5f / 6f).ToString(), Part<UILabel>(overview, "_accuracyLabel").text);
+        Assert.Equal("m", Part<UILabel>(overview, "_dispersionUnits").text);
+        Assert.Equal("(m)", Part<UILabel>(overview, "TableHeader/TargetDistanceUnits").text);
         // The chart's distance axis: 14 marks, 350 yd at the top of the graph.
         UIWidget graph = Part<UIWidget>(overview, "_graphWidget");
         UILabel top = overview.GetComponentsInChildren<UILabel>().First(l => l.name == "Label" && l.text == "350");
@@ -220,6 +212,86 @@ public class SkillsAssessmentTests : TestGame
         Assert.Empty(errors);
     }
 
+    [Fact]
+    public void SavedSetupComesBackWithItsHandedness()
+    {
+        // The golfer orientation setting is a membership feature; the device must be connected.
+        Security.SecurityWrapperService.Instance.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Settings_GolferOrientation, true);
+        Security.SecurityWrapperService.Instance.ForceDirectConnect();
+        PlayShortAssessment(StartAssessment(), lefty: true);
+
+        Restart();
+        SkillsAssessmentSetupView setup = StartAssessment();
+
+        Assert.Equal("2", Part<UICustomPopupList>(setup, "_numberOfTargetsPopup").Value.ItemValue);
+        Assert.Equal("4", Part<UICustomPopupList>(setup, "_shotsPerTargetPopup").Value.ItemValue);
+        Assert.Equal("3", Part<UICustomPopupList>(setup, "_bestShotsSelectedPopup").Value.ItemValue);
+        for (int t = 0; t < 2; t++)
+        {
+            Assert.Equal(Distances[t].ToString(), Part<UICustomPopupList>(setup, "_settingsObject/Target" + (t + 1) + "/Distance").Value.ItemValue);
+            Assert.Equal(Clubs[t], Part<UIClubPopup>(setup, "_settingsObject/Target" + (t + 1) + "/Club").Value);
+        }
+        Assert.True(Part<UIToggle>(setup, "_leftHandToggle").value);
+        Assert.False(Part<UIToggle>(setup, "_rightHandToggle").value);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void XmlExportHoldsTheCountedShotsOfAMember()
+    {
+        Security.SecurityWrapperService.Instance.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Settings_SkillsAssessmentExportEnabled, true);
+        Security.SecurityWrapperService.Instance.ForceDirectConnect();
+        PlayShortAssessment(StartAssessment());
+        SAGameData game = SkillsAssessmentView.Instance.Controller.GameData;
+
+        string folder = Path.Combine(DataFolder, "SA Export");
+        var all = System.Xml.Linq.XDocument.Load(Path.Combine(folder, "AllShotData.xml")).Root.Element("Series").Elements("Item").ToList();
+        // Twelve values a shot, starting with its station (the target distance).
+        Assert.Equal(6 * 12, all.Count);
+        Assert.Equal(new[] { "60", "60", "60", "90", "90", "90" }, all.Where(i => (string)i.Element("Key") == "Station").Select(i => (string)i.Element("Value")));
+        for (int t = 0; t < 2; t++)
+        {
+            var swings = System.Xml.Linq.XDocument.Load(Path.Combine(folder, "SADTP" + Distances[t] + "Yards.xml")).Root.Element("Series").Elements("Item");
+            Assert.Equal(new[] { "Swing 1", "Swing 2", "Swing 3" }, swings.Select(i => (string)i.Element("Key")));
+            Assert.Equal(game.Targets[t].Shots.Select(s => s.DistanceToPin), swings.Select(i => (float)i.Element("Value")), new FloatTolerance());
+        }
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void PdfExportFillsTheTemplatesWithTheResultsAndCharts()
+    {
+        YardsConverter.Instance.IsMetricsEnabled = true;
+        SkillsAssessmentSetupView setup = StartAssessment();
+        PlayShortAssessment(setup);
+        SAGameData game = SkillsAssessmentView.Instance.Controller.GameData;
+
+        Part<UIEventListener>(setup, "_pdfExportButton").SendMessage("OnClick");
+        string pdf = null;
+        Assert.True(Engine.RunUntil(() => (pdf = Directory.GetFiles(DataFolder, "SA_*.pdf").FirstOrDefault()) != null, 30f));
+        Engine.RunFrames(3);
+
+        var reader = new PdfReader(pdf);
+        // The overview, then one page of results and one of ball flights per two targets.
+        Assert.Equal(3, reader.NumberOfPages);
+        int overviewImages, resultImages;
+        string overview = PageText(reader, 1, out overviewImages), results = PageText(reader, 2, out resultImages), flights = PageText(reader, 3, out _);
+        Assert.Contains("1 OF 2\n", overview);
+        Assert.Contains(game.AvgAccuracy.ToString("P1") + "\n", overview);
+        Assert.Contains((game.Targets[1].AvgDistanceToPin * 3f).ToString("F1") + "\n", overview);
+        for (int t = 0; t < 2; t++)
+        {
+            string detail = string.Format("TARGET {0}: {1} m / CLUB: {2}\n", t + 1, Distances[t] * 0.9144f, Clubs[t]);
+            Assert.Contains(detail, results);
+            Assert.Contains(detail, flights);
+            Assert.Contains((YardsConverter.Instance.GetDistance(game.Targets[t].Dispersion)).ToString("F1") + " m\n", results);
+            Assert.All(game.Targets[t].Shots, shot => Assert.Contains(Mathf.RoundToInt(shot.ShotFlightData.carry * 0.9144f) + "\n", flights));
+        }
+        // The charts: the overview's on page 1, each target's on page 2.
+        Assert.Equal(1, overviewImages);
+        Assert.Equal(2, resultImages);
+        Assert.Empty(errors);
+    }
 
     [Fact]
     public void TableReportLaysRowsThatDontFitOnAFurtherPage()
@@ -249,7 +321,7 @@ public class SkillsAssessmentTests : TestGame
 
         var reader = new PdfReader(path);
         Assert.Equal(2, reader.NumberOfPages);
-        string first = PageText(reader, 1), second = PageText(reader, 2);
+        string first = PageText(reader, 1, out _), second = PageText(reader, 2, out _);
         Assert.Contains("SESSION REPORT", first);
         Assert.Contains("User: Jane Doe", first);
         Assert.Contains("MARCH 5", first);
@@ -265,26 +337,29 @@ public class SkillsAssessmentTests : TestGame
         public int GetHashCode(float f) { return 0; }
     }
 
-    /// <summary>The strings a page shows, one a line: its content and the forms (flattened fields) it draws.</summary>
-    static string PageText(PdfReader reader, int page)
+    /// <summary>
+    /// The strings a page shows, one a line (its content and the forms it draws, flattened fields
+    /// among them), and the number of its images.
+    /// </summary>
+    static string PageText(PdfReader reader, int page, out int images)
     {
         var text = new StringBuilder();
+        images = 0;
         Strings(reader.GetPageContent(page), text);
-        Forms(reader.GetPageN(page).GetAsDict(PdfName.Resources), text);
+        Forms(reader.GetPageN(page).GetAsDict(PdfName.Resources), text, ref images);
         return text.ToString();
     }
 
-    static void Forms(PdfDictionary resources, StringBuilder text)
+    static void Forms(PdfDictionary resources, StringBuilder text, ref int images)
     {
         PdfDictionary xObjects = resources == null ? null : resources.GetAsDict(PdfName.Xobject);
         if (xObjects == null) return;
         foreach (PdfName name in xObjects.Keys)
         {
-            if (PdfReader.GetPdfObject(xObjects.Get(name)) is PrStream form && PdfName.Form.Equals(form.GetAsName(PdfName.Subtype)))
-            {
-                Strings(PdfReader.GetStreamBytes(form), text);
-                Forms(form.GetAsDict(PdfName.Resources), text);
-            }
+            if (!(PdfReader.GetPdfObject(xObjects.Get(name)) is PrStream stream)) continue;
+            if (PdfName.Image.Equals(stream.GetAsName(PdfName.Subtype))) { images++; continue; }
+            Strings(PdfReader.GetStreamBytes(stream), text);
+            Forms(stream.GetAsDict(PdfName.Resources), text, ref images);
         }
     }
 
