@@ -37,8 +37,8 @@ public static partial class Scenes
         BuildRangeOverlays();
         BuildRangeClubs();
         BuildRangeChallenges();
-        BuildRangeSkillsAssessment();
         BuildRangePracticeGreens();
+        BuildRangeSkillsAssessment();
     }
 
     static partial void BuildMainAccounts();
