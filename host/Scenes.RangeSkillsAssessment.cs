@@ -28,29 +28,6 @@ public static partial class Scenes
         uiCamera.orthographic = true;
         uiCamera.orthographicSize = Screen.height / 2f;
         uiCamera.transform.localPosition = new Vector3(0f, 0f, -100f);
-
-        // Setting a target's club reaches the club popups: made here when the clubs part hasn't made them
-        // (the club popups closed).
-        if (!Resources.FindObjectsOfTypeAll<ClubPopUpManager>().Any(m => m.gameObject.scene.IsValid()))
-        {
-            GameObject clubs = Obj("ClubPopUpPrefab", ui, typeof(ClubPopUpManager));
-            foreach (string button in new[] { "_clubCompareButton", "_siblingClubCompareButton" })
-            {
-                SAChild("Label", SAChild(button, clubs.transform, typeof(UIWidget)).transform, typeof(UILabel));
-            }
-            foreach (string popUp in new[] { "mainPopUp", "numericPopUp" })
-            {
-                SAChild(popUp, clubs.transform, typeof(ClubPopUp)).SetActive(false);
-            }
-        }
-    }
-
-    /// <summary>A new child; the engine hands it to the field of its name.</summary>
-    static GameObject SAChild(string name, Transform parent, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        return go;
     }
 
     /// <summary>
