@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalviRelWrapper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,33 +12,9 @@ using Xunit;
 /// </summary>
 public class ChallengeTests : TestGame
 {
-    readonly List<string> errors = new List<string>();
-
     public ChallengeTests()
     {
-        Engine.LogHandler = line =>
-        {
-            if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
-        };
-    }
-
-    public override void Dispose()
-    {
-        // Leaves the range as the game does, so that its singletons are reset for the next test.
-        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
-        {
-            CGameManager.instance.RequestShutdown(false);
-            Engine.RunFrames(3);
-        }
-        Engine.LogHandler = Console.WriteLine;
-        base.Dispose();
-    }
-
-    static void Start(Action<CGameSelectManager> mode)
-    {
-        mode(CGameSelectManager.instance != null ? CGameSelectManager.instance : Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager"));
-        LoadScene(Scenes.Range);
-        Engine.RunFrames(3);
+        RecordErrors();
     }
 
     /// <summary>The options panels for the players: one, or several and who of them plays left-handed.</summary>
@@ -75,15 +50,12 @@ public class ChallengeTests : TestGame
     }
 
     /// <summary>A shot from the device once a ball waits on the tee.</summary>
-    static TFlightData Shoot(float metersPerSecond, float side = 0f)
+    static TFlightData ShootOnceTeed(float metersPerSecond, float side = 0f)
     {
         Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectsOfType<CBall>().Any(b => b.GetTrajectory() == null), 20f));
-        Security.SecurityWrapperService.Instance.MakeTestShot(
-            new RIPESpeedParamsType { totalSpeed = metersPerSecond, launchAngle = 14f, horizontalAngle = side },
-            new RIPESpinParamsType { backSpin = 3000f },
-            default(RIPEFlightParamsType));
+        TFlightData flight = DeviceShot(metersPerSecond, 14f, side, 3000f);
         Assert.True(CSimulationManager.instance.ballLaunched);
-        return CFlightDataStorage.instance.GetMostRecentFlight();
+        return flight;
     }
 
     static Vector3 Rest(TFlightData flight)
@@ -152,27 +124,25 @@ public class ChallengeTests : TestGame
     }
 
     /// <summary>Sign-in offline, as the login screen does for a player known on this device.</summary>
-    static void LogIn()
+    static void LogInAnn()
     {
         Data.User user = Data.DataEntry.GetInstance<Data.User>(4242);
         user.UserName = "ann";
         user.FirstName = "Ann";
         user.LastName = "Lee";
         DatabaseManager.InsertOrUpdate(user);
-        ApplicationDataManager.instance.SetOfflineModeTo(true);
-        ApplicationDataManager.instance.BuildPlayerProfile("ann");
-        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
+        LogInOffline("ann", startSession: false);
     }
 
     [Fact]
     public void ClosestToPinIsWonByTheShotNearestThePin()
     {
-        Start(m => m.SetGameModeClosestToPin());
+        StartRange(m => m.SetGameModeClosestToPin());
         Players(2, 2);
         Settings(o => o.closestToPinSettingMulti, s => s.StartClosestToPin());
         Assert.Equal(155f * 0.9144f, Find("PinManager").transform.position.z, 2);
 
-        TFlightData[] shots = new[] { 50f, 41f, 38f, 43f, 46f, 40f }.Select(v => Shoot(v)).ToArray();
+        TFlightData[] shots = new[] { 50f, 41f, 38f, 43f, 46f, 40f }.Select(v => ShootOnceTeed(v)).ToArray();
 
         // Turns alternate, each with its player's handedness.
         Assert.Equal(new[] { false, true, false, true, false, true }, shots.Select(s => s.isLefty));
@@ -181,13 +151,13 @@ public class ChallengeTests : TestGame
         Func<float, string> feetAndInches = yards => (int)(yards * 36f) / 12 + "'" + (int)(yards * 36f) % 12 + "\"";
         Assert.Equal(new[] { "WINNER " + best[0].name.ToUpper(), "1 " + best[0].name + " " + feetAndInches(best[0].yards), "2 " + best[1].name + " " + feetAndInches(best[1].yards) },
             EndGameBoard());
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
     public void LongDriveScoresTheDriveInTheFairwayAndZeroOutOfBounds()
     {
-        Start(m => m.SetGameModeLongDrive());
+        StartRange(m => m.SetGameModeLongDrive());
         // Player 2 is set left-handed, then back from the settings to right-handed after all.
         Players(2, 2);
         UI_Options.instance.PreviousPage();
@@ -197,7 +167,7 @@ public class ChallengeTests : TestGame
 
         // Player 1's second drive is the longest, but lands 150 yards or more right of the centre line.
         TFlightData[] shots = new[] { new[] { 50f, 0f }, new[] { 52f, 3f }, new[] { 62f, 45f }, new[] { 48f, -2f }, new[] { 51f, 0f }, new[] { 30f, 0f } }
-            .Select(s => Shoot(s[0], s[1])).ToArray();
+            .Select(s => ShootOnceTeed(s[0], s[1])).ToArray();
         Func<TFlightData, int> yards = f => Mathf.Abs(Rest(f).x) < 150f * 0.9144f ? Mathf.RoundToInt(f.carry) + Mathf.RoundToInt(f.roll) : 0;
         Assert.True(shots[2].carry > shots.Where(s => s != shots[2]).Max(s => s.carry) && yards(shots[2]) == 0);
         Assert.DoesNotContain(shots, s => s.isLefty);
@@ -211,13 +181,13 @@ public class ChallengeTests : TestGame
         // A new challenge: back to the dashboard.
         ExitPopup("_newGameButton");
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
     public void TargetAddsUpTheRingsPointsAndPlayAgainKeepsThePlayers()
     {
-        Start(m => m.SetGameModeTarget());
+        StartRange(m => m.SetGameModeTarget());
         Players(2);
         Settings(o => o.targetPracticeSettingsMulti, s =>
         {
@@ -228,7 +198,7 @@ public class ChallengeTests : TestGame
         });
 
         // Medium: rings of 15 yards; player 1 hits the bullseye once, player 2 the middle ring three times.
-        TFlightData[] shots = new[] { 55f, 56f, 60f, 56f, 60f, 56f }.Select(v => Shoot(v)).ToArray();
+        TFlightData[] shots = new[] { 55f, 56f, 60f, 56f, 60f, 56f }.Select(v => ShootOnceTeed(v)).ToArray();
         Func<TFlightData, int> points = f => YardsToPin(f) < 15f * 0.337524f ? 100 : YardsToPin(f) < 15f * 0.668431f ? 50 : YardsToPin(f) < 15f ? 25 : 0;
         Assert.Equal(new[] { 100, 50, 0, 50, 0, 50 }, shots.Select(points));
         Assert.Equal(new[] { "WINNER PLAYER2", "1 Player2 150 PTS", "2 Player1 100 PTS" }, EndGameBoard());
@@ -238,7 +208,7 @@ public class ChallengeTests : TestGame
         Assert.False(CGameManager.instance.IsGameOver);
         Assert.False(Find("Panel_Leaderboard").activeSelf);
         Assert.Equal("PLAYER1 SHOT 1", PlayerUp());
-        TFlightData again = Shoot(55f);
+        TFlightData again = ShootOnceTeed(55f);
         Assert.True(Engine.RunUntil(() => Find("targetRings").GetComponent<MeshRenderer>().material.name == "TargetBullseye", 20f));
         Assert.True(Engine.RunUntil(() => NextPlayerPopUp.instance.playerLabel.text == "PLAYER2", 20f));
         Assert.Equal("Round 1", NextPlayerPopUp.instance.roundLabel.text);
@@ -251,18 +221,18 @@ public class ChallengeTests : TestGame
         ExitPopup("_repeatGameButton");
         Assert.Equal("PLAYER1 SHOT 1", PlayerUp());
         Assert.Empty(CGameScoreCard.instance.GetTrackSheetScores("Player1"));
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
     public void SignedInSinglePlayersBestDriveIsSavedAmongTheTopScores()
     {
-        LogIn();
-        Start(m => m.SetGameModeLongDrive());
+        LogInAnn();
+        StartRange(m => m.SetGameModeLongDrive());
         Players(1);
         Settings(o => o.longDriveSettings, s => s.StartLongDrive());
         Assert.Equal("ANN LEE SHOT 1", PlayerUp());
-        int[] drives = new[] { 48f, 55f, 50f }.Select(v => Shoot(v)).Select(f => Mathf.RoundToInt(f.carry) + Mathf.RoundToInt(f.roll)).ToArray();
+        int[] drives = new[] { 48f, 55f, 50f }.Select(v => ShootOnceTeed(v)).Select(f => Mathf.RoundToInt(f.carry) + Mathf.RoundToInt(f.roll)).ToArray();
         WaitForGameOver();
         string today = DateTime.Now.Month + "/" + DateTime.Now.Day + "/" + DateTime.Now.Year;
         Assert.Equal(new[] { "1 " + today + " " + drives.Max() + " YDS best", "SHOT 1 " + drives[0] + " YDS", "SHOT 2 " + drives[1] + " YDS", "SHOT 3 " + drives[2] + " YDS" },
@@ -271,11 +241,11 @@ public class ChallengeTests : TestGame
         // Out to the dashboard and into the challenge again: the saved game heads the top scores of its leaderboard.
         ExitPopup("_exitButton");
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
-        Start(m => m.SetGameModeLongDrive());
+        StartRange(m => m.SetGameModeLongDrive());
         Players(1);
         Settings(o => o.longDriveSettings, s => s.StartLongDrive());
         Find("Panel_Leaderboard").GetComponent<UI_LeaderboardPanel_Manager>().Activate();
         Assert.Equal(new[] { "1 " + today + " " + drives.Max() + " YDS", "SHOT 1 ", "SHOT 2 ", "SHOT 3 " }, SinglePlayerBoard("SP_FinalResults"));
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DalviRelWrapper;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ClubTests : TestGame
@@ -12,18 +11,6 @@ public class ClubTests : TestGame
     public ClubTests()
     {
         Engine.LogHandler = log.Add;
-    }
-
-    public override void Dispose()
-    {
-        // Leaves the range as the game does, so that its singletons are reset for the next test.
-        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
-        {
-            CGameManager.instance.RequestShutdown(false);
-            Engine.RunFrames(3);
-        }
-        Engine.LogHandler = System.Console.WriteLine;
-        base.Dispose();
     }
 
     List<string> Exceptions
@@ -188,19 +175,10 @@ public class ClubTests : TestGame
     }
 
     // The range in Practice, as the dashboard starts it, for a player logged in offline.
-    static void StartPractice()
+    void StartPracticeLoggedIn()
     {
-        Data.User user = Data.DataEntry.GetInstance<Data.User>(21);
-        user.UserName = "clubs";
-        user.Email = "clubs@example.com";
-        DatabaseManager.InsertOrUpdate(user);
-        ApplicationDataManager.instance.SetOfflineModeTo(true);
-        ApplicationDataManager.instance.BuildPlayerProfile(user.UserName);
-        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
-        ApplicationDataManager.instance.StartSession();
-        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
-        LoadScene(Scenes.Range);
-        Engine.RunFrames(3);
+        LogIn(21, "clubs", "clubs@example.com");
+        StartPractice();
     }
 
     // The club list opened and a club's button pressed.
@@ -214,22 +192,10 @@ public class ClubTests : TestGame
         return button;
     }
 
-    // A shot from the device, until the ball has landed.
-    static TFlightData Shoot(float metersPerSecond)
-    {
-        Security.SecurityWrapperService.Instance.MakeTestShot(
-            new RIPESpeedParamsType { totalSpeed = metersPerSecond, launchAngle = 14f },
-            new RIPESpinParamsType { backSpin = 3000f }, default(RIPEFlightParamsType));
-        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
-        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady, 30f));
-        Engine.RunSeconds(1.5f);
-        return flight;
-    }
-
     [Fact]
     public void AShotAfterChoosingAClubIsStoredWithItsNameAndItsTracerColour()
     {
-        StartPractice();
+        StartPracticeLoggedIn();
         ClubPopUp popUp = ClubPopUpManager.instance.mainPopUp;
         Assert.Equal("Choose Club", popUp.currentClubLabel.text);
 
@@ -255,7 +221,7 @@ public class ClubTests : TestGame
     public void ClubCompareStaysBehindItsMembershipCheck()
     {
         Security.SecurityWrapperService.Instance.ForceDirectConnect();
-        StartPractice();
+        StartPracticeLoggedIn();
         ClubPopUp popUp = ClubPopUpManager.instance.mainPopUp;
         Choose(popUp, "7 IRON");
         Shoot(45f);

@@ -8,18 +8,6 @@ public class HistoryTests : TestGame
 {
     static readonly DateTime Yesterday = DateTime.Today.AddDays(-1).AddHours(10);
 
-    // A local player, logged in offline as the login screen does it.
-    static void LogIn()
-    {
-        Data.User user = DataEntry.GetInstance<Data.User>(501);
-        user.UserName = "golfer";
-        DatabaseManager.InsertOrUpdate(user);
-        ApplicationDataManager.instance.SetOfflineModeTo(true);
-        ApplicationDataManager.instance.BuildPlayerProfile("golfer");
-        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
-        ApplicationDataManager.instance.StartSession();
-    }
-
     // A session stored as the range stores it (mode chosen on the dashboard, activity opened, a shot recorded
     // per club, activity finished), then moved to the time it was played.
     static Shot[] Play(Action<CGameSelectManager> mode, DateTime start, params string[] clubs)
@@ -75,7 +63,7 @@ public class HistoryTests : TestGame
     [Fact]
     public void StoredSessionsListUnderTheirDatesAndTheDeletedOneDropsOut()
     {
-        LogIn();
+        LogIn(501, "golfer");
         DateTime older = Yesterday.AddDays(-2);
         Practice(older, "Driver");
         Practice(Yesterday, "Driver", "7 Iron");
@@ -100,7 +88,7 @@ public class HistoryTests : TestGame
     [Fact]
     public void HistoryShowsTenSessionsAPage()
     {
-        LogIn();
+        LogIn(501, "golfer");
         for (int i = 0; i < 11; i++)
         {
             Practice(Yesterday.AddDays(-i), "Driver");
@@ -129,7 +117,7 @@ public class HistoryTests : TestGame
     [Fact]
     public void PracticeTableShowsItsShotsByClubAndItsGraphOneLinePerShot()
     {
-        LogIn();
+        LogIn(501, "golfer");
         Practice(Yesterday, "Driver", "7 Iron", "Driver");
 
         SessionGraph graph = OpenTable();
@@ -173,7 +161,7 @@ public class HistoryTests : TestGame
     [Fact]
     public void InMetricTheTableShowsDistancesAndHeightInMetres()
     {
-        LogIn();
+        LogIn(501, "golfer");
         Practice(Yesterday, "Driver");
         YardsConverter.Instance.IsMetricsEnabled = true;
 
@@ -184,7 +172,7 @@ public class HistoryTests : TestGame
     [Fact]
     public void ChallengeWithAScoreOpensItsLeaderboard()
     {
-        LogIn();
+        LogIn(501, "golfer");
         Play(s => s.SetGameModeLongDrive(), Yesterday.AddDays(-1), "Driver");
         Shot[] shots = Play(s => s.SetGameModeLongDrive(), Yesterday, "Driver", "Driver", "Driver");
         // Scored as a single player's game is (IGameTypeInterface.UpdateChallengeScore).
@@ -236,7 +224,7 @@ public class HistoryTests : TestGame
     [Fact]
     public void StatsCountTheSessionsOfEachKindInTheirWeekAndMonth()
     {
-        LogIn();
+        LogIn(501, "golfer");
         DateTime monday = DateTime.Now.StartOfWeek(DayOfWeek.Monday);
         DateTime[] practices = { monday, monday, monday.AddDays(-9), monday.AddDays(-100) };
         DateTime[] challenges = { monday.AddDays(-2), monday.AddDays(-40) };

@@ -17,12 +17,6 @@ public class MenuTests : TestGame
     MainMenu menu;
     LoadLvls levels;
 
-    public override void Dispose()
-    {
-        Engine.LogHandler = Console.WriteLine;
-        base.Dispose();
-    }
-
     // The dashboard of a fresh "Main" scene (past the login screen by "register later", when it is up), with
     // the device settings given.
     void OpenMain(params string[] deviceSettings)

@@ -1,9 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using DalviRelWrapper;
 using Security;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -12,52 +10,22 @@ using Xunit;
 /// </summary>
 public class PracticeGreensTests : TestGame
 {
-    readonly List<string> errors = new List<string>();
-
     public PracticeGreensTests()
     {
-        Engine.LogHandler = line =>
-        {
-            if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
-        };
-    }
-
-    public override void Dispose()
-    {
-        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
-        {
-            CGameManager.instance.RequestShutdown(false);
-            Engine.RunFrames(3);
-        }
-        Engine.LogHandler = System.Console.WriteLine;
-        base.Dispose();
+        RecordErrors();
     }
 
     /// <summary>The connected device (with the Challenges membership when the test grants it), the player signed in or not, the range in Practice mode.</summary>
-    static void StartPractice(bool member, bool loggedIn)
+    void StartPractice(bool member, bool loggedIn)
     {
         SecurityWrapperService device = SecurityWrapperService.Instance;
         device.ConnectToDevice(device.BoxList[0].boxName);
         device.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Module_Challenges, member);
         if (loggedIn)
         {
-            LogIn();
+            LogIn(501, "golfer");
         }
-        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
-        LoadScene(Scenes.Range);
-        Engine.RunFrames(3);
-    }
-
-    /// <summary>A local player, signed in offline as LoginManager does it.</summary>
-    static void LogIn()
-    {
-        Data.User user = Data.DataEntry.GetInstance<Data.User>(501);
-        user.UserName = "golfer";
-        DatabaseManager.InsertOrUpdate(user);
-        ApplicationDataManager.instance.SetOfflineModeTo(true);
-        ApplicationDataManager.instance.BuildPlayerProfile("golfer");
-        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
-        ApplicationDataManager.instance.StartSession();
+        StartPractice();
     }
 
     static string[] Figures(TargetPracticePerformanceItemView item)
@@ -96,16 +64,10 @@ public class PracticeGreensTests : TestGame
         settings.Apply();
     }
 
-    /// <summary>A shot from the device, played until the ball rests and the next one is teed; its flight.</summary>
-    static TFlightData Shoot(float side)
+    /// <summary>The greens' shot from the device at the side angle given, played until the ball rests and the next one is teed; its flight.</summary>
+    static TFlightData Pitch(float side)
     {
-        SecurityWrapperService.Instance.MakeTestShot(
-            new RIPESpeedParamsType { totalSpeed = 45f, launchAngle = 20f, horizontalAngle = side },
-            new RIPESpinParamsType { backSpin = 6000f }, default(RIPEFlightParamsType));
-        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
-        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady, 30f));
-        Engine.RunSeconds(1f);
-        return flight;
+        return Shoot(45f, 20f, side, 6000f, settle: 1f);
     }
 
     /// <summary>Where a straight shot comes to rest, in yards down range (the greens' distance).</summary>
@@ -120,7 +82,7 @@ public class PracticeGreensTests : TestGame
         StartPractice(member: true, loggedIn: true);
         CSimulationManager.instance.SetClubData("7 Iron");
         // Before any green: a shot of the main activity, not scored.
-        float yards = RestYards(Shoot(0f));
+        float yards = RestYards(Pitch(0f));
         TargetPracticeResultView result = SceneObject<TargetPracticeResultView>();
         Assert.False(result.HitGameObject.activeSelf || result.MissGameObject.activeSelf);
 
@@ -130,16 +92,16 @@ public class PracticeGreensTests : TestGame
         Assert.Equal("1 EASY", Hud.FieldNameLabel.text);
         Assert.Equal(Mathf.RoundToInt(yards) + " YDS", Hud.DistanceLabel.text);
 
-        Shoot(0f);
+        Pitch(0f);
         Assert.True(result.HitGameObject.activeSelf);
         Assert.Equal(new[] { "100", "1", "0" }, new[] { Hud.AccuracyLabel.text, Hud.HitsLabel.text, Hud.MissesLabel.text });
-        Shoot(20f);
+        Pitch(20f);
         Assert.True(result.MissGameObject.activeSelf && !result.HitGameObject.activeSelf);
         Assert.Equal(new[] { "50", "1", "1" }, new[] { Hud.AccuracyLabel.text, Hud.HitsLabel.text, Hud.MissesLabel.text });
         // Closed: the green goes, and a later shot on its place is not one of its shots.
         Hud.CloseButtonClicked();
         Assert.True(Hud.ShortVersionGameObject.activeSelf && !Hud.FullVersionGameObject.activeSelf);
-        Shoot(0f);
+        Pitch(0f);
 
         Hud.OpenSettings();
         Child<UIToggle>(Settings, "_performanceToggle").value = true;
@@ -150,10 +112,9 @@ public class PracticeGreensTests : TestGame
         Assert.True(item.Images[0].gameObject.activeSelf && !item.Images[1].gameObject.activeSelf);
 
         // After a restart the session's row in the history offers its greens, as stored.
-        CGameManager.instance.RequestShutdown(false);
-        Engine.RunFrames(3);
+        LeaveRange();
         Restart();
-        LogIn();
+        LogIn(501, "golfer");
         LoadScene("Main");
         HistoryPanel history = SceneObject<HistoryPanel>();
         history.gameObject.SetActive(true);
@@ -163,7 +124,7 @@ public class PracticeGreensTests : TestGame
         Assert.True(row.PgAvaialbeSprite.gameObject.activeSelf);
         row.OnPGButtonClicked();
         Assert.Equal(figures, Figures(Assert.Single(history.PerformancePanelMenuView.GetComponentsInChildren<TargetPracticePerformanceItemView>())));
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -188,7 +149,7 @@ public class PracticeGreensTests : TestGame
         Assert.Equal(TargetGreenField.Hard2, TargetPracticeController.Instance.TargetGreenFieldType);
         Assert.Equal(212f, TargetPracticeController.Instance.TargetGreenDistance, 3);
         Assert.Equal("212 YDS", Hud.DistanceLabel.text);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -208,6 +169,6 @@ public class PracticeGreensTests : TestGame
         Assert.False(Settings.gameObject.activeSelf);
         Assert.True(window.Root.activeInHierarchy);
         Assert.Equal(new[] { "WARNING", "You must log in to use Practice Greens" }, new[] { window.Header.text, window.WarningText.text });
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using DalviRelWrapper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,46 +10,9 @@ using Xunit;
 /// </summary>
 public class RangeTests : TestGame
 {
-    readonly List<string> errors = new List<string>();
-
     public RangeTests()
     {
-        Engine.LogHandler = line =>
-        {
-            if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
-        };
-    }
-
-    public override void Dispose()
-    {
-        // Leaves the range as the game does, so that its singletons are reset for the next test.
-        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
-        {
-            CGameManager.instance.RequestShutdown(false);
-            Engine.RunFrames(3);
-        }
-        Engine.LogHandler = System.Console.WriteLine;
-        base.Dispose();
-    }
-
-    static void StartPractice()
-    {
-        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetGameModePractice();
-        LoadScene(Scenes.Range);
-        Engine.RunFrames(3);
-    }
-
-    /// <summary>A shot from the device; its flight, once the ball rests and the numbers are up again.</summary>
-    static TFlightData Shoot(float metersPerSecond, float launch = 14f, float side = 0f, float backSpin = 3000f, float sideSpin = 0f)
-    {
-        Security.SecurityWrapperService.Instance.MakeTestShot(
-            new RIPESpeedParamsType { totalSpeed = metersPerSecond, launchAngle = launch, horizontalAngle = side },
-            new RIPESpinParamsType { backSpin = backSpin, sideSpin = sideSpin },
-            default(RIPEFlightParamsType));
-        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
-        Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady, 30f));
-        Engine.RunSeconds(1.5f);
-        return flight;
+        RecordErrors();
     }
 
     static void LeaveByPauseMenu()
@@ -59,19 +21,6 @@ public class RangeTests : TestGame
         menu.gameObject.SetActive(true);
         menu.LoadMainMenu();
         Engine.RunFrames(3);
-    }
-
-    /// <summary>Offline login of a player kept in the local database.</summary>
-    static void LogIn(int id, string name)
-    {
-        Data.User user = Data.DataEntry.GetInstance<Data.User>(id);
-        user.UserName = name;
-        user.Email = name + "@example.com";
-        DatabaseManager.InsertOrUpdate(user);
-        ApplicationDataManager.instance.SetOfflineModeTo(true);
-        ApplicationDataManager.instance.BuildPlayerProfile(name);
-        ApplicationDataManager.instance.SetUserLoggedInStatus(true);
-        ApplicationDataManager.instance.StartSession();
     }
 
     static string Shown(NumericData gauge)
@@ -109,7 +58,7 @@ public class RangeTests : TestGame
         LineRenderer tracer = slow.ballRigidBody.GetComponent<LineRenderer>();
         Assert.Equal(slow.GetRestingPosition(), tracer.GetPosition(tracer.positionCount - 1));
         Assert.Equal(0, fast.ballRigidBody.GetComponent<LineRenderer>().positionCount);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -128,7 +77,7 @@ public class RangeTests : TestGame
     [Fact]
     public void AShotIsStoredInTheLoggedInPlayersActivityAndDeletingItUpdatesTheAverages()
     {
-        LogIn(7, "range");
+        LogIn(7, "range", "range@example.com");
         StartPractice();
         NumericDisplays hud = NumericDisplays.instance;
 
@@ -147,7 +96,7 @@ public class RangeTests : TestGame
         Assert.Equal(Round(first.carry + first.roll), Shown(hud.avgTotal));
         Assert.True(Data.DataEntry.GetInstance<Data.Shot>(second.esnShotId).IsDeleted);
         Assert.False(hud.deleteShotButton.gameObject.activeSelf);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -171,13 +120,13 @@ public class RangeTests : TestGame
         Assert.True(original.activeSelf);
         Assert.Equal(rest, original.transform.position);
         Assert.Single(CFlightDataStorage.instance.GetFlights());
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
     public void ThePauseMenuLeavesForMainAndEndsTheActivity()
     {
-        LogIn(8, "pause");
+        LogIn(8, "pause", "pause@example.com");
         StartPractice();
         Shoot(55f);
         Data.Shot stored = SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity();
@@ -188,13 +137,13 @@ public class RangeTests : TestGame
         Assert.Null(SessionAndActivityManager.Instance.GetLastShotFromCurrentActivity());
         Assert.Empty(CFlightDataStorage.instance.GetFlights());
         Assert.NotEqual(default(System.DateTime), stored.Activity.EndTime);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
     public void ASettingChangeIsKeptForThePlayerAndReadBackWhenTheRangeStartsAgain()
     {
-        LogIn(9, "settings");
+        LogIn(9, "settings", "settings@example.com");
         StartPractice();
         Assert.Equal("NONE", PauseSettings.instance.windDirectionMenu.value);
         PauseSettings.instance.windDirectionMenu.value = "SOUTH";
@@ -206,13 +155,13 @@ public class RangeTests : TestGame
         StartPractice();
         Assert.Equal("NONE", PauseSettings.instance.windDirectionMenu.value);
         LeaveByPauseMenu();
-        LogIn(9, "settings");
+        LogIn(9, "settings", "settings@example.com");
         StartPractice();
 
         Assert.Equal("SOUTH", PauseSettings.instance.windDirectionMenu.value);
         Assert.True(PauseSettings.instance.alignmentOnToggle.GetValue());
         Assert.True(Security.SecurityWrapperService.Instance.AlignmentMode);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -239,11 +188,9 @@ public class RangeTests : TestGame
         Assert.False(settings.leftHandToggle.transform.parent.gameObject.activeSelf);
         Assert.True(settings.gameObject.activeSelf);
         Transform camera = CManagerTrackedGameObjects.instance.FindGameObject("Camera").transform;
-        Security.SecurityWrapperService.Instance.MakeTestShot(new RIPESpeedParamsType { totalSpeed = 60f, launchAngle = 14f },
-            new RIPESpinParamsType { backSpin = 3000f }, default(RIPEFlightParamsType));
-        Engine.RunSeconds(CFlightDataStorage.instance.GetMostRecentFlight().travelTime * 0.75f);
+        Engine.RunSeconds(DeviceShot(60f, 14f, 0f, 3000f).travelTime * 0.75f);
         Assert.Equal(settings.golfCamera.downrangeOffset, camera.position);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -262,6 +209,6 @@ public class RangeTests : TestGame
         Assert.Equal("/ KPH", hud.ballSpeed.transform.Find("measurementText").GetComponent<UILabel>().text);
         RangeMarkers markers = CManagerTrackedGameObjects.instance.FindGameObject("RangeMarkers").GetComponent<RangeMarkers>();
         Assert.Equal(150f, markers.marker150L.transform.position.z, 3);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 }

@@ -5,37 +5,18 @@ using System.Text;
 using DalviRelWrapper;
 using iTextSharp.text.pdf;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SkillsAssessmentTests : TestGame
 {
-    readonly List<string> errors = new List<string>();
-
     public SkillsAssessmentTests()
     {
-        Engine.LogHandler = line =>
-        {
-            if (line.StartsWith("Exception") || line.StartsWith("Error")) errors.Add(line);
-        };
+        RecordErrors();
     }
 
-    public override void Dispose()
+    SkillsAssessmentSetupView StartAssessment()
     {
-        if (CGameManager.instance != null && SceneManager.GetActiveScene().name == Scenes.Range)
-        {
-            CGameManager.instance.RequestShutdown(false);
-            Engine.RunFrames(3);
-        }
-        Engine.LogHandler = System.Console.WriteLine;
-        base.Dispose();
-    }
-
-    static SkillsAssessmentSetupView StartAssessment()
-    {
-        Engine.CreateSceneObject<CGameSelectManager>("CGameSelectManager").SetModeSkillsAssessment();
-        LoadScene(Scenes.Range);
-        Engine.RunFrames(3);
+        StartRange(m => m.SetModeSkillsAssessment());
         return Object.FindObjectOfType<SkillsAssessmentSetupView>();
     }
 
@@ -69,13 +50,9 @@ public class SkillsAssessmentTests : TestGame
     }
 
     /// <summary>A shot from the device (speed in m/s, side angle in degrees); returns once the next ball is teed or the game is over.</summary>
-    static TFlightData Shoot(float metersPerSecond, float side)
+    static TFlightData ShootAtTarget(float metersPerSecond, float side)
     {
-        Security.SecurityWrapperService.Instance.MakeTestShot(
-            new RIPESpeedParamsType { totalSpeed = metersPerSecond, launchAngle = 25f, horizontalAngle = side },
-            new RIPESpinParamsType { backSpin = 5000f, sideSpin = 0f },
-            default(RIPEFlightParamsType));
-        TFlightData flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        TFlightData flight = DeviceShot(metersPerSecond, 25f, side, 5000f);
         Assert.True(Engine.RunUntil(() => CGameManager.instance.isReplayReady || CGameManager.instance.IsGameOver, 30f));
         return flight;
     }
@@ -113,7 +90,7 @@ public class SkillsAssessmentTests : TestGame
         {
             foreach (var shot in Shots[t])
             {
-                flights[t].Add(Shoot(shot.speed, shot.side));
+                flights[t].Add(ShootAtTarget(shot.speed, shot.side));
             }
             if (t == 0)
             {
@@ -142,11 +119,7 @@ public class SkillsAssessmentTests : TestGame
     public void ShortAssessmentEndsWithThePerTargetResultsOfItsBestShots()
     {
         // Logged in offline, as the login screen does it, so that the shots are stored.
-        ApplicationDataManager data = ApplicationDataManager.instance;
-        data.SetOfflineModeTo(true);
-        data.BuildPlayerProfile("golfer");
-        data.SetUserLoggedInStatus(true);
-        data.StartSession();
+        LogInOffline("golfer");
         YardsConverter.Instance.IsMetricsEnabled = true;
         SkillsAssessmentSetupView setup = StartAssessment();
         SkillsAssessmentHudView hud = Object.FindObjectOfType<SkillsAssessmentHudView>();
@@ -209,7 +182,7 @@ public class SkillsAssessmentTests : TestGame
         Assert.True(Engine.RunUntil(() => ellipse.mainTexture != null, 5f));
         Assert.Contains(((Texture2D)ellipse.mainTexture).GetPixels32(), c => c.a > 0);
         Assert.False(Directory.Exists(Path.Combine(DataFolder, "SA Export")));
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -233,7 +206,7 @@ public class SkillsAssessmentTests : TestGame
         }
         Assert.True(Part<UIToggle>(setup, "_leftHandToggle").value);
         Assert.False(Part<UIToggle>(setup, "_rightHandToggle").value);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -255,7 +228,7 @@ public class SkillsAssessmentTests : TestGame
             Assert.Equal(new[] { "Swing 1", "Swing 2", "Swing 3" }, swings.Select(i => (string)i.Element("Key")));
             Assert.Equal(game.Targets[t].Shots.Select(s => s.DistanceToPin), swings.Select(i => (float)i.Element("Value")), new FloatTolerance());
         }
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -290,7 +263,7 @@ public class SkillsAssessmentTests : TestGame
         // The charts: the overview's on page 1, each target's on page 2.
         Assert.Equal(1, overviewImages);
         Assert.Equal(2, resultImages);
-        Assert.Empty(errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
