@@ -2,7 +2,6 @@
 // them, with the components whose code uses them. Tests build the same scenes through Register.
 // Each part of a scene is built in its own file (Scenes.<Part>.cs).
 using System;
-using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -59,7 +58,7 @@ public static partial class Scenes
     /// </summary>
     public static GameObject Obj(string name, Transform parent, params Type[] components)
     {
-        GameObject go = Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g.name == name && g.scene.IsValid());
+        GameObject go = CManagerTrackedGameObjects.instance.FindGameObject(name);
         if (go == null)
         {
             go = new GameObject(name);
