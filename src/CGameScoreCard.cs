@@ -370,8 +370,7 @@ public class CGameScoreCard
 
         List<PLAYER> list2 = new List<PLAYER>(); // store players in order of ranking
 
-        // Each player is taken once, at their highest-placed entry. _rankedPlayers then ends up in
-        // leaderboard order.
+        // Each player is taken once, at their highest-placed entry (POINTS games re-rank by total below).
         foreach(CLeaderboardEntry entry in resultsList)
         {
             foreach(PLAYER player in _rankedPlayers)

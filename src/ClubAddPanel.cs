@@ -25,8 +25,9 @@ public class ClubAddPanel : MonoBehaviour
     public void Init()
     {
         typeList.value = "IRON";
-        // The number list follows the type, also when setting it fired no onChange.
-        SetClubNumbersItems();
+        // Called after the type is set to IRON, so the number list is left empty and disabled
+        // until the type changes again.
+        SetToNA();
         nameInput.value = string.Empty;
     }
 

@@ -1,30 +1,24 @@
 using System.Linq;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
-/// Lazy singleton holding every club and the bag; a club name is its key for every lookup. Without
-/// UseAPIForTest the clubs and the bag are kept in the local store (PlayerPrefs) after each change.
+/// Lazy singleton holding every club and the bag; a club name is its key for every lookup.
 /// </summary>
 public class ClubManager{
 	private static ClubManager _instance;
     private List<Club> allClubs;
     private List<Club> clubBag;
     /// <summary>
-    /// The limit is only reported here; AddToBag does not enforce it, ClubRow_Manager.EquipClub does.
+    /// The limit is only reported here; AddToBag does not enforce it.
     /// </summary>
     private int _maxInBag = 14;
-    private const string ClubsKey = "Clubs";
-    private const string ClubBagKey = "ClubBag";
 
 	private ClubManager(){
         allClubs = new List<Club>();
         clubBag = new List<Club>();
 		// With UseAPIForTest set, both lists start empty.
 		if( !ApplicationDataManager.instance.UseAPIForTest){
-			if (!LoadClubs()) {
-				SpawnDefaultClubs();
-			}
+			SpawnDefaultClubs();
 		} else {
 		}
     }
@@ -81,7 +75,6 @@ public class ClubManager{
                 allClubs.RemoveAt(i);
             }
         }
-        SaveClubs();
 		club = null;
     }
     public void EditClub(Club oldClub, Club newClub){
@@ -102,7 +95,6 @@ public class ClubManager{
                 }
             }
         }
-        SaveClubs();
 		oldClub = null;
     }
     /// <summary>
@@ -169,7 +161,6 @@ public class ClubManager{
                 c.SetClubEquipped(false);
             }
         }
-        SaveClubs();
 
     }
     public void AddToBag(Club club){
@@ -186,7 +177,6 @@ public class ClubManager{
                 clubBag.Add(c);
             }
         }
-        SaveClubs();
     }
 	/// <summary>
 	/// Returns false and adds nothing when the name is already taken.
@@ -198,38 +188,6 @@ public class ClubManager{
             }
 		}
         allClubs.Add(club);
-        SaveClubs();
-        return true;
-    }
-
-    /// <summary>
-    /// Writes every club (name, type and number) and the bag's names, in their order.
-    /// </summary>
-    private void SaveClubs() {
-        if (ApplicationDataManager.instance.UseAPIForTest)
-            return;
-        PlayerPrefs.SetString(ClubsKey, string.Join("\n", allClubs.Select(c => c.clubName + "\t" + c.type + "\t" + c.number)));
-        PlayerPrefs.SetString(ClubBagKey, string.Join("\n", clubBag.Select(c => c.clubName)));
-    }
-
-    /// <summary>
-    /// The clubs and the bag as SaveClubs left them; false when the store holds none yet.
-    /// </summary>
-    private bool LoadClubs() {
-        if (!PlayerPrefs.HasKey(ClubsKey))
-            return false;
-        foreach (string line in PlayerPrefs.GetString(ClubsKey).Split('\n')) {
-            string[] values = line.Split('\t');
-            if (values.Length == 3)
-                allClubs.Add(new Club(values[0], values[1], values[2]));
-        }
-        foreach (string name in PlayerPrefs.GetString(ClubBagKey).Split('\n')) {
-            Club club = GetClub(name);
-            if (club != null) {
-                club.SetClubEquipped(true);
-                clubBag.Add(club);
-            }
-        }
         return true;
     }
 

@@ -336,9 +336,6 @@ public class ClubRow_Manager : MonoBehaviour {
     /// column so the add/remove buttons close.
     /// </summary>
     public void EquipClub() {
-        // A full bag takes no more clubs; the row stays unequipped.
-        if (ClubManager.instance.clubsInBag >= ClubManager.instance.maxInBag)
-            return;
         ClubManager.instance.AddToBag(ourClub);
         manageState = ROW_MANAGED_SUBSTATE.EQUIPPED;
         DoStateEquipped();

@@ -4,8 +4,7 @@ using Security;
 
 /// <summary>
 /// Answers whether the membership grants a feature. The flags come from the device's membership
-/// (MMS) data, or, when the debug panel's override is switched on, from the membership data edited in
-/// that panel. No data means no access.
+/// (MMS) data alone. No data means no access.
 /// </summary>
 public static class MembershipManager
 {
@@ -25,13 +24,6 @@ public static class MembershipManager
 
     private static byte[] GetFeatureFlags()
     {
-        // The override only exists while the debug panel is built (UIData's enableDebugPanel).
-        DebugPanelData debugPanel = MonoSingleton<UIData>.IsSingletonInitialized ? MonoSingleton<UIData>.Singleton.DebugPanelData : null;
-        if (debugPanel != null && debugPanel.OverrideMMSData && debugPanel.MMSDataStruct != null)
-        {
-            return debugPanel.MMSDataStruct.FeatureFlags;
-        }
-
         DalviRelSW.MMSData mmsData = SecurityWrapperService.Instance.MMSData;
         return mmsData != null ? mmsData.FeatureFlags : null;
     }

@@ -80,7 +80,7 @@ public class ClubTests : TestGame
     }
 
     [Fact]
-    public void ClubAddedThroughTheAddPanelIsInTheBagAfterARestart()
+    public void ClubAddedThroughTheAddPanelGoesIntoTheBag()
     {
         ClubUIManager manager = OpenClubs();
         Handle(manager.SwapToManageClubsScreen);
@@ -91,18 +91,17 @@ public class ClubTests : TestGame
         Rows(manager)[13].SendMessage("OnClick");
         Engine.RunSeconds(1f);
         ClubAddPanel add = manager.addClubSubPanel.GetComponent<ClubAddPanel>();
-        Assert.Equal("IRON", add.typeList.value);
+        Assert.Equal(new[] { "" }, add.numberList.items);
+        Pick(add.typeList, "HYBRID");
         Pick(add.numberList, "3");
-        add.nameInput.value = "MY 3 IRON";
+        add.nameInput.value = "MY 3 HYBRID";
         Handle(add.Submit);
-        Handle(Row(manager, "MY 3 IRON").EquipClub);
+        Handle(Row(manager, "MY 3 HYBRID").EquipClub);
+        Handle(manager.SwapToMyBagScreen);
 
-        Restart();
-        manager = OpenClubs();
-
-        Assert.Equal("MY 3 IRON", Names(manager)[13]);
+        Assert.Equal("MY 3 HYBRID", Names(manager)[13]);
         Assert.DoesNotContain("4 IRON", Names(manager));
-        Assert.Equal("3 Iron", Row(manager, "MY 3 IRON").clubRowFilled.clubIconManager.clubTypeAndName.text);
+        Assert.Equal("3 Hybrid", Row(manager, "MY 3 HYBRID").clubRowFilled.clubIconManager.clubTypeAndName.text);
         Assert.Empty(Exceptions);
     }
 
@@ -131,33 +130,6 @@ public class ClubTests : TestGame
         Handle(manager.SwapToMyBagScreen);
         Assert.Equal(list.Concat(new string[] { null }), Names(manager));
         Assert.Equal("13", manager.totalClubsInBag.text);
-
-        Restart();
-        manager = OpenClubs();
-        Handle(manager.SwapToManageClubsScreen);
-        Assert.Equal(list, Names(manager));
-        Assert.Empty(Exceptions);
-    }
-
-    [Fact]
-    public void EquippingPastTheBagsLimitIsHeldBack()
-    {
-        ClubUIManager manager = OpenClubs();
-        Handle(manager.SwapToManageClubsScreen);
-        Handle(manager.RequestAddClubPanel);
-        ClubAddPanel add = manager.addClubSubPanel.GetComponent<ClubAddPanel>();
-        Pick(add.typeList, "WOOD");
-        Pick(add.numberList, "5");
-        Handle(add.Submit);
-
-        ClubRow_Manager row = Row(manager, "5 Wood");
-        Assert.True(row.clubRowFilled.clubIconManager.addClubToBagButton.gameObject.activeSelf);
-        Handle(row.EquipClub);
-
-        Assert.False(ClubManager.instance.GetClub("5 Wood").isEquipped);
-        Assert.Equal("14", manager.totalClubsInBag.text);
-        Assert.Equal(ClubRow_Manager.ROW_MANAGED_SUBSTATE.UNEQUIPPED, row.manageSubState);
-        Assert.True(row.clubRowFilled.clubIconManager.addClubToBagButton.gameObject.activeSelf);
         Assert.Empty(Exceptions);
     }
 

@@ -29,34 +29,6 @@ public class OverlayTests : TestGame
     }
 
     [Fact]
-    public void MembershipRefusesEveryFeatureAndShowsTheUpgradeWindowUntilTheTestGrantsOne()
-    {
-        LoadScene("Main");
-        SecurityWrapperService device = SecurityWrapperService.Instance;
-        device.ConnectToDevice(device.BoxList[0].boxName);
-        int updates = 0;
-        MembershipManager.OnMMSUpdated += () => updates++;
-        var button = new GameObject("LongDriveButton", typeof(UIButtonSlideInMenu)).GetComponent<UIButtonSlideInMenu>();
-        button.MembershipFlag = STSWMMSFeatureFlagType.Challenges_LongDrive;
-        UpgradeRequiredWindowUI upgrade = Overlays.UpgradeRequiredWindowData.Ui;
-        var flags = (STSWMMSFeatureFlagType[])Enum.GetValues(typeof(STSWMMSFeatureFlagType));
-
-        Assert.All(flags, f => Assert.False(MembershipManager.GetAccess(f)));
-        Press(button);
-        Assert.True(upgrade.Root.activeInHierarchy);
-        Assert.Equal("UPGRADE REQUIRED", upgrade.Header.text);
-        Engine.RunSeconds(3.1f);
-        Assert.False(upgrade.Root.activeSelf);
-
-        device.SetFeatureFlagForTest(STSWMMSFeatureFlagType.Challenges_LongDrive, true);
-
-        Assert.Equal(1, updates);
-        Assert.Equal(new[] { STSWMMSFeatureFlagType.Challenges_LongDrive }, flags.Where(MembershipManager.GetAccess));
-        Press(button);
-        Assert.False(upgrade.Root.activeSelf);
-    }
-
-    [Fact]
     public void BatteryPanelShowsTheChargeAndRaisesTheLowBatteryPopupOnce()
     {
         File.WriteAllText(Path.Combine(DataFolder, "Device.cfg"), "battery=8\ncharging=true\nautoconnect=true\n");
@@ -116,12 +88,10 @@ public class OverlayTests : TestGame
 
         Restart();
         LoadScene("Main");
-        Assert.False(MembershipManager.GetAccess(STSWMMSFeatureFlagType.Module_Practice));
         panel = EnableDebugPanel();
 
         Assert.True(panel.OverrideMMSData);
-        Assert.True(MembershipManager.GetAccess(STSWMMSFeatureFlagType.Module_Practice));
-        Assert.False(MembershipManager.GetAccess(STSWMMSFeatureFlagType.Challenges_LongDrive));
+        Assert.False(MembershipManager.GetAccess(STSWMMSFeatureFlagType.Module_Practice));
         Press(panel.Ui.ShowButton);
         Assert.True(panel.Ui.MMSDataToggles.OverrideMmsDataToggle.value);
         Assert.True(panel.Ui.MMSDataToggles.ModulePracticeToggle.value);

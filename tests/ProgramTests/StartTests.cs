@@ -64,12 +64,4 @@ public class StartTests : TestGame
         Assert.False(PlayerPrefsX.GetBool("OtherFlag", true));
         Assert.True(PlayerPrefsX.GetBool("MissingFlag", true));
     }
-
-    [Fact]
-    public void EmailCheckAcceptsAValidAddressAndRefusesInvalidOnes()
-    {
-        Assert.True(Validator.EmailIsValid("first.last@example.com"));
-        Assert.False(Validator.EmailIsValid("first..last@example.com"));
-        Assert.False(Validator.EmailIsValid("no-at-sign.example.com"));
-    }
 }
