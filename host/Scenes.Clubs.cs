@@ -15,6 +15,10 @@ public static partial class Scenes
         // The clubs menu slides in from the dashboard; on waking it turns on the club manager.
         GameObject panel = ClubsObj("ClubsPanel", root, typeof(UI_ClubPanel), typeof(SlideInAndOutInfo));
         panel.SetActive(false);
+        // Its dashboard button slides it in as About's does (no membership flag is the bag's).
+        UIButtonSlideInMenu button = ClubsObj("ClubsButton", Obj("Main_UI", root).transform, typeof(UIButtonSlideInMenu)).GetComponent<UIButtonSlideInMenu>();
+        button.menuToSlideIn = panel;
+        button.disable = true;
         GameObject managerObject = ClubsObj("ClubUIManager", panel.transform, typeof(ClubUIManager));
         managerObject.SetActive(false);
         ClubUIManager manager = managerObject.GetComponent<ClubUIManager>();
@@ -70,6 +74,12 @@ public static partial class Scenes
         ClubPopUp popUp = ClubsObj(name, parent, typeof(ClubPopUp)).GetComponent<ClubPopUp>();
         popUp.popUpPanel = ClubsObj("popUpPanel", popUp.transform, typeof(UIWidget));
         popUp.popUpPanel.SetActive(false);
+        // Hidden until SetError shows it, or until the Skills Assessment set-up asks for the club.
+        popUp.errorPanel = ClubsObj("errorPanel", popUp.transform, typeof(UIWidget));
+        popUp.errorLabel = ClubsObj("errorLabel", popUp.errorPanel.transform, typeof(UILabel)).GetComponent<UILabel>();
+        popUp.errorPanel.SetActive(false);
+        popUp.skillsAssessmentPopupPanel = ClubsObj("skillsAssessmentPopupPanel", popUp.transform, typeof(UIWidget));
+        popUp.skillsAssessmentPopupPanel.SetActive(false);
         var buttons = new System.Collections.Generic.List<ButtonImageToggle>();
         var compare = new ButtonImageToggle[ClubCompareSlots];
         for (int i = 0; i < ClubButtonNames.Length + ClubCompareSlots; i++)

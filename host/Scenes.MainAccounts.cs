@@ -6,6 +6,8 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    const int RegistrationGender = 14, RegistrationHand = 15;
+
     static partial void BuildMainAccounts()
     {
         GameObject Make(string name, Transform parent, params Type[] components)
@@ -79,7 +81,21 @@ public static partial class Scenes
         }
         GameObject whereFindUs = Make("WhereFindUs", registration.Registration_1.transform, typeof(UIPopupList), typeof(UIComboSelectionChange));
         registration.WhereFindUs = whereFindUs.GetComponent<UIPopupList>();
-        whereFindUs.GetComponent<UIComboSelectionChange>().List = registration.WhereFindUs;
+        UIComboSelectionChange whereFindUsChange = whereFindUs.GetComponent<UIComboSelectionChange>();
+        whereFindUsChange.List = registration.WhereFindUs;
+        whereFindUsChange.SelectionText = Make("WhereFindUsSelection", registration.Registration_1.transform, typeof(UILabel)).GetComponent<UILabel>();
+        registration.WhereFindUs.onChange.Add(new EventDelegate(whereFindUsChange, "OnValueChange"));
+        // Gender and hand are each one choice (Inspector value: a toggle group a pair).
+        UIToggle Choice(string name, int group)
+        {
+            UIToggle toggle = Make(name, registration.Registration_1.transform, typeof(UIToggle)).GetComponent<UIToggle>();
+            toggle.group = group;
+            return toggle;
+        }
+        registration.Male = Choice("Male", RegistrationGender);
+        registration.Female = Choice("Female", RegistrationGender);
+        registration.leftHandToggle = Choice("leftHandToggle", RegistrationHand);
+        registration.rightHandToggle = Choice("rightHandToggle", RegistrationHand);
 
         // Screen 2: the country and state pickers, one item (UIPopupItem) per entry of the lists that
         // UIRegistration reads the codes from; a pick closes the list.

@@ -32,6 +32,8 @@ public static partial class Scenes
         menu.buttonChallengeTargetPractice = MenuButton(menu.challengesPanel, "buttonChallengeTargetPractice");
         menu.buttonChallengeClosestToPin = MenuButton(menu.challengesPanel, "buttonChallengeClosestToPin");
         menu.buttonSkillsAssessment = MenuButton(menu.GameImprovementPanel, "buttonSkillsAssessment");
+        // MainMenu shows the practice or the challenges panel; the Game Improvement one waits for its button.
+        menu.GameImprovementPanel.SetActive(false);
 
         // Connection status views: the dot's spinner and the toggle's state are tinted sprites, the pill is one.
         GameObject dot = MenuChild(mainUI.transform, "ConnectionStatusDot", typeof(ConnectionStatusUIDot));

@@ -17,7 +17,13 @@ public static partial class Scenes
 
     static void BuildOverlays()
     {
-        Obj("UI Root", null, typeof(UIRoot));
+        Transform ui = Obj("UI Root", null, typeof(UIRoot)).transform;
+        // The UI camera, which WidgetScreenshot reads widgets from (the debug panel's PDF test, the Skills Assessment
+        // charts); one screen pixel per UI unit (Inspector: orthographic, half the screen high).
+        Camera uiCamera = Obj("UI Camera", ui, typeof(Camera), typeof(WidgetScreenshot)).GetComponent<Camera>();
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = Screen.height / 2f;
+        uiCamera.transform.localPosition = new Vector3(0f, 0f, -100f);
         PrepareOverlayPrefabs();
         // Each scene holds a UIData: the first one is kept across scenes, a later copy destroys itself.
         new GameObject("UIData", typeof(UIData));

@@ -10,21 +10,33 @@ public static partial class Scenes
         Transform ui = Obj("UI Root", null).transform;
         GameObject pin = Obj("PinManager", null);
 
-        // The options wizard: the player count, one handedness switch a player, each challenge's settings.
+        // The options wizard: the player count, one handedness switch a player, each challenge's settings. Its pages and
+        // mode headers sit under Anchors, which hides them once play starts; UI_Options shows one page at a time and its
+        // mode's header, so all but the first page start hidden.
         UI_Options options = Obj("Panel_UI_ChallengeSettings", ui).GetComponent<UI_Options>();
-        options.numPlayersPanel = Obj("numPlayersPanel", options.transform, typeof(NumPlayerSelect));
-        options.handnessPanel = Obj("handnessPanel", options.transform);
+        options.Anchors = RangeChild(options.transform, "Anchors");
+        Transform pages = options.Anchors.transform;
+        options.playerSelectPanel = RangeChild(pages, "playerSelectPanel");
+        options.numPlayersPanel = Obj("numPlayersPanel", pages, typeof(NumPlayerSelect));
+        options.handnessPanel = Obj("handnessPanel", pages);
         options.handednessToggles = new Toggle[6];
         for (int i = 0; i < 6; i++)
         {
             options.handednessToggles[i] = RangeToggle(options.handnessPanel.transform, "Player" + (i + 1) + "Handness");
         }
-        options.closestToPinSetting = Obj("closestToPinSetting", options.transform, typeof(SettingsButtons));
-        options.longDriveSettings = Obj("longDriveSettings", options.transform, typeof(SettingsButtons));
-        options.targetPracticeSettings = Obj("targetPracticeSettings", options.transform, typeof(SettingsButtons));
-        options.closestToPinSettingMulti = Obj("closestToPinSettingMulti", options.transform, typeof(SettingsButtons));
-        options.longDriveSettingsMulti = Obj("longDriveSettingsMulti", options.transform, typeof(SettingsButtons));
-        options.targetPracticeSettingsMulti = Obj("targetPracticeSettingsMulti", options.transform, typeof(SettingsButtons));
+        options.closestToPinSetting = Obj("closestToPinSetting", pages, typeof(SettingsButtons));
+        options.longDriveSettings = Obj("longDriveSettings", pages, typeof(SettingsButtons));
+        options.targetPracticeSettings = Obj("targetPracticeSettings", pages, typeof(SettingsButtons));
+        options.closestToPinSettingMulti = Obj("closestToPinSettingMulti", pages, typeof(SettingsButtons));
+        options.longDriveSettingsMulti = Obj("longDriveSettingsMulti", pages, typeof(SettingsButtons));
+        options.targetPracticeSettingsMulti = Obj("targetPracticeSettingsMulti", pages, typeof(SettingsButtons));
+        options.closestToPinHeader = RangeChild(pages, "closestToPinHeader");
+        options.longDriveHeader = RangeChild(pages, "longDriveHeader");
+        options.targetPracticeHeader = RangeChild(pages, "targetPracticeHeader");
+        for (int i = 1; i < pages.childCount; i++)
+        {
+            pages.GetChild(i).gameObject.SetActive(false);
+        }
 
         // The exit popup's three buttons (new challenge, repeat, exit) show their texts on their labels.
         GameExitPanelView exit = Obj("GameExitPanel", ui).GetComponent<GameExitPanelView>();

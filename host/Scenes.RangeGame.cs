@@ -59,8 +59,10 @@ public static partial class Scenes
         Obj("SideAngleArrow", hud.transform, typeof(SideAngleArrowPoint));
         Obj("SideSpinArrow", hud.transform, typeof(SideSpinArrowPoint));
 
-        // Stays active while the HUD is hidden for a flight, to fade it back in.
-        Obj("PanelFade", ui, typeof(PanelFade));
+        // Stays active while the HUD is hidden for a flight, to fade it back in: the HUD and the numbers between shots.
+        PanelFade fade = Obj("PanelFade", ui, typeof(PanelFade)).GetComponent<PanelFade>();
+        fade.panel = hud.GetComponent<UIPanel>();
+        fade.practiceOfflinePanel = offline.GetComponent<UIPanel>();
         Obj("Panel_LaunchButton", ui, typeof(UIPanel));
         Obj("ClubPopUpPrefab", ui);
         Obj("PauseButton", ui, typeof(UIButton));
@@ -103,6 +105,8 @@ public static partial class Scenes
         PauseMenu pause = Obj("PauseMenu", ui, typeof(PauseMenu)).GetComponent<PauseMenu>();
         pause.GameExitPanel = exit.GetComponent<GameExitPanelView>();
         pause.gameObject.SetActive(false);
+        // The HUD's pause button shows it (the button's onClick in the scene file).
+        Obj("PauseButton", ui).GetComponent<UIButton>().onClick.Add(new EventDelegate(() => pause.gameObject.SetActive(true)));
 
         Obj("AlignmentModeNotification", ui, typeof(AlignmentModeNotificationUI));
         GameObject settingsObject = Obj("PauseSettings", ui, typeof(PauseSettings));

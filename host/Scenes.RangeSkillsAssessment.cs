@@ -1,7 +1,6 @@
 // The Skills Assessment part of the range scene: the view that CGameManager starts in that mode (with
-// its HUD and target info) on the practice greens' green target and hit/miss result, the camera that
-// WidgetScreenshot reads the charts from for the PDF, and the Inspector wiring of its prefabs (set-up,
-// results, next-target popup) that the prefab files can't hold.
+// its HUD and target info) on the practice greens' green target and hit/miss result, and the Inspector
+// wiring of its prefabs (set-up, results, next-target popup) that the prefab files can't hold.
 using System.Linq;
 using UnityEngine;
 
@@ -22,12 +21,6 @@ public static partial class Scenes
         view.UiRoot = ui.gameObject;
         RangeWire(view, "_greenTargetView", greens);
         RangeWire(view, "_practiceResultView", result);
-
-        // The UI camera, which draws one screen pixel per UI unit (Inspector: orthographic, half the screen high).
-        Camera uiCamera = Obj("UI Camera", ui, typeof(Camera), typeof(WidgetScreenshot)).GetComponent<Camera>();
-        uiCamera.orthographic = true;
-        uiCamera.orthographicSize = Screen.height / 2f;
-        uiCamera.transform.localPosition = new Vector3(0f, 0f, -100f);
     }
 
     /// <summary>

@@ -27,6 +27,7 @@ public class ChallengeTests : TestGame
             return;
         }
         options.DoMPGameOptions();
+        Engine.Step();
         NumPlayerSelect count = options.numPlayersPanel.GetComponent<NumPlayerSelect>();
         new[] { count.players02, count.players03, count.players04, count.players05, count.players06 }[players - 2].value = true;
         options.NextPage();
@@ -40,6 +41,7 @@ public class ChallengeTests : TestGame
     /// <summary>The challenge's settings panel and its start, which shows the tutorial until the game begins.</summary>
     static void Settings(Func<UI_Options, GameObject> settingsPanel, Action<SettingsButtons> start)
     {
+        Engine.Step();
         SettingsButtons settings = settingsPanel(UI_Options.instance).GetComponent<SettingsButtons>();
         settings.toggleSlider.value = true; // three shots, not six
         settings.MoveToggle();
