@@ -11,7 +11,8 @@ namespace Security
     /// <summary>
     /// The device's values come from the key=value file Device.cfg in Application.persistentDataPath
     /// (read when the service starts): esn, firmware, battery (percent), charging (true/false),
-    /// tilt and roll (degrees), name (of the box found while discovering, default "Box " + esn) and
+    /// tilt and roll (degrees), name (of the box found while discovering, default "Box " + esn),
+    /// member_first_name and member_last_name (the membership data's member, empty when absent) and
     /// autoconnect (true: connect by itself one second after starting). The licence check never
     /// passes and the membership data is unpaid: no feature flag is set.
     /// </summary>
@@ -189,6 +190,8 @@ namespace Security
             {
                 DataFormatVersion = 1,
                 MembershipName = "Unpaid",
+                MemberFirstName = Setting("member_first_name", string.Empty),
+                MemberLastName = Setting("member_last_name", string.Empty),
                 FeatureFlags = (byte[])_testFeatureFlags.Clone(),
             };
             IsMMSReady = true;

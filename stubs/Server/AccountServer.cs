@@ -193,7 +193,8 @@ public static class AccountServer
         return Success(string.Empty, data);
     }
 
-    // The device-side user record of an ESN: "add" or "update" as the client's data asks.
+    // The device-side user record of an ESN: "add" or "update" as the client's data asks; the names, gender and
+    // dexterity it carries go to the customer's account too, which "user info" answers from.
     static string UpdateUser(Dictionary<string, string> f)
     {
         Dictionary<string, string> account = SessionAccount(f);
@@ -215,6 +216,12 @@ public static class AccountServer
         record["customerid"] = customerId;
         record["status"] = Field(f, "status");
         record["DATE_UPDATED"] = Now();
+        Dictionary<string, string> customer = _store.Accounts.FirstOrDefault(a => a["customerid"] == customerId) ?? account;
+        foreach (string key in new[] { "firstname", "lastname", "gender", "dexterity" })
+        {
+            if (Field(data, key) != string.Empty) customer[key] = data[key];
+        }
+        customer["DATE_UPDATED"] = record["DATE_UPDATED"];
         Save();
         return Success(add ? "User added." : "User updated.", new Dictionary<string, object>());
     }

@@ -358,5 +358,11 @@ public class AccountTests : TestGame
         SubmitCredentials(Email, Password);
         Assert.True(Engine.RunUntil(() => Dashboard.activeInHierarchy, 2f));
         Assert.Equal(esn, Player.PreviousESN);
+        Assert.False(Player.GetPlayerHandednessIsLefty());
+        Assert.Equal("R", DatabaseManager.FindUser(Email).Dexterity);
+        Profile.gameObject.SetActive(false);
+        Profile.gameObject.SetActive(true);
+        Engine.Step();
+        Assert.Equal(Toggle.STATE.RIGHT, Profile.HandToggle.ToggleState);
     }
 }

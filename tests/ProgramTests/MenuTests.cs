@@ -231,7 +231,7 @@ public class MenuTests : TestGame
     {
         var log = new List<string>();
         Engine.LogHandler = log.Add;
-        OpenMain("esn=ESN123456789", "firmware=2.4.1", "autoconnect=true");
+        OpenMain("esn=ESN123456789", "firmware=2.4.1", "member_first_name=Grace", "member_last_name=Hopper", "autoconnect=true");
         AboutPanel about = menu.GetComponentInChildren<AboutPanel>(true);
         Func<string, string> label = name => about.transform.Find(name).GetComponent<UILabel>().text;
         menu.transform.Find("AboutButton").gameObject.SendMessage("OnClick");
@@ -254,5 +254,9 @@ public class MenuTests : TestGame
         about.transform.Find("CloseButton").gameObject.SendMessage("OnClick");
         Engine.RunSeconds(1f);
         Assert.False(about.gameObject.activeSelf);
+
+        LogInOffline("grace", startSession: false);
+        menu.transform.Find("AboutButton").gameObject.SendMessage("OnClick");
+        Assert.Equal("Grace Hopper", label("registeredToLabel"));
     }
 }
