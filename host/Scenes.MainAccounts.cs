@@ -73,7 +73,8 @@ public static partial class Scenes
         registration.ResetPassword_2 = Screen("ResetPassword_2");
         registration.NoConnectionScreen = Screen("NoConnectionScreen");
 
-        // Screen 1: SetHandness shows or hides eight hand pictures; "where did you find us" shows its choice.
+        // Screen 1: SetHandness shows or hides eight hand pictures; "where did you find us" shows its choice,
+        // "Select..." (no answer) until one is chosen.
         registration.handnessToggleObjects = new GameObject[8];
         for (int i = 0; i < registration.handnessToggleObjects.Length; i++)
         {
@@ -81,11 +82,13 @@ public static partial class Scenes
         }
         GameObject whereFindUs = Make("WhereFindUs", registration.Registration_1.transform, typeof(UIPopupList), typeof(UIComboSelectionChange));
         registration.WhereFindUs = whereFindUs.GetComponent<UIPopupList>();
+        registration.WhereFindUs.items.AddRange(new[] { "Select...", "Friend", "Golf Shop", "Internet Search" });
         UIComboSelectionChange whereFindUsChange = whereFindUs.GetComponent<UIComboSelectionChange>();
         whereFindUsChange.List = registration.WhereFindUs;
         whereFindUsChange.SelectionText = Make("WhereFindUsSelection", registration.Registration_1.transform, typeof(UILabel)).GetComponent<UILabel>();
+        whereFindUsChange.SelectionText.text = registration.WhereFindUs.items[0];
         registration.WhereFindUs.onChange.Add(new EventDelegate(whereFindUsChange, "OnValueChange"));
-        // Gender and hand are each one choice (Inspector value: a toggle group a pair).
+        // Gender and hand are each one choice (Inspector value: a toggle group a pair); a hand tap calls SetHandness.
         UIToggle Choice(string name, int group)
         {
             UIToggle toggle = Make(name, registration.Registration_1.transform, typeof(UIToggle)).GetComponent<UIToggle>();
@@ -96,6 +99,8 @@ public static partial class Scenes
         registration.Female = Choice("Female", RegistrationGender);
         registration.leftHandToggle = Choice("leftHandToggle", RegistrationHand);
         registration.rightHandToggle = Choice("rightHandToggle", RegistrationHand);
+        registration.leftHandToggle.onChange.Add(new EventDelegate(registration, "SetHandness"));
+        registration.rightHandToggle.onChange.Add(new EventDelegate(registration, "SetHandness"));
 
         // Screen 2: the country and state pickers, one item (UIPopupItem) per entry of the lists that
         // UIRegistration reads the codes from; a pick closes the list.
@@ -115,8 +120,9 @@ public static partial class Scenes
             listGo.SetActive(false);
         }
 
-        // Screen 3: the terms open over it in pages; accepting them ticks its terms toggle.
+        // Screen 3: the terms open over it in pages; accepting them ticks its terms toggle, whose change hides the TOS error.
         registration.TOS = Make("TOS", registration.Registration_3.transform, typeof(UIToggle)).GetComponent<UIToggle>();
+        registration.TOS.onChange.Add(new EventDelegate(registration, "TOSCheck"));
         TermsAndConditions terms = Make("TermsAndConditions", registration.Registration_3.transform, typeof(TermsAndConditions)).GetComponent<TermsAndConditions>();
         terms.acceptToggle = registration.TOS;
         terms.togglePanel = Make("TermsPanel", terms.transform);

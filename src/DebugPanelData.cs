@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Security;
 using DalviRelWrapper;
@@ -754,11 +755,17 @@ public class DebugPanelData
     }
 
     /// <summary>
-    /// Adds the captured image and then saves the final document. Adding must come first, or the
-    /// saved document would not include this image.
+    /// Fills the overview template with no values as page 1, puts the captured image on it once the
+    /// fill has finished, and then saves the final document, so the saved document holds this image.
     /// </summary>
     private void ScreenshotCallback(Texture2D texture2D)
     {
+        Ui.StartCoroutine(ExportTestPdf(texture2D));
+    }
+
+    private IEnumerator ExportTestPdf(Texture2D texture2D)
+    {
+        yield return Ui.StartCoroutine(saPdfExportController.Service.AddAndFillTemplate("Game Improvement_Export_OVERVIEW.pdf", new Dictionary<string, string>()));
         saPdfExportController.AddImage(texture2D);
         saPdfExportController.SaveFinalDocument();
     }

@@ -10,7 +10,7 @@ public class PdfExportController
 {
     private readonly IEmailSender _emailSender;
 
-    protected iTextSharpPdfService Service { get; private set; }
+    public iTextSharpPdfService Service { get; private set; }
 
     public PdfExportController()
     {

@@ -48,8 +48,8 @@ public class AccountTests : TestGame
         Wizard.LastName.value = "Lovelace";
         Wizard.Email.value = email;
         Wizard.Female.value = true;
-        Wizard.leftHandToggle.value = true;
-        Wizard.SetHandness();
+        Wizard.rightHandToggle.SendMessage("OnClick");
+        Wizard.leftHandToggle.SendMessage("OnClick");
     }
 
     /// <summary>The wizard from the login screen's "create account" button to its submit.</summary>
