@@ -73,7 +73,8 @@ public class MenuPopupUI : MonoBehaviour
     public void CreateButtons(List<MenuPopupData.MenuPopupButton> buttons, System.Action hidePopupHandler)
     {
         // A null list gives the single default OK button wired to hidePopupHandler. An empty list
-        // creates no buttons at all.
+        // creates no buttons at all; each listed button runs its own handler and then hides the
+        // popup.
         if (buttons == null)
         {
             CreateButtonOkButton(hidePopupHandler);
@@ -82,7 +83,7 @@ public class MenuPopupUI : MonoBehaviour
 
         foreach (MenuPopupData.MenuPopupButton currentButton in buttons)
         {
-            CreateButton(currentButton.ButtonHeader, currentButton.ButtonHandler);
+            CreateButton(currentButton.ButtonHeader, currentButton.ButtonHandler + hidePopupHandler);
         }
     }
 

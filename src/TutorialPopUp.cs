@@ -20,12 +20,18 @@ public class TutorialPopUp : MonoBehaviour
         TopLabel.text = top;
         BottomLabel.text = bottom;
 
+        // A fade still running is stopped and its alpha undone, so it cannot hide this popup.
+        StopAllCoroutines();
+        isFadeing = false;
+        MainPanel.alpha = 1;
         MainPanel.gameObject.SetActive(true);
     }
 
     public void TurnOffPopUp()
     {
-        // Alpha is reset so a later show is not left partly faded.
+        // Any fade is stopped and alpha reset so a later show is not left partly faded or hidden.
+        StopAllCoroutines();
+        isFadeing = false;
         MainPanel.alpha = 1;
         MainPanel.gameObject.SetActive(false);
     }
@@ -34,11 +40,14 @@ public class TutorialPopUp : MonoBehaviour
     {
         isFadeing = true;
         MainPanel.alpha = 1;
-        // When inactive no coroutine runs, so isFadeing stays true and isActive keeps returning
-        // false.
+        // When inactive no coroutine can run, so the panel is turned off at once.
         if (gameObject.activeInHierarchy)
         {
             StartCoroutine(FadeOut());
+        }
+        else
+        {
+            TurnOffPopUp();
         }
     }
 

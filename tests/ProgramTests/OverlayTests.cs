@@ -56,6 +56,42 @@ public class OverlayTests : TestGame
     }
 
     [Fact]
+    public void APopupsOwnButtonRunsItsHandlerAndClosesThePopupForTheNextMessage()
+    {
+        LoadScene("Main");
+        MenuPopupUI popup = Overlays.MenuPopupData.Ui;
+        bool pressed = false;
+        var yes = new MenuPopupData.MenuPopupButton { ButtonHeader = "YES", ButtonHandler = () => pressed = true };
+        Overlays.MenuPopupData.Show(new MenuPopupData.MenuPopupParams { Header = "ASK", Buttons = new List<MenuPopupData.MenuPopupButton> { yes } });
+        Overlays.MenuPopupData.Show("NEXT", "queued");
+        Engine.RunFrames(2);
+
+        Press(Assert.Single(popup.Grid.GetComponentsInChildren<UIEventListener>()));
+        Assert.True(pressed);
+        Assert.Equal("NEXT", popup.HeaderLabel.text);
+    }
+
+    [Fact]
+    public void TutorialShownAfterOrDuringAFadeOutStaysShown()
+    {
+        LoadScene("Main");
+        TutorialPopUp tutorial = Engine.CreateSceneObject<TutorialPopUp>("Tutorial");
+        tutorial.PupUpTutorial("WELCOME", "first");
+        tutorial.FadeOutPanel();
+        Engine.RunSeconds(6f);
+        Assert.False(tutorial.isActive());
+
+        tutorial.PupUpTutorial("WELCOME", "after the fade");
+        Assert.Equal(1f, tutorial.MainPanel.alpha);
+        tutorial.FadeOutPanel();
+        Engine.RunSeconds(2f);
+        tutorial.PupUpTutorial("WELCOME", "during the fade");
+        Engine.RunSeconds(6f);
+        Assert.True(tutorial.isActive());
+        Assert.Equal(1f, tutorial.MainPanel.alpha);
+    }
+
+    [Fact]
     public void OverlaysAreRebuiltUnderTheNextScenesRoot()
     {
         LoadScene("Main");
