@@ -242,6 +242,9 @@ public class DebugVirtualDevice
 		virtualESNs.Add (new VIRTUAL_DEVICE ("username", "REE20RBCP53A"));
 	}
 
+	// One generator for all calls: generators made within the same tick would share a seed.
+	private static readonly System.Random random = new System.Random ();
+
 	/// <summary>
 	/// Builds a string of distinct characters from the table, retrying any draw already used.
 	/// Next(1, chars.Length) never returns index 0, so only the 61 characters after the first can
@@ -251,9 +254,6 @@ public class DebugVirtualDevice
 	private static string GenerateRandomString(int length){
 		char[] chars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz".ToCharArray();
 		string stringChars = string.Empty;
-		// A new generator is made on every call, so each call yields a fresh value rather than
-		// continuing an earlier sequence.
-		var random = new System.Random ();
 
 		//select length random characters and add to a resulting string
 		for (int i = 0; i < length; i++) {

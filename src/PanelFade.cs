@@ -57,6 +57,11 @@ public class PanelFade : MonoBehaviour
 			if(gameObject.activeInHierarchy)
 			{
 		        shouldFadeIn = false;
+				// A fade-out still waiting or running is stopped, with its countdown restored, so
+				// it cannot hide the panels after this fade-in.
+				StopAllCoroutines();
+				fadingOut = false;
+				fadeCountDownStart = 0.5f;
 		        alphaVal = 0.0f;
 		        timeCount = 0.0f;
 				if(panel != null)
