@@ -32,8 +32,8 @@ public class Account : APIBaseClass
 			return;
 		}
 
-		// Kept so the response handler can broadcast the caller's own dictionary with a "message"
-		// entry added.
+		// Kept so the response handler can broadcast the caller's own dictionary with its "message"
+		// entry set.
 		_regParams = parameters;
 
 		// These keys are required. A missing one throws KeyNotFoundException here, before the
@@ -118,7 +118,7 @@ public class Account : APIBaseClass
 		{
 			_regParams = new Dictionary<string, string>();
 		}
-		_regParams.Add("message", message);
+		_regParams["message"] = message;
 
 		Messenger<Dictionary<string, string>>.Broadcast(MESSAGE_EVENTS.CREATE_ACCOUNT, _regParams);
 		

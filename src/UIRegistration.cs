@@ -244,8 +244,8 @@ public class UIRegistration : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Guards ConnectionCallBack so repeated RegisterDeviceDoneTryAgain calls while offline start
-    /// only one 30-second wait; the coroutine sets it back to true when it finishes.
+    /// Guards ConnectionCallBack so repeated RegisterDeviceDoneTryAgain calls start only one
+    /// 30-second wait; the coroutine sets it back to true when it finishes.
     /// </summary>
     bool checkOnce = true;
 
@@ -403,9 +403,8 @@ public class UIRegistration : MonoBehaviour
     }
 
     /// <summary>
-    /// Called after a failed pairing attempt. When online it calls RegisterDevice again
-    /// immediately, so repeated failures keep retrying with no delay or limit; when offline it
-    /// defers to ConnectionCallBack.
+    /// Called after a failed pairing attempt. Online or not, it defers to ConnectionCallBack, which
+    /// tries again after its 30-second wait, or opens the connection screens when offline.
     /// </summary>
     public void RegisterDeviceDoneTryAgain(string message)
     {
@@ -414,19 +413,11 @@ public class UIRegistration : MonoBehaviour
         AlreadyRegisteredLabel.text = message;
         SkipDeviceRegistration.gameObject.SetActive(true);
   
-        // The status check is made after the message is shown, so the user sees the failure text
-        // during the 30-second wait.
-        if (InternetReachabilityVerifier.Instance.status != InternetReachabilityVerifier.Status.NetVerified)
+        // The message is shown first, so the user sees the failure text during the 30-second wait.
+        if (this.checkOnce)
         {
-            if (this.checkOnce)
-            {
-                this.checkOnce = false;
-                StartCoroutine(this.ConnectionCallBack());
-            }
-        }
-        else
-        { 
-            RegisterDevice();
+            this.checkOnce = false;
+            StartCoroutine(this.ConnectionCallBack());
         }
     }
 

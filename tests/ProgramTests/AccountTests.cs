@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using UnityEngine;
@@ -227,6 +228,47 @@ public class AccountTests : TestGame
         Profile.GetComponent<DoLogout>().DoLogoutNow();
         Assert.True(Login.gameObject.activeSelf);
         Assert.False(Dashboard.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheSameFormSentAgainForAnAccountIsAnsweredEachTime()
+    {
+        var answers = new List<string>();
+        Account.Instance.CreateAccountResponced += (created, error) => answers.Add(created ? "created" : error);
+        var form = new Dictionary<string, string>
+        {
+            { "username", Email }, { "hashed_pw", User.ConvertPasswordToHash(Password) }, { "email", Email },
+            { "gender", "F" }, { "firstname", "Ada" }, { "lastname", "Lovelace" }, { "dexterity", "R" }
+        };
+        for (int i = 0; i < 3; i++)
+        {
+            Account.Instance.CreateAccount(form);
+            Engine.RunFrames(3);
+        }
+
+        string taken = "Email (username) " + Email + " is already registered.";
+        Assert.Equal(new[] { "created", taken, taken }, answers);
+        Assert.Equal("ERROR:" + taken, form["message"]);
+    }
+
+    [Fact]
+    public void ADevicePairingWithoutAnswerKeepsItsMessageAndIsTriedAgainAfterAWait()
+    {
+        Security.SecurityWrapperService.Instance.ForceDirectConnect();
+        StartMain();
+        RegisterAndWaitForDashboard();
+        Wizard.UICALL_OpenDeviceRegistration();
+
+        Messenger<Dictionary<string, string>>.Broadcast(MESSAGE_EVENTS.REGISTER_DALVIREL, null);
+        Engine.RunSeconds(10f);
+        Assert.True(Wizard.AlreadyRegisteredLabel.gameObject.activeSelf);
+        Assert.Equal("The device registration got no answer.", Wizard.AlreadyRegisteredLabel.text);
+        Assert.Equal(0, StoredAccounts("Devices").GetArrayLength());
+
+        Engine.RunSeconds(21f);
+        Assert.True(Wizard.Registration_5.activeSelf);
+        Assert.True(Wizard.CheckMark.activeSelf);
+        Assert.False(Wizard.AlreadyRegisteredLabel.gameObject.activeSelf);
     }
 
     [Fact]
