@@ -34,15 +34,15 @@ public class MainMenu : MonoBehaviour
 		LoadCorrectPanel();
 
 		// Subscribes before the first refresh so a membership update arriving later still regreys
-		// the buttons.
+		// the buttons; the handler from an earlier enable is taken off first, so it is added once.
+		MembershipManager.OnMMSUpdated -= SetGrayingOutForFeatureButtons;
 		MembershipManager.OnMMSUpdated += SetGrayingOutForFeatureButtons;
 		SetGrayingOutForFeatureButtons ();
 	}
 	
 	void OnDestroy()
     {
-		// Unsubscribed only on destroy, so disabling and re-enabling adds the handler again each
-		// time.
+		// Unsubscribed only on destroy, so a hidden menu keeps its buttons up to date.
 		MembershipManager.OnMMSUpdated -= SetGrayingOutForFeatureButtons;
 	}
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using DalviRelWrapper;
 using Security;
 using UnityEngine;
@@ -77,6 +79,25 @@ public class MenuTests : TestGame
         Assert.False(UpgradeWindow.Root.activeSelf);
         Assert.True(menu.challengesPanel.activeSelf);
         Assert.False(menu.practiceChallengePanel.activeSelf);
+    }
+
+    [Fact]
+    public void AMenuHiddenAndShownAgainHearsMembershipUpdatesOnceAndNotAfterItIsGone()
+    {
+        OpenMain();
+        FieldInfo handlers = typeof(SecurityWrapperService).GetField("OnMMSUpdated", BindingFlags.Instance | BindingFlags.NonPublic);
+        Func<int> menuHandlers = () => ((System.Delegate)handlers.GetValue(SecurityWrapperService.Instance))?.GetInvocationList().Count(d => d.Target == (object)menu) ?? 0;
+        for (int i = 0; i < 3; i++)
+        {
+            menu.gameObject.SetActive(false);
+            menu.gameObject.SetActive(true);
+        }
+        Assert.Equal(1, menuHandlers());
+
+        menu.gameObject.SetActive(false);
+        UnityEngine.Object.Destroy(menu.gameObject);
+        Engine.Step();
+        Assert.Equal(0, menuHandlers());
     }
 
     [Fact]
