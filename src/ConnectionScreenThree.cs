@@ -75,14 +75,16 @@ public class ConnectionScreenThree : MonoBehaviour
 				{
 					connectGateOpen = false;
                     ConnectionScreens.instance.Submit(networkName.value, networkSecurityTypes.value, password.value, out ripeError);
+					if( ripeError != DalviRelWrapper.RIPEErrType.RIPE_ERR_SUCCESS ) waitTimer = waitTime;
 				}
 				
-				// The attempt gives up after 60 seconds. Nothing returns after the timeout branch,
-				// so the spinner rotation and the success check still run in that same frame.
+				// The attempt gives up after 60 seconds, or at once when Submit returned an error.
+				// Nothing returns after this branch, so the spinner rotation and the success check
+				// still run in that same frame.
 				waitTimer += Time.deltaTime;
 				if( waitTimer >= waitTime )
 				{
-					userFeedbackLabel.text = sNetworkTimeOutErrorMessage;
+					userFeedbackLabel.text = ripeError == DalviRelWrapper.RIPEErrType.RIPE_ERR_SUCCESS ? sNetworkTimeOutErrorMessage : sNetworkDataErrorMessage;
 					networkEntryState = NETWORK_ENTRY_STATE.DATA_MODIFY;
 					AllowDataModify( true );
 					waitMarqueeAndCheckMark.SetActive( false );
