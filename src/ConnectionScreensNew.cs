@@ -134,8 +134,10 @@ public class ConnectionScreensNew : MonoBehaviour
                 {
                     StartCoroutine(ConnectionWait(connectionSuccessTimer));
                 }
-
-                timeSinceCheck = 0;
+                else
+                {
+                    timeSinceCheck = 0;
+                }
             }
         }
         if(networkCredentialsScreen.gameObject.activeInHierarchy)
@@ -261,7 +263,7 @@ public class ConnectionScreensNew : MonoBehaviour
         bool returner = true;
         if (string.IsNullOrEmpty(PlayerPrefs.GetString("NetworkName", string.Empty))) returner = false;
         if (string.IsNullOrEmpty(PlayerPrefs.GetString("Security", string.Empty))) returner = false;
-        if (string.IsNullOrEmpty(PlayerPrefs.GetString("Password", string.Empty))) returner = false;
+        if (PlayerPrefs.GetString("Security", string.Empty) != sNone && string.IsNullOrEmpty(PlayerPrefs.GetString("Password", string.Empty))) returner = false;
 
         if (returner)
         {
@@ -373,7 +375,8 @@ public class ConnectionScreensNew : MonoBehaviour
 
     IEnumerator ConnectionWait(float time)
     {
-        timeSinceCheck = 0;
+        // The next check comes only after this wait, so one wait runs at a time.
+        timeSinceCheck = -time;
         yield return new WaitForSeconds(time);
         OpenNetworkConnectionScreen();
     }

@@ -11,7 +11,7 @@ public class DB_LoadingScreen : MonoBehaviour {
 
 	void Awake()
 	{
-		// The timer matches one fill sweep, so the screen stays up at least 3 seconds.
+		// The timer matches one fill sweep, so the screen stays up at least 3 seconds each time it is displayed.
 		minDisplayTimer = new CKitchenTimer(animSpeedSeconds); 
 	}
 
@@ -19,6 +19,7 @@ public class DB_LoadingScreen : MonoBehaviour {
 	{
 		gameObject.SetActive(true);
 		isRequestDissapear = false;
+		minDisplayTimer.Reset();
 	}
 
 	public void DismissLoadingScreen()

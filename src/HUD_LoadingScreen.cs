@@ -44,13 +44,14 @@ public class HUD_LoadingScreen : MonoBehaviour {
     }
 
     /// <summary>
-    /// Progress is read once right after the load begins, so the bar shows only that starting
-    /// value.
+    /// Progress is read each frame until the load is done, so the bar follows it.
     /// </summary>
     IEnumerator LoadALevel(string levelName) {
         async = Application.LoadLevelAsync(levelName);
-        loadingBar.fillAmount = async.progress;
-        yield return async;
+        while (!async.isDone) {
+            loadingBar.fillAmount = async.progress;
+            yield return null;
+        }
 
     }
 }

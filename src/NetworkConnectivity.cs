@@ -47,6 +47,7 @@ public class NetworkConnectivity : MonoBehaviour {
         {
             ret = true;
         }
+        www_post.Dispose();
         IsConnected(ret);
 
 

@@ -45,14 +45,14 @@ public class SplashScene : MonoBehaviour {
 
                 countTimer += Time.smoothDeltaTime;
             }
-
-            // Unused assets are freed and garbage collected before the "Main" scene loads. With no
-            // loading bar assigned, the scene is never loaded.
-            Resources.UnloadUnusedAssets();
-            System.GC.Collect();
-
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
-            Debug.Log("boop!");
         }
+
+        // Unused assets are freed and garbage collected before the "Main" scene loads. With no
+        // loading bar assigned, the scene is loaded at once.
+        Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+        Debug.Log("boop!");
     }
 }

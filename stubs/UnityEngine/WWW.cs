@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         const int TimeoutSeconds = 15;
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(TimeoutSeconds) };
@@ -41,6 +41,9 @@ namespace UnityEngine
             catch (Exception e) { err = e.InnerException != null ? e.InnerException.Message : e.Message; }
             finally { done = true; }
         }
+
+        // As Unity's WWW is: the game disposes of a finished request; the reply is released here already.
+        public void Dispose() { }
 
         public string error { get { return done ? err : null; } }
         public byte[] bytes { get { return done && result != null ? result : new byte[0]; } }
