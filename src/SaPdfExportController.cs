@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class SaPdfExportController : PdfExportController {
@@ -48,12 +49,15 @@ public class SaPdfExportController : PdfExportController {
     }
 
     /// <summary>
-    /// Builds the path with the "SA" prefix, writes the document, then finalizes the export with
-    /// the same path.
+    /// Builds the path with the "SA" prefix, writes the document, then, if every page was merged,
+    /// finalizes the export with the same path.
     /// </summary>
     public void SaveFinalDocument() {
         string documentPath = GenerateDocumentPath("SA");
-        Service.SaveFinalDocument(documentPath);
+        if (Service.SaveFinalDocument(documentPath) == string.Empty) {
+            AppLog.LogError("PDF export failed: " + documentPath, true);
+            return;
+        }
         FinalizeExport(documentPath);
     }
 
@@ -63,9 +67,10 @@ public class SaPdfExportController : PdfExportController {
 	/// chart, then up to two images per target page, in order.
 	/// </summary>
 	public IEnumerator ExportSAGame(SAGameData gameData, Texture2D[] images) {
-        // The controller is not a MonoBehaviour, so a temporary GameObject hosts the coroutines.
-        // It is destroyed one second after saving.
-        MonoBehaviour behaviour = new GameObject().AddComponent<MonoBehaviour>();
+        // The controller is not a MonoBehaviour, so a temporary GameObject hosts the coroutines on
+        // GuageAnimations, a behaviour with nothing of its own (the bare MonoBehaviour can't be
+        // added). It is destroyed one second after saving.
+        MonoBehaviour behaviour = new GameObject().AddComponent<GuageAnimations>();
         // Must run before any averages or per-target values are read below.
         gameData.CalculatePerformance();
 
@@ -367,7 +372,8 @@ public class SaPdfExportController : PdfExportController {
                 smashFactorAvg += flight.smashFactor;
 			}
 
-			int count = target.Shots.Count;
+			// Only the shots with flight data are averaged; a target with none keeps zero averages.
+			int count = Mathf.Max(1, target.Shots.Count(s => s.ShotFlightData != null));
             // Integer division truncates the result. For example, ball speeds 100 and 101 sum to
             // 201, and 201 / 2 gives 100.
             ballSpeedAvg /= count;

@@ -39,12 +39,12 @@ public class iTextSharpPdfService
 
     public string SaveFinalDocument(string fullPath)
     {
-        // Temp files are deleted even if the merge fails, and the empty string is returned in both
-        // cases.
-        MergePDFs(_pathList, fullPath);
+        // Temp files are deleted even if the merge fails; the path is returned only when every
+        // file was merged, else the empty string.
+        bool merged = MergePDFs(_pathList, fullPath);
         ClearTempFiles();
 
-        return string.Empty;
+        return merged ? fullPath : string.Empty;
     }
 
     public static bool MergePDFs(IEnumerable<string> fileNames, string targetPdf)
@@ -168,12 +168,21 @@ public class iTextSharpPdfService
 
         byte[] bytes = null;
         
-        var templatePath = "file://" + UnityEngine.Application.streamingAssetsPath + "/" + PdfFolder + "/" + name;
+        // Where the streaming assets path is already a URL (inside an archive), it takes no scheme.
+        var streamingAssetsPath = UnityEngine.Application.streamingAssetsPath;
+        var templatePath = (streamingAssetsPath.Contains("://") ? "" : "file://") + streamingAssetsPath + "/" + PdfFolder + "/" + name;
 
         // The template is read through WWW because streaming assets may not be readable by File on
         // every platform.
         var www = new UnityEngine.WWW(templatePath);
         yield return www;
+
+        // A failed request writes and caches nothing, so a later call reads the template again.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            AppLog.LogError("PDF template " + name + " could not be read: " + www.error, true);
+            yield break;
+        }
 
         bytes = www.bytes;
 
@@ -219,28 +228,30 @@ public class iTextSharpPdfService
 
         var myGameObject = new UnityEngine.GameObject();
         // A temporary host object is needed to run the coroutine, since this class is not a
-        // MonoBehaviour.
-        var behaviour = myGameObject.AddComponent<UnityEngine.MonoBehaviour>();
+        // MonoBehaviour; GuageAnimations has nothing of its own (the bare MonoBehaviour can't be
+        // added).
+        var behaviour = myGameObject.AddComponent<GuageAnimations>();
 
         yield return behaviour.StartCoroutine(ReadPdfFromResources(templateName, (pathToTemplate) =>
         {
-            var reader = new PdfReader(pathToTemplate);
-
-            var output = new FileStream(destinationPath, FileMode.Create);
-            var stamper = new PdfStamper(reader, output);
-            var fields = stamper.AcroFields;
-
-            foreach(var pair in values)
+            using (var reader = new PdfReader(pathToTemplate))
+            using (var output = new FileStream(destinationPath, FileMode.Create))
             {
-                fields.SetField(pair.Key, pair.Value);
-            }
+                var stamper = new PdfStamper(reader, output);
+                var fields = stamper.AcroFields;
 
-            // Flattening turns the filled fields into fixed page content, so the merged file shows
-            // the values with no editable fields.
-            stamper.FormFlattening = true;
-            stamper.Close();
-            output.Close();
-            reader.Close();
+                foreach(var pair in values)
+                {
+                    fields.SetField(pair.Key, pair.Value);
+                }
+
+                // Flattening turns the filled fields into fixed page content, so the merged file
+                // shows the values with no editable fields.
+                stamper.FormFlattening = true;
+                stamper.Close();
+                output.Close();
+                reader.Close();
+            }
         }));
 
         // The host is destroyed one second after the template has been filled.

@@ -29,7 +29,7 @@ namespace UnityEngine
 
         internal static Component AddComponent(GameObject go, Type type, int depth)
         {
-            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Transform))
+            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Transform) || type == typeof(MonoBehaviour))
             {
                 Debug.LogError("AddComponent: '" + type + "' can't be added to " + go.name);
                 return null;
