@@ -126,13 +126,13 @@ public class EllipseTexture : MonoBehaviour
 			{
 				float checkPoint = CheckEllipsePoint(x, y, posX, posY, ellipseData.EllipseA, ellipseData.EllipseB, ellipseData.RotateAngle);
 				
-				// The read is outside the lock, so two overlapping ellipses writing the same pixel
-				// concurrently may lose one 0.1 step.
-				var preColor = _generatedColors[y * _sizeX + x];
 				if (checkPoint <= 1)
 				{
 					lock (lockObj)
 					{
+						// Read inside the lock, so overlapping ellipses drawn in parallel keep each
+						// other's steps.
+						var preColor = _generatedColors[y * _sizeX + x];
 						// Each covering ellipse adds 0.1 alpha, so overlap shows darker blue; ten
 						// overlaps reach full opacity.
 						_generatedColors[y * _sizeX + x] = new Color(0, 0, 1, preColor.a + 0.1f);

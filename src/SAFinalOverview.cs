@@ -62,8 +62,9 @@ public class SAFinalOverview : MonoBehaviour
 
     private void Awake()
     {
-        // Awake runs before any Init, so yardsToPixelsKoef is still zero here and every marker
-        // gets a zero offset.
+        // Awake may run before any Init, so the pixels-per-yard factor is worked out here too, from
+        // the same graph height.
+        yardsToPixelsKoef = _graphWidget.height / (float)MaxDistance;
         CreateAsixMarking();
     }
 
@@ -97,8 +98,10 @@ public class SAFinalOverview : MonoBehaviour
         {
             _accuracyLabel.text = string.Empty;
             _dispersionLabel.text = string.Empty;
+            _dispersionUnits.text = string.Empty;
             _tendencyLabel.text = string.Empty;
             _handicapLabel.text = string.Empty;
+            _averageShotInfo.gameObject.SetActive(false);
 
             return;
         }

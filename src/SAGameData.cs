@@ -103,12 +103,13 @@ public class SAGameData
         {
             targetSetup.ClearShots();
         }
+        _isCalculated = false;
     }
 
     public void CalculatePerformance()
     {
-        // The cache is only reset by Setup and UpdateSetup, so shots added to targets later are
-        // not reflected until one of them is called.
+        // The cache is only reset by Setup, UpdateSetup and ClearShotsInTargets, so shots added to
+        // targets later are not reflected until one of them is called.
         if (_isCalculated)
             return;
 

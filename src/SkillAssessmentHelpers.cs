@@ -187,7 +187,11 @@ public class SkillAssessmentTargetSetup
 
 	public float Dispersion
 	{
-		get { return Mathf.Max(_ellipseAYards, _ellipseBYards) * 2f; }
+		get
+		{
+			CheckCalculated();
+			return Mathf.Max(_ellipseAYards, _ellipseBYards) * 2f;
+		}
 	}
 
 	public float EllipseAYards
@@ -483,7 +487,8 @@ public class SkillAssessmentTargetSetup
 
 	private float SearchMaxEllipseB(Vector2 ellipseCenterPoint, float ellipseA, float angle)
 	{
-		float resultB = float.MinValue;
+		// B is a square root, so no shot gives less than zero; with no usable shot B stays zero.
+		float resultB = 0f;
 
 		for (int i = 0; i < _shots.Count; i++)
 		{

@@ -230,7 +230,8 @@ public class SkillAssessmentPerformanceView : MonoBehaviour
 
 	private void ShowTargetPerformance()
 	{
-		_targetPerformanceView.Init(Targets[GetTargetIndex()], GetTargetIndex() + 1);
+		// An empty target list shows the page with no target, as with no list at all.
+		_targetPerformanceView.Init(Targets.Count > 0 ? Targets[GetTargetIndex()] : null, GetTargetIndex() + 1);
 		_finalOverview.gameObject.SetActive(false);
 		_targetPerformanceView.gameObject.SetActive(true);
 	}

@@ -108,9 +108,13 @@ public class UIClubPopup : MonoBehaviour
 		if (_isDisabled) return;
 
 		// Only one club list is open at a time; the container's callbacks are rebound to this
-		// popup below.
+		// popup below. A list still open is the previous popup's, so its arrow flips back.
 		if(Current != null && Current != this)
+		{
+			if(Current._clubContainer.gameObject.activeInHierarchy)
+				Current.RotateArrow();
 			Current.Close();
+		}
 		
 		// Toggles the shared container; the arrow flips on each click to match.
 		_clubContainer.gameObject.SetActive(!_clubContainer.gameObject.activeInHierarchy);

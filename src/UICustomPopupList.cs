@@ -52,13 +52,15 @@ public class UICustomPopupList : MonoBehaviour
 			if (_currentItem != null && value != null)
 			{
 				_currentItem.SetItemData(value);
-				// Current is set only for the duration of the change notifications, then cleared.
+				// Current is set only for the duration of the change notifications, then set back,
+				// so a list that is open stays Current.
+				var previous = Current;
 				Current = this;
 				_currentContainer.OnPopupValueChanged(value);
 				
 				if(OnChanged != null)
 					OnChanged();
-				Current = null;
+				Current = previous;
 			}
 		}
 	}

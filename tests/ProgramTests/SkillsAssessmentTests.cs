@@ -266,6 +266,70 @@ public class SkillsAssessmentTests : TestGame
         Assert.Empty(Errors);
     }
 
+    /// <summary>A target with shots at these left/right, short/long offsets in yards (and these flights).</summary>
+    static SkillAssessmentTargetSetup Target(int yards, string club, (float lr, float sl)[] shots, TFlightData[] flights = null)
+    {
+        var target = new SkillAssessmentTargetSetup(yards, club);
+        for (int i = 0; i < shots.Length; i++)
+        {
+            target.AddShot(new SkillAssessmentShotData(new Vector2(shots[i].lr, shots[i].sl).magnitude, shots[i].lr, shots[i].sl,
+                flights != null && i < flights.Length ? flights[i] : null));
+        }
+        return target;
+    }
+
+    [Fact]
+    public void ResultsFollowTheShotsAsTheyChange()
+    {
+        // Shots 8 yd apart left to right and one 3 yd long: the dispersion is the 8 yd between the first two.
+        SkillAssessmentTargetSetup target = Target(100, "7 IRON", new[] { (4f, 0f), (-4f, 0f), (0f, 3f) });
+        Assert.Equal(8f, target.Dispersion, 3);
+
+        var game = new SAGameData(new List<SkillAssessmentTargetSetup> { target }, System.DateTime.Now);
+        Assert.Equal(11f / 3f, game.AvgDistanceToPin, 3);
+        // As a repeated assessment starts: the shots go, and so do the averages over them.
+        game.ClearShotsInTargets();
+        Assert.Equal(0f, game.AvgDistanceToPin);
+    }
+
+    [Fact]
+    public void PerformancePageOfAnAssessmentWithNoTargetsShowsNone()
+    {
+        SkillsAssessmentSetupView setup = StartAssessment();
+        SkillsAssessmentView.Instance.Controller.GameData = new SAGameData(new List<SkillAssessmentTargetSetup>(), System.DateTime.Now);
+        // The settings tab, then the performance tab.
+        Part<UIToggle>(setup, "Tabs/SettingsTab").value = true;
+        setup.OnSettingsClicked();
+        Part<UIToggle>(setup, "Tabs/PerformanceTab").value = true;
+        setup.OnPerformanceClicked();
+        Engine.RunFrames(2);
+
+        Assert.Equal(string.Empty, Part<UILabel>(setup.GetComponentInChildren<SATargetPerformanceVew>(), "_targetInfoLabel").text);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void PdfExportAveragesTheShotsWithFlightsAndTakesATargetWithoutShots()
+    {
+        // Two shots with flights (carry 100 and 120 yd) and one without, then a target with no shots yet.
+        var game = new SAGameData(new List<SkillAssessmentTargetSetup>
+        {
+            Target(150, "7 IRON", new[] { (3f, 4f), (-3f, -4f), (0f, 6f) }, new[] { new TFlightData { carry = 100f }, new TFlightData { carry = 120f } }),
+            Target(90, "9 IRON", new (float, float)[0]),
+        }, System.DateTime.Now);
+        Texture2D[] charts = { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
+
+        Engine.CreateSceneObject<GuageAnimations>("Export").StartCoroutine(new SaPdfExportController().ExportSAGame(game, charts));
+        string pdf = null;
+        Assert.True(Engine.RunUntil(() => (pdf = Directory.GetFiles(DataFolder, "SA_*.pdf").FirstOrDefault()) != null, 30f));
+        Engine.RunFrames(3);
+
+        // Page 3, the ball flights: the average carry (and total) of the two flights.
+        var reader = new PdfReader(pdf);
+        Assert.Contains("\n110\n", PageText(reader, 3, out _));
+        Assert.Empty(Errors);
+    }
+
     [Fact]
     public void TableReportLaysRowsThatDontFitOnAFurtherPage()
     {
