@@ -25,9 +25,8 @@ public class ClubAddPanel : MonoBehaviour
     public void Init()
     {
         typeList.value = "IRON";
-        // Called after the type is set to IRON, so the number list is left empty and disabled
-        // until the type changes again.
-        SetToNA();
+        // The number list follows the type, also when setting it fired no onChange.
+        SetClubNumbersItems();
         nameInput.value = string.Empty;
     }
 
@@ -36,15 +35,16 @@ public class ClubAddPanel : MonoBehaviour
         clubName = nameInput.value;
         clubNumber = numberList.value;
         clubType = Club.GetTypeFromString(typeList.value);
-        // A blank number or an unknown type cancels silently and the panel stays open.
-        if (clubNumber == string.Empty || clubType == string.Empty)
+        // A blank number (wedges have none) or an unknown type cancels silently and the panel
+        // stays open.
+        if ((clubNumber == string.Empty && clubType != "Wedge" && clubType != "Sand Wedge") || clubType == string.Empty)
         {
             return;
         }
         if(clubName == string.Empty)
         {
-            // An unnamed club gets a default name such as "7 IRON".
-            clubName = clubNumber + " " + clubType;
+            // An unnamed club gets a default name such as "7 Iron", or "Wedge".
+            clubName = (clubNumber + " " + clubType).Trim();
         }
         Club clubToAdd = new Club(clubName, clubType, clubNumber);
         ClubManager.instance.AddClubToCollection(clubToAdd);
@@ -70,7 +70,7 @@ public class ClubAddPanel : MonoBehaviour
                 SetToIron();
                 break;
             case "WEDGE":
-                // Wedges get only a blank number, so Submit refuses them.
+                // Wedges get only a blank number, which Submit takes for them.
                 SetToNA();
                 break;
             case "SAND WEDGE":
@@ -89,7 +89,7 @@ public class ClubAddPanel : MonoBehaviour
     void SetToNA()
     {
         numberList.items.Clear();
-        // The blank first entry makes the player pick a number before Submit will accept it.
+        // The single blank entry: the type has no number.
         numberList.items.Add(string.Empty);
         clubNumber = numberList.items[0];
         numberList.value = numberList.items[0];

@@ -32,7 +32,7 @@ public class ClubPopUp : MonoBehaviour
     void Awake()
     {
         // If no buttons are assigned in the Inspector, they are collected from the pop-up panel.
-        if (buttons == null)
+        if (buttons == null || buttons.Length == 0)
         {
             buttons = popUpPanel.GetComponentsInChildren<ButtonImageToggle>();
 

@@ -129,8 +129,8 @@ public class ClubRow_Manager : MonoBehaviour {
 	}
     public void SetStateEmpty() {
         Initialize();
-        // Hiding the filled child does not reset myBagState, so a row that once held a club still
-        // reacts to presses as filled.
+        // An empty row ignores presses and a click on it asks for the add-club panel.
+        myBagState = ROW_MYBAG_SUBSTATE.EMPTY;
         clubRowFilled.gameObject.SetActive(false);
 		SetWhichBG();
 	}
@@ -180,9 +180,8 @@ public class ClubRow_Manager : MonoBehaviour {
             if (columnDividers[i].name == columnDividerMaster.name) {
                 continue;
             }
-	        // Destroy is given the UISprite component, not its GameObject, so only the sprite
-	        // component is removed.
-	        Destroy( columnDividers[i]);
+	        // The clone's whole GameObject goes, not only its sprite.
+	        Destroy( columnDividers[i].gameObject);
         }
 
 		columnDividers.Clear();

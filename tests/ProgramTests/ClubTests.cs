@@ -91,12 +91,18 @@ public class ClubTests : TestGame
         Rows(manager)[13].SendMessage("OnClick");
         Engine.RunSeconds(1f);
         ClubAddPanel add = manager.addClubSubPanel.GetComponent<ClubAddPanel>();
-        Assert.Equal(new[] { "" }, add.numberList.items);
+        // The iron shown at the start offers its numbers.
+        Pick(add.numberList, "7");
         Pick(add.typeList, "HYBRID");
         Pick(add.numberList, "3");
         add.nameInput.value = "MY 3 HYBRID";
         Handle(add.Submit);
         Handle(Row(manager, "MY 3 HYBRID").EquipClub);
+        // A wedge has no number to pick.
+        Handle(manager.RequestAddClubPanel);
+        Pick(add.typeList, "SAND WEDGE");
+        Handle(add.Submit);
+        Assert.Contains("Sand Wedge", Names(manager));
         Handle(manager.SwapToMyBagScreen);
 
         Assert.Equal("MY 3 HYBRID", Names(manager)[13]);
@@ -144,6 +150,27 @@ public class ClubTests : TestGame
         Handle(manager.SwapToMyBagScreen);
 
         Assert.Equal(ClubManager.instance.GetEquippedClubs().Take(14).Select(c => c.clubName), Names(manager));
+    }
+
+    [Fact]
+    public void ARowSwitchedToEmptyAsksForTheAddPanel()
+    {
+        ClubUIManager manager = OpenClubs();
+        ClubRow_Manager row = Rows(manager)[0];
+        row.SetStateEmpty();
+        row.SendMessage("OnClick");
+        Assert.True(manager.addClubSubPanel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PopUpWithNoButtonsAssignedTakesThoseOnItsPanel()
+    {
+        GameObject holder = new GameObject("Holder");
+        holder.SetActive(false);
+        ClubPopUp popUp = Engine.CreateSceneObject<ClubPopUp>("PopUp", holder.transform);
+        ButtonImageToggle button = Engine.CreateSceneObject<ButtonImageToggle>("7 IRON", popUp.popUpPanel.transform);
+        holder.SetActive(true);
+        Assert.Equal(new[] { button }, popUp.buttons);
     }
 
     // The range in Practice, as the dashboard starts it, for a player logged in offline.
