@@ -419,7 +419,7 @@ public class CGameScoreCard
 
         if (resultsList != null)
         {
-            if (place > resultsList.Length)
+            if (place > _rankedPlayers.Count)
                 return "OutOfBounds";
 
             // place indexes the ranked player list, which has one entry per player.

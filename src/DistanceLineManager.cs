@@ -127,7 +127,7 @@ public class DistanceLineManager : MonoBehaviour {
         transform.localPosition = Vector3.zero + lastAttacheeOffset;
 
         //This will now be a sibling of attachee.
-        transform.parent = transform.root.parent;
+        transform.parent = lastAttachee.transform.parent;
     }
 
 

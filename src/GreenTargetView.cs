@@ -191,7 +191,8 @@ public class GreenTargetView : MonoBehaviour {
 	
 	private Vector2 GetGreenSpriteSize(Vector3 size)
 	{
-		var coef = GetPixelsPerUnit();
+		// Sizes are in metres and the scale is per yard.
+		var coef = GetPixelsPerUnit() / 0.9144f;
 		return new Vector2(size.x * coef, size.y * coef);
 	}
 

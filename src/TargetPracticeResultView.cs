@@ -11,8 +11,8 @@ public class TargetPracticeResultView: MonoBehaviour
 		HitGameObject.SetActive(true);
 		MissGameObject.SetActive(false);
 		
-		// Each call starts its own timer; an earlier timer can still hide a newer result before
-		// its full 5 seconds.
+		// A newer result restarts the timer, so it stays its full 5 seconds.
+		StopAllCoroutines();
 		StartCoroutine(HideInTime());
 	}
 	
@@ -21,6 +21,7 @@ public class TargetPracticeResultView: MonoBehaviour
 		HitGameObject.SetActive(false);
 		MissGameObject.SetActive(true);
 		
+		StopAllCoroutines();
 		StartCoroutine(HideInTime());
 	}
 	

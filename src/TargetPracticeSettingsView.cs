@@ -108,10 +108,9 @@ public class TargetPracticeSettingsView : MonoBehaviour
         catch (System.ArgumentException)
         {
             OnEasyFieldsClicked();
-            // The easy field selector is shown first, then the exception leaves this method and
-            // Show. The toggle resets and the distance restore after this point do not run in that
-            // case.
-            throw new System.Exception("Target Greens, field loaded incorrectly from PlayerPrefs");
+            // The unreadable value is dropped and the first easy field is restored instead.
+            Debug.LogError("Target Greens, field loaded incorrectly from PlayerPrefs");
+            PlayerPrefs.DeleteKey(SelectedFieldKey);
         }
         // Every field toggle is cleared first, so only the restored field is left on.
         _easy1Toggle.value = false;
@@ -202,7 +201,8 @@ public class TargetPracticeSettingsView : MonoBehaviour
         catch (System.ArgumentException)
         {
             OnEasyFieldsClicked();
-            throw new System.Exception("Target Greens, complexity loaded incorrectly from PlayerPrefs");
+            Debug.LogError("Target Greens, complexity loaded incorrectly from PlayerPrefs");
+            PlayerPrefs.DeleteKey(FieldComplexityKey);
         }
 
         switch (f)

@@ -245,10 +245,7 @@ public class UI_Options : MonoBehaviour
 		// Update this so the first player handedness is from the ApplicationData.
 		if (ApplicationDataManager.instance != null) 
 		{
-			if (ApplicationDataManager.instance.GetPlayerHandednessIsLefty())
-			{
-				_playerHandedness[0] = true;
-			}
+			_playerHandedness[0] = ApplicationDataManager.instance.GetPlayerHandednessIsLefty();
 		}
 
 		// Iterate through the other toggles and set them too.

@@ -102,6 +102,8 @@ public class UI_PreShot // : Shows UI panel for the pre shot
                 // row, offset down by 124*1+3 = 127.
                 if (i >= 3) //add 3 per row
                 {
+                    if (i % 3 == 0)
+                        columnNum = 0;
                     // The clone's localPosition is zero after SetUp, so x depends only on the
                     // template's position and the column. Column 2 sits 2*(panelWidth+3) to the
                     // right.

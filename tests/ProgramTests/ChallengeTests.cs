@@ -160,11 +160,13 @@ public class ChallengeTests : TestGame
     public void LongDriveScoresTheDriveInTheFairwayAndZeroOutOfBounds()
     {
         StartRange(m => m.SetGameModeLongDrive());
-        // Player 2 is set left-handed, then back from the settings to right-handed after all.
-        Players(2, 2);
+        // Both players are set left-handed, then back from the settings to right-handed after all.
+        Players(2, 1, 2);
         UI_Options.instance.PreviousPage();
+        UI_Options.instance.handednessToggles[0].SwapState();
         UI_Options.instance.handednessToggles[1].SwapState();
         UI_Options.instance.NextPage();
+        Assert.False(UI_Options.instance.GetPlayerHandedness(1));
         Settings(o => o.longDriveSettingsMulti, s => { s.HardToggle.value = true; s.SetDifficultyToHard(); s.StartLongDrive(); });
 
         // Player 1's second drive is the longest, but lands 150 yards or more right of the centre line.
@@ -224,6 +226,17 @@ public class ChallengeTests : TestGame
         Assert.Equal("PLAYER1 SHOT 1", PlayerUp());
         Assert.Empty(CGameScoreCard.instance.GetTrackSheetScores("Player1"));
         Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void WinningRankPastThePlayersButWithinTheirShotsIsOutOfBounds()
+    {
+        CGameScoreCard card = new CGameScoreCard();
+        card.SetUp(3, new List<PLAYER> { new PLAYER("", "Player1", false, 3, 1, false), new PLAYER("", "Player2", false, 3, 1, true) }, CGameScoreCard.POINTS_TYPE.POINTS);
+        card.AddTrackSheetScore(0, "Player2", 50f);
+        card.CreateFinalResultsByScore(CGameScoreCard.SORT_DIRECTION.DESCENDING);
+        Assert.Equal("Player2", card.GetPlayerNameByWinningRank(1));
+        Assert.Equal("OutOfBounds", card.GetPlayerNameByWinningRank(3));
     }
 
     [Fact]

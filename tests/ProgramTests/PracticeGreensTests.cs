@@ -153,6 +153,19 @@ public class PracticeGreensTests : TestGame
     }
 
     [Fact]
+    public void AnUnreadableSavedFieldGivesTheFirstEasyFieldAndTheSavedDistance()
+    {
+        StartPractice(member: true, loggedIn: true);
+        PlayerPrefs.SetString("TargetGreensSelectedFieldSettings", "Easy4");
+        PlayerPrefs.SetFloat("TargetGreensLastUsedDistanceSettings", 180f);
+        Hud.OpenSettings();
+        TargetPracticeSettingsView settings = Settings;
+        Assert.True(Child<UIToggle>(settings, "_easy1Toggle").value && Child<UIToggle>(settings, "_settingsToggle").value);
+        Assert.Equal("180", settings.distanceSliderLabel.text);
+        Assert.False(PlayerPrefs.HasKey("TargetGreensSelectedFieldSettings"));
+    }
+
+    [Fact]
     public void WithoutTheMembershipOrALoggedInPlayerTheGreensDoNotOpen()
     {
         StartPractice(member: false, loggedIn: true);
