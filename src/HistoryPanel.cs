@@ -242,9 +242,10 @@ public class HistoryPanel : MonoBehaviour
 
                 AppLog.Log(errorMsg, true);
 
-                // An activity with no shots throws, and the rows after it on this page are not
+                // An activity with no shots gets no row; the rows after it on this page are still
                 // built.
-                throw new Exception(errorMsg);
+                DestroyImmediate(go);
+                continue;
             }
 
             uiLabels.HistoryActivityData = data;
@@ -329,7 +330,8 @@ public class HistoryPanel : MonoBehaviour
     private string CreateFormattedTimeEntry(int totalSeconds)
     {
         // Under a minute rounds up to 1 MIN, and exactly 60 minutes stays "60 MIN". For example,
-        // 5400 s is 90 min, giving "1:30 HRS", and 1530 min gives "1 DAYS / 1:30 HRS".
+        // 5400 s is 90 min, giving "1:30 HRS", 62 min gives "1:02 HRS", and 1530 min gives
+        // "1 DAYS / 1:30 HRS".
         int totalMinutes = totalSeconds / 60;
         if (totalMinutes == 0)
             totalMinutes = 1;
@@ -339,10 +341,10 @@ public class HistoryPanel : MonoBehaviour
             {
                 int numDays = totalMinutes / 1440;
                 int hoursLeftOver = totalMinutes % 1440;
-                return numDays + " DAYS / " + hoursLeftOver / 60 + ":" + hoursLeftOver % 60 + " HRS";
+                return numDays + " DAYS / " + hoursLeftOver / 60 + ":" + (hoursLeftOver % 60).ToString("00") + " HRS";
             }
             else
-                return totalMinutes / 60 + ":" + totalMinutes % 60 + " HRS";
+                return totalMinutes / 60 + ":" + (totalMinutes % 60).ToString("00") + " HRS";
         }
         else
             return totalMinutes + " MIN";
