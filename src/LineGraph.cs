@@ -17,6 +17,7 @@ public class LineGraph : MonoBehaviour {
     private LineRenderer lr;
     private float zDepth;
     private Vector3 initialPosition;
+    private Transform initialParent;
     private int samplingThrottle = 10;
     private Color defaultColor = Color.green;
 
@@ -35,6 +36,7 @@ public class LineGraph : MonoBehaviour {
         // Captured once so that the z offset in RenderLine replaces, rather than adds to, any
         // earlier offset.
         initialPosition = transform.localPosition;
+        initialParent = transform.parent;
     }
 
     public void RenderLine()
@@ -60,6 +62,14 @@ public class LineGraph : MonoBehaviour {
         // Samples every tenth point, e.g. 95 points give 9 vertices. Under 10 points gives no
         // vertices, yet the dots are still placed.
         int pointsCount = flightData.Count / samplingThrottle;
+
+		// A clone put under its template's parent after Awake takes the local position it was
+		// given there.
+		if (transform.parent != initialParent)
+		{
+			initialParent = transform.parent;
+			initialPosition = transform.localPosition;
+		}
 
 		Vector3 zOffset = new Vector3 (0f, 0f, zDepth);
         gameObject.transform.localPosition = initialPosition + zOffset;
@@ -133,10 +143,11 @@ public class LineGraph : MonoBehaviour {
 
         endDot.GetComponent<UITexture>().color = color;
         endDot.SetActive(true);
-        // Pushes the end dot 2 units beyond the end along the flight direction, e.g. an end at
-        // (30,0,40) gives (31.2,0,41.6) before scaling. Its y is always 0, whatever the flat axis.
+        // Pushes the end dot 2 units beyond the flattened end along the flattened flight direction,
+        // e.g. an end at (30,0,40) gives (31.2,0,41.6) before scaling.
+        endPosition = Vector3.Scale(endPosition, flattenModifier);
         Vector3 endLocation = endPosition + endPosition.normalized * 2.0f;
-        endDot.transform.localPosition = new Vector3(endLocation.x * scale, 0, endLocation.z * scale);
+        endDot.transform.localPosition = endLocation * scale;
         if (isAverage)
         {
             SetMoreLineThickness();
