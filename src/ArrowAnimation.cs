@@ -100,6 +100,9 @@ public class ArrowAnimation : MonoBehaviour {
 	/// </summary>
 	public void AnimateArrow(float value, float centerVal, bool canCenter) {
 		
+		// A fade still running from an earlier call is stopped; the new one replaces it.
+		StopAllCoroutines();
+
 		// The arrow is made transparent before the fade starts, so every call fades in from zero.
 		if (HaveCachedArrowSprite())
 			_arrowSprite.alpha = 0f;
@@ -224,8 +227,8 @@ public class ArrowAnimation : MonoBehaviour {
 	
 	/// <summary>
 	/// countTimer grows by smoothDeltaTime * 0.1, so the loop runs for about 10 seconds. Alpha
-	/// grows by smoothDeltaTime per frame and reaches 1 after about one second. Coroutines from
-	/// earlier calls share countTimer, so resetting it here keeps them running as well.
+	/// grows by smoothDeltaTime per frame and reaches 1 after about one second. A new
+	/// AnimateArrow call stops the fade of an earlier one.
 	/// </summary>
 	IEnumerator AnimateArrow(bool right) {
 		

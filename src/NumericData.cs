@@ -204,7 +204,7 @@ public class NumericData : MonoBehaviour {
 					filledSpriteR.fillAmount = currentDataAmount/maxAmount;
 					}else{
 					filledSpriteR.transform.localEulerAngles = new Vector3(filledSpriteR.transform.localEulerAngles.x,0,filledSpriteR.transform.localEulerAngles.z);
-					filledSpriteR.fillAmount = currentDataAmount/maxAmount;
+					filledSpriteR.fillAmount = Mathf.Abs(currentDataAmount)/maxAmount;
 					}
 				}else{
 					filledSpriteR.fillAmount = currentDataAmount/maxAmount;
@@ -220,7 +220,9 @@ public class NumericData : MonoBehaviour {
 			return;
 		
 		// Coroutines cannot start on an inactive object, so an animation request there is dropped.
+		// A new request replaces an animation still running.
 		if(transform.gameObject.activeInHierarchy){
+			StopAllCoroutines();
 			StartCoroutine(AnimateGauge( currentDataAmount, maxAmount, centeredValue, canCenter));
 		}
 			
@@ -229,8 +231,9 @@ public class NumericData : MonoBehaviour {
 	IEnumerator AnimateGauge (float currentDataAmount, int maxAmount, float centeredValue, bool canCenter){
 		if (dataAmount != null) {
 			
-			// Zero jumps straight to "CENTER" or "0" without animating.
+			// Zero clears the gauge and jumps straight to "CENTER" or "0" without animating.
 			if(currentDataAmount == 0){
+				Reset();
 				if(canCenter){
 					dataAmount.fontSize = 50;
 					dataAmount.text = "CENTER";

@@ -274,9 +274,9 @@ public class NumericDisplayStatic : MonoBehaviour
         // cached values.
         SetDisplayForAvg();
 
-        // Offline
+        // Offline: the dial shows the absolute distance; the side is carried by the arrow.
         var offlineDistance = YardsConverter.Instance.GetDistance(mostRecentFlight.offline);
-        offline.AnimateData(offlineDistance, 500);
+        offline.AnimateData(Mathf.Abs(offlineDistance), 500);
 
         // Animate arrows
         if (sideSpinArrow.transform.gameObject.activeInHierarchy)

@@ -261,8 +261,9 @@ public class NumericDisplays : MonoBehaviour
 		float offlineYards = YardsConverter.Instance.GetDistance(mostRecentFlight.offline);
 		
         // offline is only assigned in SetPanels, so SetPanels must run before this or the call
-        // fails on a null field.
-        offline.AnimateData(offlineYards, 500);
+        // fails on a null field. Like SetOfflineLabel, the dial shows the absolute distance; the
+        // side is carried by the arrow.
+        offline.AnimateData(Mathf.Abs(offlineYards), 500);
 
         if (sideSpinArrow.transform.gameObject.activeInHierarchy)
         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Vertical bar whose Y scale is the value divided by the range width.
+/// Vertical bar whose Y scale is the value's distance above the minimum divided by the range width.
 /// </summary>
 public class UI_BarGraph : MonoBehaviour {
 	float maxValue;
@@ -39,9 +39,8 @@ public class UI_BarGraph : MonoBehaviour {
 	//called by a dataRecorder object or other gameobject to notify the bar to change what the need is without animation
 	public void UpdateData ( float currentValue ) {
 		this.currentValue = currentValue;
-		// Divides by the range width only, without subtracting the minimum; a zero-width range
-		// divides by zero.
-		float displayValue = currentValue/deltaValue;
+		// The value's place between minimum and maximum; a zero-width range divides by zero.
+		float displayValue = (currentValue - minValue)/deltaValue;
 		
 		// Fetches the sprite lazily so UpdateData works if called before Start.
 		if (spriteComponent == null) {
