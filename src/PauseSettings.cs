@@ -844,8 +844,8 @@ public class PauseSettings : MonoBehaviour
         float altitude;
 
         try {
-            // Altitude text that cannot be parsed is treated as 0. That 0 is saved even when
-            // access is denied and the input shows the older saved value.
+            // Altitude text that cannot be parsed is treated as 0. The input's text is what is
+            // saved, so without access the older saved value stays.
             altitude = float.Parse(altitudeInput.value);
         } catch (Exception) {
             altitude = 0.0f;
@@ -856,7 +856,7 @@ public class PauseSettings : MonoBehaviour
         } else {
             altitudeInput.value = GetSetting(eSettings.eAltidudeValue);
         }
-        SaveSetting(eSettings.eAltidudeValue, altitude.ToString());
+        SaveSetting(eSettings.eAltidudeValue, altitudeInput.value);
         SaveSessionSettingsToPlayerPrefsIfEnabled();
     }
 
@@ -903,10 +903,12 @@ public class PauseSettings : MonoBehaviour
     }
 
     /// <summary>
-    /// theValue is not used. The units appear to be read by NumericDisplays when it refreshes.
+    /// Saves the choice. The units appear to be read by NumericDisplays when it refreshes.
     /// </summary>
     private void SetDistanceUnitsEx(bool theValue)
     {       
+        SaveSetting(eSettings.eDistanseUnitValue, theValue.ToString());
+        SaveSessionSettingsToPlayerPrefsIfEnabled();
         if (mainHUD == null) {
             mainHUD = CManagerTrackedGameObjects.instance.FindGameObject("HudPanel").GetComponent<NumericDisplays>();
         }
