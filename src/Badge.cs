@@ -72,7 +72,7 @@ public class Badge : MonoBehaviour
         Texture newTex = (Texture)Resources.Load(newBadge.BadgeTexture);
         Text.text = newBadge.BadgeTitle;
         texture.mainTexture = newTex;
-        Save("jane.doe@mail.example", (int)newBadge.badge);
+        Save(Email, (int)newBadge.badge);
     }
 
     public void Test()

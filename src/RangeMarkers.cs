@@ -3,7 +3,7 @@ using UnityEngine;
 public class RangeMarkers : MonoBehaviour {
 
 	/// <summary>
-	/// Yards per metre; applied only to the sideways offset from the pin.
+	/// Yards per metre.
 	/// </summary>
 	private const float METER_TO_YARD = 1.09361f;
 	/// <summary>
@@ -30,7 +30,7 @@ public class RangeMarkers : MonoBehaviour {
 	public GameObject marker350R;
 
 	/// <summary>
-	/// Sideways offset, set once per enable: 15 * 1.09361 ≈ 16.40. Switching units does not
+	/// Sideways offset in world metres, set once per enable: 15. Switching units does not
 	/// recompute it.
 	/// </summary>
 	private float tempMetersFromCenterLine;
@@ -40,7 +40,7 @@ public class RangeMarkers : MonoBehaviour {
 		// Subscribe before the first placement so later unit switches also move the markers.
 		YardsConverter.Instance.OnUnitsChanged += OnDistanceUnitsChanged;
 
-		tempMetersFromCenterLine = metersFromCenterLine * METER_TO_YARD;
+		tempMetersFromCenterLine = metersFromCenterLine;
 		// Place the markers now rather than waiting for the first unit switch.
 		OnDistanceUnitsChanged();
 	}

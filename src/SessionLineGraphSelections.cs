@@ -65,9 +65,8 @@ public class SessionLineGraphSelections : MonoBehaviour
             //add the bottom shadow at the end after all the swing rows have been made
             GameObject shadow = (GameObject)Instantiate(bottomShadow);
             shadow.transform.parent = rowPanel.transform;
-            // The placeholder sits at zero, so the shadow is offset from it by one swing row
-            // height.
-            shadow.transform.localPosition = new Vector3(0, swingRowHieght, 0);
+            // The placeholder sits at zero, so the shadow goes one swing row height below it.
+            shadow.transform.localPosition = new Vector3(0, -swingRowHieght, 0);
             shadow.transform.localScale = Vector3.one;
 
             row.Add(shadow);

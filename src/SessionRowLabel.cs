@@ -30,6 +30,7 @@ public class SessionRowLabel : MonoBehaviour
     private const string RPMUnits = "RPM";
 
     Color32 swatchColor;
+    Texture2D swatchCopy;
 
     void OnEnable()
     {
@@ -71,7 +72,7 @@ public class SessionRowLabel : MonoBehaviour
         Texture2D swatchTexture = Instantiate(swatchObject.mainTexture) as Texture2D;
         Color32[] color = swatchTexture.GetPixels32();
         // Only RGB is replaced; each pixel keeps its alpha, so the swatch's shape and transparency
-        // survive. A new copy is made on every call.
+        // survive. A new copy is made on every call, and the one it replaces is destroyed.
         for (int i = 0; i < color.Length; i++)
         {
             color[i].r = swatchColor.r;
@@ -81,6 +82,9 @@ public class SessionRowLabel : MonoBehaviour
         swatchTexture.SetPixels32(color);
         swatchTexture.Apply();
         swatchObject.mainTexture = swatchTexture;
+        if (swatchCopy != null)
+            Destroy(swatchCopy);
+        swatchCopy = swatchTexture;
     }
 
     public void SetCollapseButtonLabel(string labelText)
