@@ -295,6 +295,8 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             var clone = CloneObject(src, map);
             clone.name = src.name + "(Clone)";
+            // As in Unity, a clone made without a place stands where the original stands in the world.
+            if (place == null) { clone.transform.position = src.transform.position; clone.transform.rotation = src.transform.rotation; }
             foreach (var kv in map)
                 if (kv.Key is Component c && !(c is Transform)) Object.CopyFields(c, kv.Value, map, typeof(Component));
             place?.Invoke(clone);

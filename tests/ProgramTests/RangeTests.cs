@@ -193,6 +193,83 @@ public class RangeTests : TestGame
         Assert.Empty(Errors);
     }
 
+    static float Fill(NumericData gauge, string sprite)
+    {
+        return gauge.transform.Find(sprite).GetComponent<UISprite>().fillAmount;
+    }
+
+    [Fact]
+    public void TheOfflineDialShowsTheDistanceOfALeftShotAndAZeroReadingClearsItsDial()
+    {
+        StartPractice();
+        NumericDisplays hud = NumericDisplays.instance;
+
+        Shoot(60f, 14f, 3f, 3000f, 400f);
+        Assert.True(Fill(hud.sideSpin, "filledSpriteR") > 0f);
+        TFlightData left = Shoot(60f, 14f, -4f, 3000f, 0f);
+
+        // Like its label, the offline dial shows the distance; the arrow shows the side.
+        Assert.True(left.offline < -1f);
+        Assert.Equal(Shown(hud.practiceOffline), Round(Fill(hud.practiceOffline, "filledSpriteR") * 500f));
+        Assert.Equal(0f, Fill(hud.practiceOffline, "filledSpriteL"));
+        // No side spin: the dial reads CENTER with its fill and roll cleared.
+        Assert.Equal("CENTER", Shown(hud.sideSpin));
+        Assert.Equal(0f, Fill(hud.sideSpin, "filledSpriteR"));
+        Assert.Equal(Vector3.zero, hud.sideSpin.transform.Find("rollObject").localEulerAngles);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void AGaugeWithAFlippedFillOrABarShowsItsReadingWithinItsRange()
+    {
+        NumericData gauge = Engine.CreateSceneObject<NumericData>("Gauge");
+        Transform bar = Engine.CreateSceneObject("Bar", typeof(UISprite), typeof(UI_BarGraph)).transform;
+        bar.parent = gauge.transform;
+        // The Inspector's set-up: a one-sided fill that flips for negative readings.
+        gauge.fillAmountShouldFlip = true;
+        typeof(NumericData).GetField("filledSpriteL", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(gauge, null);
+        gauge.Initialize(10, 20);
+        Assert.Equal(0f, bar.localScale.y);
+
+        gauge.UpdateData(20f, 20);
+        Assert.Equal(1f, bar.localScale.y);
+        gauge.UpdateData(-6f, 20);
+        Assert.Equal(0.3f, Fill(gauge, "filledSpriteR"), 3);
+    }
+
+    [Fact]
+    public void ANewShotsLineGraphDrawsWhereItsTemplateSits()
+    {
+        StartPractice();
+        LineGraph template = NumericDisplays.instance.lineGraphManager.lineGraph;
+        template.transform.parent.localPosition = new Vector3(200f, -80f, 0f);
+        template.transform.localPosition = new Vector3(-30f, 15f, 0f);
+
+        Shoot(60f);
+
+        LineGraph drawn = System.Array.Find(template.transform.parent.GetComponentsInChildren<LineGraph>(), g => g != template);
+        // Each graph is set back in depth (z) by its place in the list.
+        Assert.Equal(new Vector2(-30f, 15f), (Vector2)drawn.transform.localPosition);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void TheDistanceUnitChoiceIsKeptForThePlayer()
+    {
+        LogIn(11, "units", "units@example.com");
+        StartPractice();
+        PauseSettings.instance.yardsDistanceUnitsToggle.Set(false);
+        PauseSettings.instance.metersDistanceUnitsToggle.Set(true);
+        // The toggles' change handler.
+        typeof(PauseSettings).GetMethod("SetDistanceUnits", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(PauseSettings.instance, null);
+        LeaveByPauseMenu();
+
+        StartPractice();
+        Assert.True(PauseSettings.instance.metersDistanceUnitsToggle.value);
+        Assert.False(PauseSettings.instance.yardsDistanceUnitsToggle.value);
+        Assert.Empty(Errors);
+    }
+
     [Fact]
     public void TheNumbersFollowTheMetresAndKphChoice()
     {
