@@ -138,6 +138,14 @@ public class HistoryTests : TestGame
         Assert.Equal(3, lines.Count(l => l.flatAxis == LineGraph.FLAT_AXIS.AXIS_Y));
         Assert.Equal(3, lines.Count(l => l.flatAxis == LineGraph.FLAT_AXIS.AXIS_Z));
         Assert.All(lines, l => Assert.True(l.GetComponent<LineRenderer>().positionCount > 1));
+        // Each end dot sits 2 units (at the graph's scale) past its line's end, in the line's plane.
+        foreach (LineGraph l in lines)
+        {
+            LineRenderer line = l.GetComponent<LineRenderer>();
+            Vector3 dot = l.transform.Find("EndDot").localPosition;
+            Assert.Equal(0f, l.flatAxis == LineGraph.FLAT_AXIS.AXIS_Z ? dot.z : dot.y);
+            Assert.Equal(2f * graph.lineGraphScale, Vector3.Distance(dot, line.GetPosition(line.positionCount - 1)), 3);
+        }
         Transform list = graph.lineGraphSelections.rowPanel.transform;
         Assert.Equal(new[] { "Driver", "7 Iron" }, list.GetComponentsInChildren<SetRowLabel>().Select(r => r.rowLabel.text));
         LineGraphSwingSelection[] swings = list.GetComponentsInChildren<LineGraphSwingSelection>();
