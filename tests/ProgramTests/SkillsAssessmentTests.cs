@@ -179,7 +179,8 @@ public class SkillsAssessmentTests : TestGame
         Assert.Equal("m", Part<UILabel>(page, "_shotDispersionUnits").text);
         Assert.Equal(3, page.GetComponentsInChildren<SAPerformanceShotView>().Count(v => v.name.EndsWith("(Clone)")));
         UITexture ellipse = Part<UITexture>(page, "_dispersionEllipse");
-        Assert.True(Engine.RunUntil(() => ellipse.mainTexture != null, 5f));
+        // The ellipse is drawn on a pool thread, so each frame also gives it real time.
+        Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(20); return ellipse.mainTexture != null; }, 5f));
         Assert.Contains(((Texture2D)ellipse.mainTexture).GetPixels32(), c => c.a > 0);
         Assert.False(Directory.Exists(Path.Combine(DataFolder, "SA Export")));
         Assert.Empty(Errors);
