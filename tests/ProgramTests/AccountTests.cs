@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: log in, register, reset password and the profile, on the "Main" scene, against the
+/// Log in, register, reset password and the profile, on the "Main" scene, against the
 /// account-service stand-in, each job started by the handler its button calls.
 /// </summary>
 public class AccountTests : TestGame

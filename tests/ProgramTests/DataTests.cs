@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the local database and the shared state, through the calls the game makes and the
+/// The local database and the shared state, through the calls the game makes and the
 /// queries its history, leaderboard and stats screens use.
 /// </summary>
 public class DataTests : TestGame
