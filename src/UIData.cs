@@ -32,7 +32,7 @@ public class UIData : MonoSingleton<UIData>
 	#endregion
 
     private GameObject upgradeWindowPrefab;
-    private GameObject lowBatteryPrefab;
+    private GameObject menuPopupPrefab;
     private GameObject mainInformationPrefab;
     private GameObject evaluationPeriodPrefab;
     private GameObject batteryPanelPrefab;
@@ -80,13 +80,13 @@ public class UIData : MonoSingleton<UIData>
             // only those created here.
             UILabel[] labels = GameObject.FindObjectsOfType<UILabel>();
 
-            foreach (UILabel t in labels)
+            foreach (UILabel label in labels)
             {
-                t.SetDirty();
+                label.SetDirty();
                 // Toggling the object off and on makes NGUI rebuild the label geometry against the
                 // new font texture; SetDirty alone is done before it.
-                t.gameObject.SetActive(false);
-                t.gameObject.SetActive(true);
+                label.gameObject.SetActive(false);
+                label.gameObject.SetActive(true);
             }
         }
     }
@@ -169,7 +169,7 @@ public class UIData : MonoSingleton<UIData>
 		// no overlay is created.
 		UiRoot = UIRoot.list[0].gameObject;
 
-        CreateUpgradaWindow(level);
+        CreateUpgradeWindow(level);
         CreateMainInformationWindow(level);
         CreateEvaluationPeriodWindow(level);
         CreateBatteryPanel(level);
@@ -178,7 +178,7 @@ public class UIData : MonoSingleton<UIData>
 		CreateLoadingPanel(level);
 	}
 
-	private void CreateUpgradaWindow(int level)
+	private void CreateUpgradeWindow(int level)
 	{
 
         string PrefabPath = "Prefabs/UpgradeRequiredWindow";
@@ -203,12 +203,12 @@ public class UIData : MonoSingleton<UIData>
     {
 
         string PrefabPath = "Prefabs/MenuPopup";
-        if (lowBatteryPrefab == null)
+        if (menuPopupPrefab == null)
         {
-            lowBatteryPrefab = Resources.Load(PrefabPath, typeof(GameObject)) as GameObject;
+            menuPopupPrefab = Resources.Load(PrefabPath, typeof(GameObject)) as GameObject;
         }
 
-        GameObject inst = NGUITools.AddChild(UiRoot, lowBatteryPrefab);
+        GameObject inst = NGUITools.AddChild(UiRoot, menuPopupPrefab);
         if (inst != null)
         {
             inst.name += " Level:" + level;
