@@ -24,14 +24,14 @@ public class MenuPopupUI : MonoBehaviour
 
     public void RunActionAfterDelay(System.Action action, float delay)
     {
-        StartCoroutine(StartOkButtDelay(action, delay));
+        StartCoroutine(InvokeAfterDelay(action, delay));
     }
 
     /// <summary>
     /// WaitForSeconds uses scaled time, so a zero Time.timeScale postpones the action indefinitely.
     /// Disabling this object stops the coroutine and the action never runs.
     /// </summary>
-    private IEnumerator StartOkButtDelay(System.Action action, float delay)
+    private IEnumerator InvokeAfterDelay(System.Action action, float delay)
     {
         yield return new WaitForSeconds(delay);
         action?.Invoke();
@@ -77,7 +77,7 @@ public class MenuPopupUI : MonoBehaviour
         // popup.
         if (buttons == null)
         {
-            CreateButtonOkButton(hidePopupHandler);
+            CreateOkButton(hidePopupHandler);
             return;
         }
 
@@ -87,7 +87,7 @@ public class MenuPopupUI : MonoBehaviour
         }
     }
 
-    private void CreateButtonOkButton(System.Action hidePopupHandler)
+    private void CreateOkButton(System.Action hidePopupHandler)
     {
         CreateButton("OK", hidePopupHandler);
     }
