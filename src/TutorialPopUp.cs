@@ -11,18 +11,18 @@ public class TutorialPopUp : MonoBehaviour
     /// <summary>
     /// True from FadeOutPanel until the fade ends, so isActive reports false during the fade.
     /// </summary>
-    private bool isFadeing;
+    private bool isFading;
 
     public float fadeTime = 5.0f;
 
-    public void PupUpTutorial(string top, string bottom)
+    public void PopUpTutorial(string top, string bottom)
     {
         TopLabel.text = top;
         BottomLabel.text = bottom;
 
         // A fade still running is stopped and its alpha undone, so it cannot hide this popup.
         StopAllCoroutines();
-        isFadeing = false;
+        isFading = false;
         MainPanel.alpha = 1;
         MainPanel.gameObject.SetActive(true);
     }
@@ -31,14 +31,14 @@ public class TutorialPopUp : MonoBehaviour
     {
         // Any fade is stopped and alpha reset so a later show is not left partly faded or hidden.
         StopAllCoroutines();
-        isFadeing = false;
+        isFading = false;
         MainPanel.alpha = 1;
         MainPanel.gameObject.SetActive(false);
     }
 
     public void FadeOutPanel()
     {
-        isFadeing = true;
+        isFading = true;
         MainPanel.alpha = 1;
         // When inactive no coroutine can run, so the panel is turned off at once.
         if (gameObject.activeInHierarchy)
@@ -53,7 +53,7 @@ public class TutorialPopUp : MonoBehaviour
 
     public bool isActive()
     {
-        if (isFadeing)
+        if (isFading)
         {
             return false;
         }
@@ -65,11 +65,11 @@ public class TutorialPopUp : MonoBehaviour
 
     IEnumerator FadeOut()
     {
-        float tempAlpha = MainPanel.alpha;
+        float startAlpha = MainPanel.alpha;
         float t = 0.0f;
         while (t < 1.0f)
         {
-            float newAlpha = Mathf.Lerp(tempAlpha, 0.0f, t);
+            float newAlpha = Mathf.Lerp(startAlpha, 0.0f, t);
             MainPanel.alpha = newAlpha;
             yield return 0;
             // With the default 5 s, alpha falls from 1 to 0 over about five seconds.
@@ -77,6 +77,6 @@ public class TutorialPopUp : MonoBehaviour
         }
 
         MainPanel.gameObject.SetActive(false);
-        isFadeing = false;
+        isFading = false;
     }
 }

@@ -330,7 +330,7 @@ public class UI_Options : MonoBehaviour
 			targetDifficulty = GameTypeTarget.TARGET_DIFFICULTY.HARD;
 			break;
 		}
-		tutorial.PupUpTutorial(
+		tutorial.PopUpTutorial(
 			"WELCOME TO TARGET PRACTICE",
 			"You will have " + numRounds + " shots to score the highest score!"
          );
@@ -354,7 +354,7 @@ public class UI_Options : MonoBehaviour
 			longDriveDifficulty = GameTypeLongDrive.LONGDRIVE_DIFFICULTY.HARD;
 			break;
 		}
-		tutorial.PupUpTutorial(
+		tutorial.PopUpTutorial(
 			"WELCOME TO LONGEST DRIVE", 
 			" You will have " + numRounds + " shots. Try to beat your longest drive!"
 		);
@@ -365,7 +365,7 @@ public class UI_Options : MonoBehaviour
 	{
 		numberOfRounds = numRounds;
 		yardsToPin = ydsToPin;
-		tutorial.PupUpTutorial
+		tutorial.PopUpTutorial
 			("WELCOME TO CLOSEST TO PIN", 
 				"You will have " + numRounds + " shots to reach the pin. The shot that's the closest will be your best score!"
 		);

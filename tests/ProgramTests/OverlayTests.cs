@@ -76,16 +76,16 @@ public class OverlayTests : TestGame
     {
         LoadScene("Main");
         TutorialPopUp tutorial = Engine.CreateSceneObject<TutorialPopUp>("Tutorial");
-        tutorial.PupUpTutorial("WELCOME", "first");
+        tutorial.PopUpTutorial("WELCOME", "first");
         tutorial.FadeOutPanel();
         Engine.RunSeconds(6f);
         Assert.False(tutorial.isActive());
 
-        tutorial.PupUpTutorial("WELCOME", "after the fade");
+        tutorial.PopUpTutorial("WELCOME", "after the fade");
         Assert.Equal(1f, tutorial.MainPanel.alpha);
         tutorial.FadeOutPanel();
         Engine.RunSeconds(2f);
-        tutorial.PupUpTutorial("WELCOME", "during the fade");
+        tutorial.PopUpTutorial("WELCOME", "during the fade");
         Engine.RunSeconds(6f);
         Assert.True(tutorial.isActive());
         Assert.Equal(1f, tutorial.MainPanel.alpha);
