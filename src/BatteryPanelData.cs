@@ -72,7 +72,7 @@ public class BatteryPanelData
         NGUITools.SetActive(Ui.gameObject, true);
     }
 
-    private void SetGreenSpriteActive(bool flag)
+    private void SetGreenSpriteActive(bool active)
     {
         if (Ui == null)
         {
@@ -83,10 +83,10 @@ public class BatteryPanelData
             return;
         }
 
-        Ui.BackgroundGreen.gameObject.SetActive(flag);
-        Ui.ForegroundGreen.gameObject.SetActive(flag);
-        Ui.BackgroundRed.gameObject.SetActive(!flag);
-        Ui.ForegroundRed.gameObject.SetActive(!flag);
+        Ui.BackgroundGreen.gameObject.SetActive(active);
+        Ui.ForegroundGreen.gameObject.SetActive(active);
+        Ui.BackgroundRed.gameObject.SetActive(!active);
+        Ui.ForegroundRed.gameObject.SetActive(!active);
     }
 
     private void SetTextColor()

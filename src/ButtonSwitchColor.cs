@@ -14,9 +14,9 @@ public class ButtonSwitchColor : MonoBehaviour {
 		
 		if (uiWidget == null) {
 			
-			Transform tempImage = transform.FindChild("Image");
-			if(tempImage != null) {
-				uiWidget = tempImage.GetComponent<UIWidget>();	
+			Transform image = transform.FindChild("Image");
+			if(image != null) {
+				uiWidget = image.GetComponent<UIWidget>();	
 			}
 			
 		}
@@ -66,13 +66,13 @@ public class ButtonSwitchColor : MonoBehaviour {
 		
     }
 	
-	void OnHover(bool isDown)
+	void OnHover(bool isOver)
     {
 		if (isGrayedOut == false) {
 			
 			if(buttonImage != null) {
 			
-				if(isDown) {
+				if(isOver) {
 					buttonImage.color = Color.white;
 				} else {
 					buttonImage.color = Color.clear;
