@@ -102,10 +102,10 @@ public class DebugPanelData
     /// </summary>
     private void OnResetEmulatorClicked(GameObject go)
     {
-        var inputs = Application.persistentDataPath + "/ShotsToEmulateInput.csv";
+        var input = Application.persistentDataPath + "/ShotsToEmulateInput.csv";
         var output = Application.persistentDataPath + "/ShotsToEmulateOutput.csv";
 
-        Ui.EmulatorUiInput.value = inputs;
+        Ui.EmulatorUiInput.value = input;
         Ui.EmulatorUiOutput.value = output;
 
         // Passing null is fine because neither save handler reads its GameObject argument.
@@ -125,8 +125,8 @@ public class DebugPanelData
     /// </summary>
     public void LoadEmulatorValues()
     {
-        var inputs = PlayerPrefs.GetString("EmulatorInput");
-        if (String.IsNullOrEmpty(inputs))
+        var input = PlayerPrefs.GetString("EmulatorInput");
+        if (String.IsNullOrEmpty(input))
         {
             OnResetEmulatorClicked(null);
             OnSaveEmulatorClicked(null);
@@ -141,7 +141,7 @@ public class DebugPanelData
             return;
         }
 
-        Ui.EmulatorUiInput.value = inputs;
+        Ui.EmulatorUiInput.value = input;
         Ui.EmulatorUiOutput.value = output;
     }
 
@@ -718,7 +718,7 @@ public class DebugPanelData
     /// </summary>
     private void OnMakeShotButtonClick(GameObject go)
     {
-        var isw = SecurityWrapperService.Instance;
+        var service = SecurityWrapperService.Instance;
         var speed = new RIPESpeedParamsType
         {
             horizontalAngle = UnityEngine.Random.Range(-5.0f, 5.0f), launchAngle = UnityEngine.Random.Range(1.0f, 25.0f), totalSpeed = UnityEngine.Random.Range(15.0f, 70f)
@@ -731,7 +731,7 @@ public class DebugPanelData
         {
             carry = 0.0f, maxHeight = 0.0f
         };
-        isw.MakeTestShot(speed, spin, flight);
+        service.MakeTestShot(speed, spin, flight);
     }
 
     private void OnConnectToButtonClick(GameObject go)
@@ -750,8 +750,8 @@ public class DebugPanelData
         {
             saPdfExportController = new SaPdfExportController();
         }
-        var screenshoterComnonente = UIRoot.list[0].GetComponentInChildren<WidgetScreenshot>();
-        screenshoterComnonente.MakeScreenshotOf(Ui.CloseButton.GetComponent<UIWidget>(), ScreenshotCallback);
+        var screenshotter = UIRoot.list[0].GetComponentInChildren<WidgetScreenshot>();
+        screenshotter.MakeScreenshotOf(Ui.CloseButton.GetComponent<UIWidget>(), ScreenshotCallback);
     }
 
     /// <summary>

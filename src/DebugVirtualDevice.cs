@@ -257,9 +257,9 @@ public class DebugVirtualDevice
 
 		//select length random characters and add to a resulting string
 		for (int i = 0; i < length; i++) {
-			int cint = random.Next (1, chars.Length);
-			if (!stringChars.Contains (chars.GetValue (cint).ToString ())) {
-				stringChars += chars.GetValue (cint);
+			int charIndex = random.Next (1, chars.Length);
+			if (!stringChars.Contains (chars.GetValue (charIndex).ToString ())) {
+				stringChars += chars.GetValue (charIndex);
 			} else {
 				// Undoing the increment repeats this slot, so the result always has exactly length
 				// characters, none repeated.
