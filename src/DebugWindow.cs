@@ -16,7 +16,7 @@ public class DebugWindow : MonoBehaviour
     public UILabel ripeVersionNumLabel;
 
     int shotsDisplayed;
-    int shotsRegistedlocal;
+    int shotsRegisteredLocal;
 
     public UISprite speedToggle;
     public UISprite spinToggle;
@@ -58,7 +58,7 @@ public class DebugWindow : MonoBehaviour
         spinReadyLabel.text = spinReady.ToString();
         shotsTakenLabel.text = shotsRegistered.ToString();
 
-        shotsRegistedlocal = shotsRegistered;
+        shotsRegisteredLocal = shotsRegistered;
     }
 
     public void SetSpeedLabel()
@@ -82,7 +82,7 @@ public class DebugWindow : MonoBehaviour
 
         // Percent is registered shots divided by shown shots. For example, 9 registered and 10
         // shown gives 90%.
-        float percent = (((float)shotsRegistedlocal / (float)shotsDisplayed)*100);
+        float percent = (((float)shotsRegisteredLocal / shotsDisplayed)*100);
         percentLabel.text = percent.ToString() + "%";
     }
 
