@@ -20,11 +20,11 @@ public class Badge : MonoBehaviour
         public string BadgeTexture;
         public BADGES badge;
 
-        public BadgeData(string title, string texture, BADGES b)
+        public BadgeData(string title, string texture, BADGES badge)
         {
             BadgeTitle = title;
             BadgeTexture = texture;
-            this.badge = b;
+            this.badge = badge;
         }
     }
     public System.Collections.Generic.List<BadgeData> AvailableBadges = new System.Collections.Generic.List<BadgeData>();
@@ -64,11 +64,11 @@ public class Badge : MonoBehaviour
 
     }
 
-    public void AchievementUnlocked(BADGES achiev)
+    public void AchievementUnlocked(BADGES achievement)
     {
         // Find gives a default BadgeData when nothing matches, for example if this runs before
         // Start has filled the list.
-        BadgeData newBadge = AvailableBadges.Find(b => b.badge == achiev);
+        BadgeData newBadge = AvailableBadges.Find(b => b.badge == achievement);
         Texture newTex = (Texture)Resources.Load(newBadge.BadgeTexture);
         Text.text = newBadge.BadgeTitle;
         texture.mainTexture = newTex;
