@@ -26,7 +26,7 @@ public class ConnectionScreenThree : MonoBehaviour
 	static string sNetworkDataErrorMessage = "[FF0000] You have entered incorrect information. [-]";
 	static string sNetworkNameEmptyError = "[FF0000] Network name cannot be left empty. [-]";
 	static string sPasswordEmptyError = "[FF0000] Password cannot be left empty. [-]";
-	static string sAttemptingNetworkConenctionMessage = "Attempting connection. Please wait.";
+	static string sAttemptingNetworkConnectionMessage = "Attempting connection. Please wait.";
 
 	enum NETWORK_ENTRY_STATE
 	{
@@ -127,7 +127,7 @@ public class ConnectionScreenThree : MonoBehaviour
 		{
 			AllowDataModify( false );
 			networkEntryState = NETWORK_ENTRY_STATE.ATTEMPT_CONNECTION;
-			userFeedbackLabel.text = sAttemptingNetworkConenctionMessage;
+			userFeedbackLabel.text = sAttemptingNetworkConnectionMessage;
 			waitMarqueeAndCheckMark.SetActive( true );
 			
 			waitTimer = 0;
@@ -142,16 +142,16 @@ public class ConnectionScreenThree : MonoBehaviour
 	/// </summary>
 	bool AllFieldsValid()
 	{
-		bool all = true;
+		bool nameValid = true;
 		
 		if( networkSecurityTypes.value != sNone )
 		{
-			bool pass = true;
+			bool passwordValid = true;
 			if( password.value == sBlank )
 			{
 				userFeedbackLabel.text = sPasswordEmptyError;
 				passwordBG.color = Color.red;
-				pass = false;
+				passwordValid = false;
 			}
 
 			if( networkName.value == sTapMessage ||
@@ -159,10 +159,10 @@ public class ConnectionScreenThree : MonoBehaviour
 			{
 				userFeedbackLabel.text = sNetworkNameEmptyError;
 				networkNameBG.color = Color.red;
-				all = false;
+				nameValid = false;
 			}
 
-			return all && pass;
+			return nameValid && passwordValid;
 		}
 
 		if( networkName.value == sTapMessage ||
@@ -170,9 +170,9 @@ public class ConnectionScreenThree : MonoBehaviour
 		{
 			userFeedbackLabel.text = sNetworkNameEmptyError;
 			networkNameBG.color = Color.red;
-			all = false;
+			nameValid = false;
 		}
-		return all;
+		return nameValid;
 	}
 
 	/// <summary>

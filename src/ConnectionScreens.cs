@@ -223,8 +223,8 @@ public class ConnectionScreens : MonoBehaviour
         // The spread covers 2n-1 dot widths, centred on zero. With 4 screens and a dot width w,
         // totalWidth is 7w and the step is 7w/3, which places dots at -3.5w, about -1.17w, about
         // 1.17w, and 3.5w.
-        int numDotSpace = screenDots.width;
-        int totalWidth = numDotSpace * (numConnectionScreens * 2 - 1);
+        int dotWidth = screenDots.width;
+        int totalWidth = dotWidth * (numConnectionScreens * 2 - 1);
         float widthPer = totalWidth / (float)(listDots.Count - 1);
         for (int i = 0; i < listDots.Count; ++i)
         {
@@ -239,11 +239,11 @@ public class ConnectionScreens : MonoBehaviour
     {
         if (listDots != null)
         {
-            foreach (GameObject obj in listDots)
+            foreach (GameObject dot in listDots)
             {
                 // The second UISprite on each dot acts as the filled marker. Each dot therefore
                 // needs at least two UISprite components.
-                obj.GetComponents<UISprite>()[1].enabled = false;
+                dot.GetComponents<UISprite>()[1].enabled = false;
             }
         }
     }
@@ -272,9 +272,9 @@ public class ConnectionScreens : MonoBehaviour
 
     void SetScreensOff()
     {
-        foreach (GameObject obj in listScreens)
+        foreach (GameObject screen in listScreens)
         {
-            obj.SetActive(false);
+            screen.SetActive(false);
         }
     }
 

@@ -48,7 +48,7 @@ public class ConnectionScreensNew : MonoBehaviour
     static string sNetworkDataErrorMessage = "[FF0000] You have entered incorrect information. [-]";
     static string sNetworkNameEmptyError = "[FF0000] Network name cannot be left empty. [-]";
     static string sPasswordEmptyError = "[FF0000] Password cannot be left empty. [-]";
-    static string sAttemptingNetworkConenctionMessage = "Attempting connection. Please wait.";
+    static string sAttemptingNetworkConnectionMessage = "Attempting connection. Please wait.";
 
     static float waitTime = 60;
     static float retryTime = 1;
@@ -163,7 +163,7 @@ public class ConnectionScreensNew : MonoBehaviour
                     }
                     else
                     {
-                        userFeedbackLabel.text = sAttemptingNetworkConenctionMessage + string.Format("..{0:N0} sec", (waitTime - waitTimer));
+                        userFeedbackLabel.text = sAttemptingNetworkConnectionMessage + string.Format("..{0:N0} sec", (waitTime - waitTimer));
                     }
 
                     // Update the error box depending on what error code is being spat out.
@@ -260,12 +260,12 @@ public class ConnectionScreensNew : MonoBehaviour
 
     bool LoadNetwork()
     {
-        bool returner = true;
-        if (string.IsNullOrEmpty(PlayerPrefs.GetString("NetworkName", string.Empty))) returner = false;
-        if (string.IsNullOrEmpty(PlayerPrefs.GetString("Security", string.Empty))) returner = false;
-        if (PlayerPrefs.GetString("Security", string.Empty) != sNone && string.IsNullOrEmpty(PlayerPrefs.GetString("Password", string.Empty))) returner = false;
+        bool hasSavedNetwork = true;
+        if (string.IsNullOrEmpty(PlayerPrefs.GetString("NetworkName", string.Empty))) hasSavedNetwork = false;
+        if (string.IsNullOrEmpty(PlayerPrefs.GetString("Security", string.Empty))) hasSavedNetwork = false;
+        if (PlayerPrefs.GetString("Security", string.Empty) != sNone && string.IsNullOrEmpty(PlayerPrefs.GetString("Password", string.Empty))) hasSavedNetwork = false;
 
-        if (returner)
+        if (hasSavedNetwork)
         {
             networkName.value = PlayerPrefs.GetString("NetworkName", string.Empty);
             networkSecurityTypes.value = PlayerPrefs.GetString("Security", string.Empty);
@@ -410,7 +410,7 @@ public class ConnectionScreensNew : MonoBehaviour
         {
             AllowDataModify(false);
             networkEntryState = NETWORK_ENTRY_STATE.ATTEMPT_CONNECTION;
-            userFeedbackLabel.text = sAttemptingNetworkConenctionMessage;
+            userFeedbackLabel.text = sAttemptingNetworkConnectionMessage;
             waitTimer = 0f;
             retryTimer = retryTime;
             connectGateOpen = true;
@@ -421,26 +421,26 @@ public class ConnectionScreensNew : MonoBehaviour
 
     bool AllFieldsValid()
     {
-        bool returnedValue = true;
+        bool nameValid = true;
         if (networkSecurityTypes.value != sNone)
         {
-            bool securityValid = true;
+            bool passwordValid = true;
 
             if (password.value == sBlank)
             {
                 userFeedbackLabel.text = sPasswordEmptyError;
                 passwordBG.color = Color.red;
-                securityValid = false;
+                passwordValid = false;
             }
 
             if (networkName.value == sTapMessage || networkName.value == sBlank)
             {
                 userFeedbackLabel.text = sNetworkNameEmptyError;
                 networkNameBG.color = Color.red;
-                returnedValue = false;
+                nameValid = false;
             }
 
-            return returnedValue && securityValid;
+            return nameValid && passwordValid;
         }
         else
         {
@@ -448,9 +448,9 @@ public class ConnectionScreensNew : MonoBehaviour
             {
                 userFeedbackLabel.text = sNetworkNameEmptyError;
                 networkNameBG.color = Color.red;
-                returnedValue = false;
+                nameValid = false;
             }
-            return returnedValue;
+            return nameValid;
         }
     }
 

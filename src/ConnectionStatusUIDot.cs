@@ -25,14 +25,14 @@ public class ConnectionStatusUIDot : MonoBehaviour
 
     private bool spinning;
 
-    private Transform _cashedTransform;
+    private Transform _cachedTransform;
 
     private CKitchenTimer connectDisappearTimer;
 
     // Use this for initialization
     void Start()
     {
-        _cashedTransform = transform;
+        _cachedTransform = transform;
 
         spinning = false;
         spinSprite.SetActive(false);
@@ -91,7 +91,7 @@ public class ConnectionStatusUIDot : MonoBehaviour
         switch (ConnectedStatus.Instance.currentState)
         {
             case ConnectedStatus.BOX_CONNECTION_STATE.CONNECTED:
-                _cashedTransform.localPosition = new Vector3(xConnectedPos, _cashedTransform.localPosition.y, _cashedTransform.localPosition.z);
+                _cachedTransform.localPosition = new Vector3(xConnectedPos, _cachedTransform.localPosition.y, _cachedTransform.localPosition.z);
 
                 
                 spinning = false;
@@ -102,7 +102,7 @@ public class ConnectionStatusUIDot : MonoBehaviour
                 break;
 
             case ConnectedStatus.BOX_CONNECTION_STATE.DISCONNECTED:
-                _cashedTransform.localPosition = new Vector3(xDisconnectedPos, _cashedTransform.localPosition.y, _cashedTransform.localPosition.z);
+                _cachedTransform.localPosition = new Vector3(xDisconnectedPos, _cachedTransform.localPosition.y, _cachedTransform.localPosition.z);
 
                 spinning = false;
                 spinSprite.SetActive(false);
@@ -114,7 +114,7 @@ public class ConnectionStatusUIDot : MonoBehaviour
             // UPDATING does not set the spinner color, so it keeps the color from the last state
             // that did.
             case ConnectedStatus.BOX_CONNECTION_STATE.UPDATING:
-                _cashedTransform.localPosition = new Vector3(xSearchingPos, _cashedTransform.localPosition.y, _cashedTransform.localPosition.z);
+                _cachedTransform.localPosition = new Vector3(xSearchingPos, _cachedTransform.localPosition.y, _cachedTransform.localPosition.z);
 
                 spinning = true;
                 notConnectedDot.SetActive(false);
@@ -127,7 +127,7 @@ public class ConnectionStatusUIDot : MonoBehaviour
                 break;
 
             case ConnectedStatus.BOX_CONNECTION_STATE.SEARCHING:
-                _cashedTransform.localPosition = new Vector3(xSearchingPos, _cashedTransform.localPosition.y, _cashedTransform.localPosition.z);
+                _cachedTransform.localPosition = new Vector3(xSearchingPos, _cachedTransform.localPosition.y, _cachedTransform.localPosition.z);
 
                 spinning = true;
                 notConnectedDot.SetActive(false);
@@ -141,7 +141,7 @@ public class ConnectionStatusUIDot : MonoBehaviour
                 break;
 
             case ConnectedStatus.BOX_CONNECTION_STATE.LICENSE_CHECKING:
-                _cashedTransform.localPosition = new Vector3(xLicenseCheckPos, _cashedTransform.localPosition.y, _cashedTransform.localPosition.z);
+                _cachedTransform.localPosition = new Vector3(xLicenseCheckPos, _cachedTransform.localPosition.y, _cachedTransform.localPosition.z);
 
                 spinning = true;
                 notConnectedDot.SetActive(false);

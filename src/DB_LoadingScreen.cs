@@ -7,7 +7,7 @@ public class DB_LoadingScreen : MonoBehaviour {
 	public UILabel 		messagelabel;
 
 	private CKitchenTimer	minDisplayTimer;
-	private bool			isRequestDissapear;
+	private bool			isDismissRequested;
 
 	void Awake()
 	{
@@ -18,13 +18,13 @@ public class DB_LoadingScreen : MonoBehaviour {
 	public void DisplayLoadingScreen()
 	{
 		gameObject.SetActive(true);
-		isRequestDissapear = false;
+		isDismissRequested = false;
 		minDisplayTimer.Reset();
 	}
 
 	public void DismissLoadingScreen()
 	{
-		isRequestDissapear = true;
+		isDismissRequested = true;
 	}
 
 	// Update is called once per frame
@@ -33,7 +33,7 @@ public class DB_LoadingScreen : MonoBehaviour {
 		minDisplayTimer.UpdateDeltaTime();
 		
 		// we dissapear if we have been given the request to do so and we have been there long enough
-		if (minDisplayTimer.isDone && isRequestDissapear)
+		if (minDisplayTimer.isDone && isDismissRequested)
 		{
 			gameObject.SetActive(false);
 		}

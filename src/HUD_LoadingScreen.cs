@@ -12,7 +12,7 @@ public class HUD_LoadingScreen : MonoBehaviour {
 
     public UISprite loadingBar;
 
-    private AsyncOperation async = null;
+    private AsyncOperation loadOperation = null;
 
 	//Static instance object
 	private static HUD_LoadingScreen _instance = null;
@@ -47,9 +47,9 @@ public class HUD_LoadingScreen : MonoBehaviour {
     /// Progress is read each frame until the load is done, so the bar follows it.
     /// </summary>
     IEnumerator LoadALevel(string levelName) {
-        async = Application.LoadLevelAsync(levelName);
-        while (!async.isDone) {
-            loadingBar.fillAmount = async.progress;
+        loadOperation = Application.LoadLevelAsync(levelName);
+        while (!loadOperation.isDone) {
+            loadingBar.fillAmount = loadOperation.progress;
             yield return null;
         }
 

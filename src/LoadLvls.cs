@@ -128,9 +128,9 @@ public class LoadLvls : MonoBehaviour
 
     void SetGameImprovementPanelActive(bool status)
     {
-        var GI_Panel = CManagerTrackedGameObjects.instance.FindGameObject("Main_UI").GetComponent<MainMenu>().GameImprovementPanel;
-		if (GI_Panel != null)
-            NGUITools.SetActive(GI_Panel, status);
+        var gameImprovementPanel = CManagerTrackedGameObjects.instance.FindGameObject("Main_UI").GetComponent<MainMenu>().GameImprovementPanel;
+		if (gameImprovementPanel != null)
+            NGUITools.SetActive(gameImprovementPanel, status);
     }
 	static void SetChallengesPanelActive(bool status)
 	{
@@ -165,14 +165,14 @@ public class LoadLvls : MonoBehaviour
     {
         // Assumes the tracked Main_UI object exists with a MainMenu component and a
         // connectivityUserFeedback label assigned; a missing one throws here.
-        UILabel ConnectivityWarningText = CManagerTrackedGameObjects.instance.FindGameObject("Main_UI").GetComponent<MainMenu>().connectivityUserFeedback;
-        ConnectivityWarningText.gameObject.SetActive(true);
-        ConnectivityWarningText.text = "Please Verify Device Connectivity";
+        UILabel warningLabel = CManagerTrackedGameObjects.instance.FindGameObject("Main_UI").GetComponent<MainMenu>().connectivityUserFeedback;
+        warningLabel.gameObject.SetActive(true);
+        warningLabel.text = "Please Verify Device Connectivity";
         // StopAllCoroutines cancels any pending hide so the 5-second timer restarts; it also
         // cancels a pending LoadLevelDelayed on this component, so a warning shown during the
         // 2-second load delay stops that scene load.
         StopAllCoroutines();
-        StartCoroutine(HideObjectThrough(5f, ConnectivityWarningText.gameObject));
+        StartCoroutine(HideObjectThrough(5f, warningLabel.gameObject));
     }
 
     IEnumerator HideObjectThrough(float seconds, GameObject go)

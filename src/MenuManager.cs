@@ -44,12 +44,12 @@ public class MenuManager : MonoBehaviour {
 	}
 
 	static bool IsThere(SlideInAndOut menu){
-		bool returnValue = false;
+		bool found = false;
 
 		foreach(SlideInAndOut alreadyInMenu in activeMenus){
 			if(alreadyInMenu != null){
 				if(alreadyInMenu.name == menu.name){
-					returnValue = true;}
+					found = true;}
 
 			}else{
 				Debug.LogError("No Slidy thing");
@@ -57,7 +57,7 @@ public class MenuManager : MonoBehaviour {
 
 		}
 
-		return returnValue;
+		return found;
 	}
 
 	static bool IsBusy(){

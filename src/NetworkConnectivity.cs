@@ -5,15 +5,15 @@ using System.Collections;
 public class NetworkConnectivity : MonoBehaviour {
 
     private static NetworkConnectivity instance;
-    private bool isconnected = false;
+    private bool isConnected = false;
 
-    private float ReapeatRate = 5.0f;
+    private float RepeatRate = 5.0f;
     // Use this for initialization
     void Start () {
         instance = this;
         // First check after 5 seconds, then every 5; IsConnected() returns false until the first
         // request completes.
-        InvokeRepeating("HasConnection", 5.0f, ReapeatRate);
+        InvokeRepeating("HasConnection", 5.0f, RepeatRate);
     }
 
     public static NetworkConnectivity Instance()
@@ -23,32 +23,32 @@ public class NetworkConnectivity : MonoBehaviour {
 
     public bool IsConnected()
     {
-        return isconnected;
+        return isConnected;
     }
 
     void HasConnection()
     {
         StartCoroutine(ConnectionCheck((bool connected) =>
         {
-            isconnected = connected;
+            isConnected = connected;
         }));
         // Logs the earlier value; this check's result arrives in a later frame.
-        Debug.Log("Is Connected = "+ isconnected.ToString());
+        Debug.Log("Is Connected = "+ isConnected.ToString());
     }
 
-    IEnumerator ConnectionCheck(Action<bool> IsConnected)
+    IEnumerator ConnectionCheck(Action<bool> onResult)
     {
-        bool ret = false;
-        WWW www_post = new WWW("http://clubs.example/");
+        bool reachable = false;
+        WWW request = new WWW("http://clubs.example/");
 
-        yield return www_post;
+        yield return request;
 
-        if (string.IsNullOrEmpty(www_post.error))
+        if (string.IsNullOrEmpty(request.error))
         {
-            ret = true;
+            reachable = true;
         }
-        www_post.Dispose();
-        IsConnected(ret);
+        request.Dispose();
+        onResult(reachable);
 
 
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SlideInAndOut : MonoBehaviour
 {
 
-	private Vector3 inPostion;
+	private Vector3 inPosition;
 	private Vector3 outPosition;
     private bool _isSliding=false;
 	private bool _isVisible;
@@ -19,7 +19,7 @@ public class SlideInAndOut : MonoBehaviour
 	{
 		if (!isInitialized) 
 		{
-            inPostion = gameObject.transform.localPosition;
+            inPosition = gameObject.transform.localPosition;
 			outPosition = new Vector3 (2048f, 0f, 0f);
 			gameObject.transform.localPosition = outPosition;
 			isInitialized = true;
@@ -37,12 +37,12 @@ public class SlideInAndOut : MonoBehaviour
 		if (isInitialized && !_isSliding) {
 			_isSliding = true;
 			SlideInAndOutInfo panelInfo = GetComponent<SlideInAndOutInfo> ();
-			inPostion = panelInfo.GetSlideInPosition ();
+			inPosition = panelInfo.GetSlideInPosition ();
 			outPosition = panelInfo.GetSlideOutPosition ();
 			gameObject.transform.localPosition = outPosition;
             // The oncomplete callback is called by name through SendMessage, so the method name
             // must stay SlideInDone.
-            iTween.MoveTo(gameObject,iTween.Hash("x",inPostion.x,"y",inPostion.y, "z",inPostion.z,"time",transitionTime ,"oncomplete","SlideInDone","islocal",true));
+            iTween.MoveTo(gameObject,iTween.Hash("x",inPosition.x,"y",inPosition.y, "z",inPosition.z,"time",transitionTime ,"oncomplete","SlideInDone","islocal",true));
 		}
 	}
 
@@ -51,7 +51,7 @@ public class SlideInAndOut : MonoBehaviour
 		if (!_isSliding) {
 			_isSliding = true;
 			// SlideOut reuses the out position stored by the last slide-in.
-			gameObject.transform.localPosition = inPostion;
+			gameObject.transform.localPosition = inPosition;
             iTween.MoveTo(gameObject, iTween.Hash("x", outPosition.x, "y", outPosition.y, "z", outPosition.z, "time", transitionTime, "oncomplete", "SlideOutDone", "islocal", true));
 		}
 	}

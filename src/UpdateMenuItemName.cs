@@ -4,7 +4,7 @@ public class UpdateMenuItemName : MonoBehaviour
 {
     private UIPopupList menu;
     private UILabel thisLabel;
-    private EventDelegate ed = new EventDelegate();
+    private EventDelegate changeDelegate = new EventDelegate();
 
     // Use this for initialization
     void Start ()
@@ -14,8 +14,8 @@ public class UpdateMenuItemName : MonoBehaviour
         menu = transform.parent.gameObject.GetComponent<UIPopupList>();
         thisLabel = transform.gameObject.GetComponent<UILabel>();
         thisLabel.text = menu.value;
-        ed.Set(this, "ChangeTxt");
-        menu.onChange.Add(ed);
+        changeDelegate.Set(this, "ChangeTxt");
+        menu.onChange.Add(changeDelegate);
     }
 
     public void ChangeTxt()
