@@ -105,27 +105,27 @@ public class ConnectionScreens : MonoBehaviour
 
         if (securityType.Equals("None"))
         {
-            secValue = 0;
+            secValue = (int)DalviRelWrapper.RIPEEncryptionType.RIPE_ENC_NONE;
         }
         else if (securityType.Equals("WEP"))
         {
-            secValue = 2;
+            secValue = (int)DalviRelWrapper.RIPEEncryptionType.RIPE_ENC_WEP;
         }
         else if (securityType.Equals("WEP Open"))
         {
-            secValue = 1;
+            secValue = (int)DalviRelWrapper.RIPEEncryptionType.RIPE_ENC_WEP_OPEN;
         }
         else if (securityType.Equals("WPA"))
         {
-            secValue = 3;
+            secValue = (int)DalviRelWrapper.RIPEEncryptionType.RIPE_ENC_WPA;
         }
         else if (securityType.Equals("WPA2 (recommended)"))
         {
-            secValue = 4;
+            secValue = (int)DalviRelWrapper.RIPEEncryptionType.RIPE_ENC_WPA2;
         }
         else
         {
-            secValue = 0;
+            secValue = (int)DalviRelWrapper.RIPEEncryptionType.RIPE_ENC_NONE;
         }
 
         Security.SecurityWrapperService.Instance.ForceNetworkConnect();
