@@ -44,7 +44,7 @@ public class SlideInAndOutInfo : MonoBehaviour {
 
     private Vector2 GetNguiScreenSize()
     {
-        float aspectRatio = (float)Screen.width / (float)Screen.height;
+        float aspectRatio = (float)Screen.width / Screen.height;
         // NGUI virtual height is fixed at 1536, and width follows the screen aspect ratio,
         // truncated to an int.
         int nguiHeight = 1536;
