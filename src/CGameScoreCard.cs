@@ -132,7 +132,7 @@ public class CGameScoreCard
     private CSPSessionScoreHandler SPSessions;
 
     private SORT_DIRECTION sortDirection;
-    private POINTS_TYPE iPointsType;
+    private POINTS_TYPE _pointsType;
     private uint roundsToPlay;
     private uint playersPlaying;
     private List<PLAYER> _originPlayerList;
@@ -171,7 +171,7 @@ public class CGameScoreCard
     }
 
     public POINTS_TYPE pointsType {
-        get { return iPointsType; }
+        get { return _pointsType; }
     }
 
     public IList<PLAYER> RankedPlayers { get { return _rankedPlayers.AsReadOnly(); } }
@@ -218,8 +218,8 @@ public class CGameScoreCard
         {
             trackSheet[round] = new CLeaderboardEntry[playersPlaying];
 
-            for (int eh = 0; eh < trackSheet[round].Length; eh++)
-                trackSheet[round][eh] = new CLeaderboardEntry();
+            for (int slot = 0; slot < trackSheet[round].Length; slot++)
+                trackSheet[round][slot] = new CLeaderboardEntry();
         }
 
         // There is one result slot per round per player. For example, 3 rounds and 4 players give
@@ -230,8 +230,8 @@ public class CGameScoreCard
         // we will use to store score entries into to determine
         // position on the leaderboard
         resultsList = new CLeaderboardEntry[iEntries];
-        for (int eh = 0; eh < resultsList.Length; eh++)
-            resultsList[eh] = new CLeaderboardEntry();
+        for (int slot = 0; slot < resultsList.Length; slot++)
+            resultsList[slot] = new CLeaderboardEntry();
 
         // copy player names from origin list into index key
         {
@@ -257,7 +257,7 @@ public class CGameScoreCard
             // makes a COPY of the player array we are given
             _originPlayerList = new List<PLAYER>(players);
             // Setting the type of points that allows the program to access data
-            iPointsType = pointsType;
+            _pointsType = pointsType;
             // SetUp must run before any score or leaderboard call, because those arrays are only
             // created here.
             ResetLeaderboard();
@@ -301,28 +301,28 @@ public class CGameScoreCard
     {
         // Takes each round's first entry with this name. The name must appear in every round, or
         // First throws InvalidOperationException.
-        List<CLeaderboardEntry>  sortList = trackSheet.Select(leaderboardEntries =>
+        List<CLeaderboardEntry>  playerEntries = trackSheet.Select(leaderboardEntries =>
                 leaderboardEntries.Where(entry => entry.playerName.Equals(playerName))
                 .Select(entry => entry)).Select(enumerable => enumerable.First()).ToList();
 
         // POINTS adds up the scores of every recorded round. Other types pick the single best
         // round, in the direction last passed to CreateFinalResultsByScore. That direction is
         // ASCENDING until then.
-        if (iPointsType == POINTS_TYPE.POINTS)
+        if (_pointsType == POINTS_TYPE.POINTS)
         {
-            return sortList.Where(entry => entry.score >= 0).Sum(entry => entry.score);
+            return playerEntries.Where(entry => entry.score >= 0).Sum(entry => entry.score);
         }
         else if(sortDirection == SORT_DIRECTION.ASCENDING)
         {
             // Scores of zero are skipped here, as well as unset -1 slots. A player with no
             // positive score gets 0.
-            List<CLeaderboardEntry> sortedList = sortList.Where(entry => entry.score > 0).ToList();
-            return sortedList.Count > 0 ? sortedList.Min(entry => entry.score) : 0;
+            List<CLeaderboardEntry> scoredEntries = playerEntries.Where(entry => entry.score > 0).ToList();
+            return scoredEntries.Count > 0 ? scoredEntries.Min(entry => entry.score) : 0;
         } 
         else if(sortDirection == SORT_DIRECTION.DESCENDING)
         {
-            List<CLeaderboardEntry> sortedList = sortList.Where(entry => entry.score > 0).ToList();
-            return sortedList.Count > 0 ? sortList.Max(entry => entry.score) : 0;
+            List<CLeaderboardEntry> scoredEntries = playerEntries.Where(entry => entry.score > 0).ToList();
+            return scoredEntries.Count > 0 ? playerEntries.Max(entry => entry.score) : 0;
         }
 
         return 0;
@@ -368,7 +368,7 @@ public class CGameScoreCard
             resultsList = list;
         }
 
-        List<PLAYER> list2 = new List<PLAYER>(); // store players in order of ranking
+        List<PLAYER> playersByRank = new List<PLAYER>(); // store players in order of ranking
 
         // Each player is taken once, at their highest-placed entry (POINTS games re-rank by total below).
         foreach(CLeaderboardEntry entry in resultsList)
@@ -377,7 +377,7 @@ public class CGameScoreCard
             {
                 if(player.playerName == entry.playerName)
                 { 
-                    list2.Add(player);
+                    playersByRank.Add(player);
                     _rankedPlayers.Remove(player);
                     break;
                 }
@@ -385,13 +385,13 @@ public class CGameScoreCard
         }
 
         // Points add up, so there the players rank by their total rather than their best shot.
-        if (iPointsType == POINTS_TYPE.POINTS)
+        if (_pointsType == POINTS_TYPE.POINTS)
         {
-            list2 = list2.OrderByDescending(player => GetHighestScoreByPlayer(player.playerName)).ToList();
+            playersByRank = playersByRank.OrderByDescending(player => GetHighestScoreByPlayer(player.playerName)).ToList();
         }
 
         // From here on, index 0 is the leader, which player1_Name reads.
-        _rankedPlayers = list2;
+        _rankedPlayers = playersByRank;
 
     } // end CreateFinalResultsByScore()
 

@@ -209,10 +209,10 @@ public class CLeaderboardUIManager
 			GameObject entry = MonoBehaviour.Instantiate(uiLeaderboardEntryMaster) as GameObject;
 			
 			//get object space num multiply by index and set the next position
-			float yspace = entry.GetComponent<UISprite>().height;
+			float rowHeight = entry.GetComponent<UISprite>().height;
 			// For example, a start y of 100 and a sprite height of 40 place rows at 100, 60 and
 			// 20.
-			float yLocation = leaderboardEntryNGUIStartLocation - (yspace * i);
+			float yLocation = leaderboardEntryNGUIStartLocation - (rowHeight * i);
 		
 			entry.transform.parent = uiLeaderboardEntryMaster.transform.parent;
 			entry.transform.localPosition = new Vector3(0f , yLocation, 0f);
@@ -253,9 +253,9 @@ public class CLeaderboardUIManager
 	{
 		//set up hole task list panel
 		IList<float> currentTrackScores = CGameScoreCard.instance.GetTrackSheetScores(CGameScoreCard.instance.player1_Name);
-		float cScore = CGameScoreCard.instance.GetHighestScoreByPlayer(CGameScoreCard.instance.player1_Name);
+		float bestScore = CGameScoreCard.instance.GetHighestScoreByPlayer(CGameScoreCard.instance.player1_Name);
 		uiFinalResultsBoard.CleanShotPanels();
-		uiFinalResultsBoard.UpdateShots(currentTrackScores, cScore, CGameScoreCard.instance.pointsType);
+		uiFinalResultsBoard.UpdateShots(currentTrackScores, bestScore, CGameScoreCard.instance.pointsType);
 		
 		//set up top shots board
 		List<ScoreListObject> shots = new List<ScoreListObject>();
@@ -307,7 +307,7 @@ public class CLeaderboardUIManager
 				if(currentTrackScores.Count > 0)
 				{
 					uiFinalResultsBoard.UpdateRow(i, date, score, 
-					                              IsCurrentPlayerBestShot(shots[i].highScore, cScore, shots[i].date));
+					                              IsCurrentPlayerBestShot(shots[i].highScore, bestScore, shots[i].date));
 				}
 				else
 				{
@@ -321,8 +321,8 @@ public class CLeaderboardUIManager
 	{
 		// A stored shot counts as the current player's when it equals their best score and its
 		// date is less than two minutes before CurrentDate.
-		bool crtShot = (CGameScoreCard.instance.CurrentDate - date).TotalMinutes < 2;
-		return bestScore.NearEquals(score) && crtShot;
+		bool isRecentShot = (CGameScoreCard.instance.CurrentDate - date).TotalMinutes < 2;
+		return bestScore.NearEquals(score) && isRecentShot;
 	}
 	
 	private void DoPopulateLeaderboardMP(uint entriesToDisplay)
@@ -342,16 +342,16 @@ public class CLeaderboardUIManager
 			//Set the highlight plate to off.
 			if(i != 0)
 			{
-				Transform go = leaderboardEntries[(int)i].transform.FindChild ("BackgroundHighlight");
-				if(go)
+				Transform highlight = leaderboardEntries[(int)i].transform.FindChild ("BackgroundHighlight");
+				if(highlight)
 				{
-					go.gameObject.SetActive (false);
+					highlight.gameObject.SetActive (false);
 				}
 			}
 			
 			leaderboardEntries[(int)i].SetActive(true);
 			
-			IList<PLAYER> rankedplayers = CGameScoreCard.instance.RankedPlayers;
+			IList<PLAYER> rankedPlayers = CGameScoreCard.instance.RankedPlayers;
 			
 			for(int j = 0; j < textObjects.Length; j++)
 			{
@@ -365,11 +365,11 @@ public class CLeaderboardUIManager
 				}
 				else if(textObjects[j].gameObject.name == "PlayerName")
 				{
-					textObjects[j].text = rankedplayers[(int)i].playerName;
+					textObjects[j].text = rankedPlayers[(int)i].playerName;
 				}
 				else if(textObjects[j].gameObject.name == "Score")
 				{
-					textObjects[j].text = CGameScoreCard.GetFormattedScore( CGameScoreCard.instance.GetHighestScoreByPlayer(rankedplayers[(int)i].playerName), CGameScoreCard.instance.pointsType );
+					textObjects[j].text = CGameScoreCard.GetFormattedScore( CGameScoreCard.instance.GetHighestScoreByPlayer(rankedPlayers[(int)i].playerName), CGameScoreCard.instance.pointsType );
 				}
 			}
 		}

@@ -17,15 +17,15 @@ public class GameTypeClosestToPin : IGameTypeInterface
 		// Captured once at construction so every tee move keeps the camera at the same offset from
 		// the tee.
 		cameraOffset = golfCameraManager.transform.position - tee.transform.position;
-		PinManager pin = this.pin.GetComponent<PinManager>();
-		if (pin != null)
+		PinManager pinManager = this.pin.GetComponent<PinManager>();
+		if (pinManager != null)
 		{
 			// This mode shows the pin and green and hides the target rings and yard markers.
-			pin.targetRings.SetActive(false);
-			pin.yardMarkers.SetActive(false);
-			pin.pinAndFlag.SetActive(true);
-			pin.theGreen.SetActive(true);
-			pin.SetToggleToPin();
+			pinManager.targetRings.SetActive(false);
+			pinManager.yardMarkers.SetActive(false);
+			pinManager.pinAndFlag.SetActive(true);
+			pinManager.theGreen.SetActive(true);
+			pinManager.SetToggleToPin();
 		}
 
 		distanceLine = CManagerTrackedGameObjects.instance.FindGameObject("DistanceLine").GetComponent<DistanceLineManager>();
@@ -134,8 +134,8 @@ public class GameTypeClosestToPin : IGameTypeInterface
 		{
 			UI_PreShot.instance.SetActive( true );
 			// playerTurn counts from 1, hence the minus one when indexing players.
-			IList<float> arrayScores = new List<float>(scoreCard.GetTrackSheetScores (players [(int)playerTurn - 1].playerName));
-			UI_PreShot.instance.SetScoresForRoundsAndTurns( players[(int)playerTurn-1].playerName, arrayScores, (int)totalRoundsToPlay, CGameScoreCard.POINTS_TYPE.INCHES, currentRound );
+			IList<float> roundScores = new List<float>(scoreCard.GetTrackSheetScores (players [(int)playerTurn - 1].playerName));
+			UI_PreShot.instance.SetScoresForRoundsAndTurns( players[(int)playerTurn-1].playerName, roundScores, (int)totalRoundsToPlay, CGameScoreCard.POINTS_TYPE.INCHES, currentRound );
 		}
 
 		DoPillPreShot(true);

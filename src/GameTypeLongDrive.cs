@@ -50,15 +50,15 @@ public class GameTypeLongDrive : IGameTypeInterface
         yardLines = new List<GameObject>();
 
         // Long drive hides the pin, green and target rings and shows only the yard markers.
-        PinManager PM = pin.GetComponent("PinManager") as PinManager;
-        if (PM != null)
+        PinManager pinManager = pin.GetComponent("PinManager") as PinManager;
+        if (pinManager != null)
         { 
-           PM.pinAndFlag.SetActive(false);
-           PM.theGreen.SetActive(false);
-           PM.targetRings.SetActive(false);
-           PM.yardMarkers.SetActive(true);            
-           PM.SetToggleToPin();
-           PM.SetToggleToMarkers();
+           pinManager.pinAndFlag.SetActive(false);
+           pinManager.theGreen.SetActive(false);
+           pinManager.targetRings.SetActive(false);
+           pinManager.yardMarkers.SetActive(true);            
+           pinManager.SetToggleToPin();
+           pinManager.SetToggleToMarkers();
         }
     }
     public override bool SetUp(int playersPlaying)
@@ -136,16 +136,16 @@ public class GameTypeLongDrive : IGameTypeInterface
             {
                 // In single player the leaderboard places hold dates rather than names.
                 // "InvalidEntry" marks an empty place.
-                string playerName = scoreCard.GetDateAtLeaderboardPlace((uint)(p + 1));
+                string date = scoreCard.GetDateAtLeaderboardPlace((uint)(p + 1));
 
-                if (playerName == "InvalidEntry")
+                if (date == "InvalidEntry")
                 {
                     uiMiniScoreBoard.UpdateDataRow(p, 1, string.Empty);
                     uiMiniScoreBoard.UpdateDataRow(p, 2, string.Empty);
                 }
                 else
                 {
-                    uiMiniScoreBoard.UpdateDataRow(p, 1, (p + 1) + ". " + playerName);
+                    uiMiniScoreBoard.UpdateDataRow(p, 1, (p + 1) + ". " + date);
                     uiMiniScoreBoard.UpdateDataRow(p, 2, string.Format("{0} {1}", scoreCard.GetPlayerScoreAtLeaderboardPlace((uint)(p + 1)), YardsConverter.Instance.GetUnits("YDS")));
                 }
             }
@@ -218,30 +218,30 @@ public class GameTypeLongDrive : IGameTypeInterface
     {
         if (gamePlayersType == IGameTypeInterface.GAME_TYPE.MULTI_PLAYER)
         {
-            int currentPlayerTurnAsInt = (int)prevPlayerTurn;
+            int currentPlayerIndex = (int)prevPlayerTurn;
 
             // Each entry is { score as float, CBall }. Only a strictly longer shot moves the
             // marker, so a tie keeps the earlier ball.
-            if (bestShotsScore.ContainsKey(currentPlayerTurnAsInt) == true)
+            if (bestShotsScore.ContainsKey(currentPlayerIndex) == true)
             {
-                float currentBestShotScore = (float)bestShotsScore[currentPlayerTurnAsInt][0];
+                float currentBestShotScore = (float)bestShotsScore[currentPlayerIndex][0];
 
                 if (lastShotScore > currentBestShotScore)
                 {
-                    CBall previousBall = (CBall)bestShotsScore[currentPlayerTurnAsInt][1];
+                    CBall previousBall = (CBall)bestShotsScore[currentPlayerIndex][1];
                     previousBall.HideMarker();
 
-                    bestShotsScore[currentPlayerTurnAsInt] = new object[] { lastShotScore, currentBall };
+                    bestShotsScore[currentPlayerIndex] = new object[] { lastShotScore, currentBall };
 
-                    currentBall.SetupMarker(currentPlayerTurnAsInt);
+                    currentBall.SetupMarker(currentPlayerIndex);
                     currentBall.ShowMarker();
                 }
             }
             else
             {
-                bestShotsScore[currentPlayerTurnAsInt] = new object[] { lastShotScore, currentBall };
+                bestShotsScore[currentPlayerIndex] = new object[] { lastShotScore, currentBall };
 
-                currentBall.SetupMarker(currentPlayerTurnAsInt);
+                currentBall.SetupMarker(currentPlayerIndex);
                 currentBall.ShowMarker();
             }
         }
@@ -288,14 +288,14 @@ public class GameTypeLongDrive : IGameTypeInterface
     }
     
     private void CreateOBLines(){
-        float posOffsetVar = yardMarkers.transform.position.z + ((fieldWidthYards * 0.9144f) / 2);
+        float obOffsetX = yardMarkers.transform.position.z + ((fieldWidthYards * 0.9144f) / 2);
         
         //Top OB line  - Note: 0.9144 changes yards to Unity metre
         GameObject OBLine = (GameObject)GameObject.Instantiate(yardMarkers);
         OBLine.SetActive(true); 
         OBLine.transform.parent = yardMarkers.transform.parent;
               
-		OBLine.transform.localPosition = new Vector3 (yardMarkers.transform.localPosition.x + posOffsetVar, yardMarkers.transform.localPosition.y, (yardEnd * 0.9144f) / 2);
+		OBLine.transform.localPosition = new Vector3 (yardMarkers.transform.localPosition.x + obOffsetX, yardMarkers.transform.localPosition.y, (yardEnd * 0.9144f) / 2);
 		OBLine.transform.localScale = new Vector3 (linethickness, yardEnd * 0.9144f, 1);
         
         yardLines.Add(OBLine);
@@ -305,7 +305,7 @@ public class GameTypeLongDrive : IGameTypeInterface
         OBLine.SetActive(true); 
         OBLine.transform.parent = yardMarkers.transform.parent;
         
-		OBLine.transform.localPosition = new Vector3 (yardMarkers.transform.localPosition.x - posOffsetVar, yardMarkers.transform.localPosition.y, (yardEnd * 0.9144f) / 2);
+		OBLine.transform.localPosition = new Vector3 (yardMarkers.transform.localPosition.x - obOffsetX, yardMarkers.transform.localPosition.y, (yardEnd * 0.9144f) / 2);
 		OBLine.transform.localScale = new Vector3 (linethickness, yardEnd * 0.9144f, 1);
         
         yardLines.Add(OBLine);

@@ -137,8 +137,8 @@ public class GameTypeTarget : IGameTypeInterface
         if (UI_PreShot.instance.isActive == false)
         {
             UI_PreShot.instance.SetActive(true);
-            IList<float> ScoresForRounds = scoreCard.GetTrackSheetScores(players[(int)playerTurn - 1].playerName);
-            UI_PreShot.instance.SetScoresForRoundsAndTurns(players[(int)playerTurn - 1].playerName, ScoresForRounds, (int)totalRoundsToPlay, CGameScoreCard.POINTS_TYPE.POINTS, currentRound);
+            IList<float> scoresForRounds = scoreCard.GetTrackSheetScores(players[(int)playerTurn - 1].playerName);
+            UI_PreShot.instance.SetScoresForRoundsAndTurns(players[(int)playerTurn - 1].playerName, scoresForRounds, (int)totalRoundsToPlay, CGameScoreCard.POINTS_TYPE.POINTS, currentRound);
         }
 
 		

@@ -61,11 +61,11 @@ public class NextPlayerPopUp : MonoBehaviour
 	
 	IEnumerator fadeOut()
 	{
-        float tempAlpha = toggleObject.alpha;
+        float startAlpha = toggleObject.alpha;
         float t = 0.0f;
         while (t < 1.0f)
         {
-		    float newAlpha = Mathf.Lerp(tempAlpha, 0.0f, t);
+		    float newAlpha = Mathf.Lerp(startAlpha, 0.0f, t);
 		    toggleObject.alpha = newAlpha;
 		    yield return 0;
 		    // Alpha moves from its start value to the target over fadeTime seconds; at 0.5 s, t
@@ -80,11 +80,11 @@ public class NextPlayerPopUp : MonoBehaviour
 	
 	IEnumerator fadeIn()
 	{
-        float tempAlpha = toggleObject.alpha;
+        float startAlpha = toggleObject.alpha;
         float t = 0.0f;
         while (t < 1.0f)
         {
-		    float newAlpha = Mathf.Lerp(tempAlpha, 1.0f, t);
+		    float newAlpha = Mathf.Lerp(startAlpha, 1.0f, t);
 		    toggleObject.alpha = newAlpha;
 		    yield return 0;
 		    t += Time.deltaTime * (1 / fadeTime);

@@ -30,11 +30,11 @@ public class SettingsButtons : MonoBehaviour {
 		{
 			distanceSlider.value = distanceSliderStartValue;
 		}
-		SetupToogles();
+		SetupToggles();
 	}
 
 	//all toogles default to off except for easy. This sets up the initial state
-	void SetupToogles()
+	void SetupToggles()
 	{
 		// Easy is switched on and stored as the difficulty at start. Medium and Hard are switched
 		// off.
