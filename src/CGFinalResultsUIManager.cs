@@ -74,7 +74,7 @@ public class CGFinalResultsUIManager : MonoBehaviour
             }
             // Centres the row on x = 0. Example: 3 panels of width 200 give -200, so panels sit at
             // -200, 0 and 200.
-            float localOffsetX = -(panelWidth * (((float)panels / 2.0f) - 0.5f));
+            float localOffsetX = -(panelWidth * ((panels / 2.0f) - 0.5f));
             SpawnShotPanels(localOffsetX, panels, panelWidth);
         }
 
@@ -104,7 +104,7 @@ public class CGFinalResultsUIManager : MonoBehaviour
     {
         for (int i = 0; i < count; i++)
         {
-            GameObject instance = Instantiate(shotPanel_Master.gameObject) as GameObject;
+            GameObject instance = Instantiate(shotPanel_Master.gameObject);
             instance.SetActive(true);
             instance.GetComponent<UIWidget>().width = panelWidth;
             UIShotItem shotPanel = instance.GetComponent<UIShotItem>();

@@ -364,8 +364,7 @@ public class CGameScoreCard
         {
             // OrderByDescending keeps tied entries in track-sheet order. Unset -1 slots fall to
             // the end.
-            CLeaderboardEntry[] list = resultsList.OrderByDescending(a => a.score).ToArray();
-            resultsList = list;
+            resultsList = resultsList.OrderByDescending(a => a.score).ToArray();
         }
 
         List<PLAYER> playersByRank = new List<PLAYER>(); // store players in order of ranking

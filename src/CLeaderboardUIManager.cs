@@ -206,7 +206,7 @@ public class CLeaderboardUIManager
 		//instantiate new ones based on the number of entries to display
 		for(uint i = 0; i < dataEntries; i++)
 		{
-			GameObject entry = MonoBehaviour.Instantiate(uiLeaderboardEntryMaster) as GameObject;
+			GameObject entry = MonoBehaviour.Instantiate(uiLeaderboardEntryMaster);
 			
 			//get object space num multiply by index and set the next position
 			float rowHeight = entry.GetComponent<UISprite>().height;

@@ -214,11 +214,11 @@ public class GameTypeClosestToPin : IGameTypeInterface
 			if ( bestShotsScore.ContainsKey( currentPlayerIndex ) )
 			{
 				// see whos best.
-				float previousBestShot = (float)((object[])bestShotsScore[ currentPlayerIndex ])[0];
+				float previousBestShot = (float)bestShotsScore[ currentPlayerIndex ][0];
 				if ( lastShotScore < previousBestShot )
 				{
 					// show current ball is better !
-					CBall previousBest = (CBall)((object[])bestShotsScore[ currentPlayerIndex ])[1];
+					CBall previousBest = (CBall)bestShotsScore[ currentPlayerIndex ][1];
 					previousBest.HideMarker();
 
 					bestShotsScore[ currentPlayerIndex ] = new object[]{ lastShotScore, currentBall };

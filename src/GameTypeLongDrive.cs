@@ -50,7 +50,7 @@ public class GameTypeLongDrive : IGameTypeInterface
         yardLines = new List<GameObject>();
 
         // Long drive hides the pin, green and target rings and shows only the yard markers.
-        PinManager pinManager = pin.GetComponent("PinManager") as PinManager;
+        PinManager pinManager = pin.GetComponent<PinManager>();
         if (pinManager != null)
         { 
            pinManager.pinAndFlag.SetActive(false);
@@ -188,8 +188,8 @@ public class GameTypeLongDrive : IGameTypeInterface
             // 0.9144 turns yards into metres. The ball's x must lie strictly within
             // fieldWidthYards either side of the marker. For example, MEDIUM (200) allows ±182.88
             // m.
-            if (currentBall.gameObject.transform.position.x < yardMarkers.gameObject.transform.position.x + (((float)fieldWidthYards) * 0.9144f)
-                && currentBall.gameObject.transform.position.x > yardMarkers.gameObject.transform.position.x - (((float)fieldWidthYards) * 0.9144f))
+            if (currentBall.gameObject.transform.position.x < yardMarkers.gameObject.transform.position.x + (fieldWidthYards * 0.9144f)
+                && currentBall.gameObject.transform.position.x > yardMarkers.gameObject.transform.position.x - (fieldWidthYards * 0.9144f))
             {
                 scoreCard.AddTrackSheetScore(currentRound - 1, playerTurn - 1, playerScore);
             }
@@ -275,7 +275,7 @@ public class GameTypeLongDrive : IGameTypeInterface
     }
 
     private void CreateLine(float widthYards, float distanceYards){
-        GameObject yardLine = (GameObject)GameObject.Instantiate(yardMarkers);
+        GameObject yardLine = GameObject.Instantiate(yardMarkers);
         yardLine.SetActive(true); 
         yardLine.transform.parent = yardMarkers.transform.parent;
               
@@ -291,7 +291,7 @@ public class GameTypeLongDrive : IGameTypeInterface
         float obOffsetX = yardMarkers.transform.position.z + ((fieldWidthYards * 0.9144f) / 2);
         
         //Top OB line  - Note: 0.9144 changes yards to Unity metre
-        GameObject OBLine = (GameObject)GameObject.Instantiate(yardMarkers);
+        GameObject OBLine = GameObject.Instantiate(yardMarkers);
         OBLine.SetActive(true); 
         OBLine.transform.parent = yardMarkers.transform.parent;
               
@@ -301,7 +301,7 @@ public class GameTypeLongDrive : IGameTypeInterface
         yardLines.Add(OBLine);
         
         //Bottom OB line
-		OBLine = (GameObject)GameObject.Instantiate(yardMarkers);
+		OBLine = GameObject.Instantiate(yardMarkers);
         OBLine.SetActive(true); 
         OBLine.transform.parent = yardMarkers.transform.parent;
         

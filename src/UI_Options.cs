@@ -249,7 +249,7 @@ public class UI_Options : MonoBehaviour
 		}
 
 		// Iterate through the other toggles and set them too.
-		for (int i = 0; i < (int)handednessToggles.Length; i++)
+		for (int i = 0; i < handednessToggles.Length; i++)
 		{
 			if (handednessToggles[i].ToggleState == Toggle.STATE.LEFT) {
 				// Toggles beyond the six list slots are skipped instead of throwing.
