@@ -111,7 +111,7 @@ public class GameTypeClosestToPin : IGameTypeInterface
 				string dateString = scoreCard.GetDateAtLeaderboardPlace((uint)(i+1));
 				// The score card returns this marker for an empty place; the row is blanked
 				// instead of showing it.
-				if (dateString == "InvalidEntry")
+				if (dateString == CGameScoreCard.invalidEntry)
 				{
 					uiMiniScoreBoard.UpdateDataRow( i, 1, string.Empty);
 					uiMiniScoreBoard.UpdateDataRow( i, 2, string.Empty);

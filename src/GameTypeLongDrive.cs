@@ -138,7 +138,7 @@ public class GameTypeLongDrive : IGameTypeInterface
                 // "InvalidEntry" marks an empty place.
                 string date = scoreCard.GetDateAtLeaderboardPlace((uint)(p + 1));
 
-                if (date == "InvalidEntry")
+                if (date == CGameScoreCard.invalidEntry)
                 {
                     uiMiniScoreBoard.UpdateDataRow(p, 1, string.Empty);
                     uiMiniScoreBoard.UpdateDataRow(p, 2, string.Empty);

@@ -167,7 +167,7 @@ public class GameTypeTarget : IGameTypeInterface
 				
 				// "InvalidEntry" means the leaderboard has no entry at that place, so the row is
 				// blanked.
-				if(date != "InvalidEntry")
+				if(date != CGameScoreCard.invalidEntry)
 				{
 					uiMiniScoreBoard.UpdateDataRow(i, 1, date);
 					int score = (int)scoreCard.GetPlayerScoreAtLeaderboardPlace((uint)(i+1));
