@@ -137,8 +137,8 @@ public class GameTypeTarget : IGameTypeInterface
         if (UI_PreShot.instance.isActive == false)
         {
             UI_PreShot.instance.SetActive(true);
-            IList<float> ScoresForRounds = scoreCard.GetTrackSheetScores(players[(int)playerTurn - 1].playerName);
-            UI_PreShot.instance.SetScoresForRoundsAndTurns(players[(int)playerTurn - 1].playerName, ScoresForRounds, (int)totalRoundsToPlay, CGameScoreCard.POINTS_TYPE.POINTS, currentRound);
+            IList<float> scoresForRounds = scoreCard.GetTrackSheetScores(players[(int)playerTurn - 1].playerName);
+            UI_PreShot.instance.SetScoresForRoundsAndTurns(players[(int)playerTurn - 1].playerName, scoresForRounds, (int)totalRoundsToPlay, CGameScoreCard.POINTS_TYPE.POINTS, currentRound);
         }
 
 		
@@ -167,7 +167,7 @@ public class GameTypeTarget : IGameTypeInterface
 				
 				// "InvalidEntry" means the leaderboard has no entry at that place, so the row is
 				// blanked.
-				if(date != "InvalidEntry")
+				if(date != CGameScoreCard.invalidEntry)
 				{
 					uiMiniScoreBoard.UpdateDataRow(i, 1, date);
 					int score = (int)scoreCard.GetPlayerScoreAtLeaderboardPlace((uint)(i+1));
