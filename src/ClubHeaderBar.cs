@@ -53,7 +53,7 @@ public class ClubHeaderBar : MonoBehaviour {
             columnDividers.Add(columnDivider);
             // Total dividers is columns - 1: the given sprite plus clones from 1 up.
             for (int i = 1; i < columns - 1; i++) {
-                GameObject clone = (GameObject) Instantiate(columnDivider.gameObject);
+                GameObject clone = Instantiate(columnDivider.gameObject);
                 clone.transform.parent = columnDivider.transform.parent;
                 clone.transform.localPosition = Vector3.zero;
                 clone.transform.localScale = Vector3.one;

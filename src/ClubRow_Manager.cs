@@ -191,7 +191,7 @@ public class ClubRow_Manager : MonoBehaviour {
 		// Starts at 1 because the master fills slot 0; a header with 3 columns gives 2 dividers,
 		// the master and "divider_1".
 		for( int i = columnDividers.Count; i < header.numColumns - 1; i++){
-			GameObject clone = (GameObject) Instantiate(columnDividerMaster.gameObject);
+			GameObject clone = Instantiate(columnDividerMaster.gameObject);
             clone.name = "divider_" + i;
             clone.transform.parent = columnDividerMaster.transform.parent;
 			clone.transform.localPosition = Vector3.zero;
