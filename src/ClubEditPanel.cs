@@ -39,9 +39,9 @@ public class ClubEditPanel : MonoBehaviour
     {
         // Builds a new Club rather than changing ourClub, so EditClub gets both the old and the
         // new values.
-        Club temp = new Club(nameInput.value, Club.GetTypeFromString(typeList.value), numberList.value);
-        ClubManager.instance.EditClub(ourClub, temp);
-        theRow.SetUpRowData(temp);
+        Club editedClub = new Club(nameInput.value, Club.GetTypeFromString(typeList.value), numberList.value);
+        ClubManager.instance.EditClub(ourClub, editedClub);
+        theRow.SetUpRowData(editedClub);
     }
 
     public void DeleteClub()

@@ -107,8 +107,8 @@ public class ClubHeaderBar : MonoBehaviour {
             SetLabelToXPosition(columnCenter, labels[i]);
         }
     }
-    private void SetLabelToXPosition(float newXPosition, GameObject gObj) {
-        gObj.transform.localPosition = new Vector3(newXPosition, gObj.transform.localPosition.y, gObj.transform.localPosition.z);
+    private void SetLabelToXPosition(float newXPosition, GameObject label) {
+        label.transform.localPosition = new Vector3(newXPosition, label.transform.localPosition.y, label.transform.localPosition.z);
     }
     public Vector3 GetColumnDividerPosition(int index) {
         if (index < 0 || index >= columnDividers.Count) {

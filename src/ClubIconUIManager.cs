@@ -33,20 +33,18 @@ public class ClubIconUIManager : MonoBehaviour {
         ourClub = club;
         columnSize = new Vector2(columnWidth, columnHeight);
 
-        // Arguments are given as (number, type) while the method takes (clubNumber, clubType), so
-        // the two are passed swapped here.
         UpdateClubNumberAndType(ourClub.number, ourClub.type);
 
         addClubToBagButton.gameObject.SetActive(false);
         removeClubFromBagButton.gameObject.SetActive(false);
         activateAddRemoveWidget.gameObject.SetActive(false);
 
-        BoxCollider col = addClubToBagButton.GetComponent<BoxCollider>();
+        BoxCollider addButtonCollider = addClubToBagButton.GetComponent<BoxCollider>();
         // Square hit areas the size of the row height; 100 gives 100 × 100.
-        col.size = new Vector3(columnSize.y, columnSize.y, 0.1f);
+        addButtonCollider.size = new Vector3(columnSize.y, columnSize.y, 0.1f);
 
-        BoxCollider col2 = removeClubFromBagButton.GetComponent<BoxCollider>();
-        col2.size = new Vector3(columnSize.y, columnSize.y, 0.1f);
+        BoxCollider removeButtonCollider = removeClubFromBagButton.GetComponent<BoxCollider>();
+        removeButtonCollider.size = new Vector3(columnSize.y, columnSize.y, 0.1f);
 
         addRemoveIsActive = false;
     }

@@ -100,9 +100,9 @@ public class ClubManager{
     /// <summary>
     /// True when the name is free, that is, no club in the collection has it yet.
     /// </summary>
-    public bool IsClubValid(string newClub){
-        foreach (Club clubInBag in allClubs) {
-            if (clubInBag.clubName == newClub) {
+    public bool IsClubValid(string clubName){
+        foreach (Club club in allClubs) {
+            if (club.clubName == clubName) {
                 return false;
             }
         }
@@ -121,10 +121,10 @@ public class ClubManager{
     public IList<Club> GetAllClubs() {
         return (allClubs.AsReadOnly());
     }
-    public Club GetClub( string newClub){
-        foreach (Club clubInBag in allClubs) {
-            if (clubInBag.clubName == newClub) {
-                return clubInBag;
+    public Club GetClub( string clubName){
+        foreach (Club club in allClubs) {
+            if (club.clubName == clubName) {
+                return club;
             }
         }
         return null;
@@ -132,7 +132,7 @@ public class ClubManager{
     public void RemoveFromBag( Club club){
         RemoveFromBag(club.clubName);
     }
-    public void RemoveFromBag( string newClub){
+    public void RemoveFromBag( string clubName){
         if (clubBag.Count == 0)
             return;
         bool isTheClub = true;
@@ -144,7 +144,7 @@ public class ClubManager{
                 isTheClub = false;
             } else {
                 for (int i = 0; i < clubBag.Count; i++) {
-                    if (clubBag[i].clubName == newClub) {
+                    if (clubBag[i].clubName == clubName) {
                         clubBag[i].SetClubEquipped(false);
                         clubBag.RemoveAt(i);
                         break;
@@ -157,7 +157,7 @@ public class ClubManager{
         
         // Also clears the flag on the collection entry, in case the bag never held it.
         foreach (Club c in allClubs) {
-            if (c.clubName == newClub) {
+            if (c.clubName == clubName) {
                 c.SetClubEquipped(false);
             }
         }
@@ -170,9 +170,9 @@ public class ClubManager{
     /// Names not in the collection do nothing; there is no check for clubs already in the bag, so
     /// calling twice adds the club twice.
     /// </summary>
-    public void AddToBag( string newClub){
+    public void AddToBag( string clubName){
         foreach (Club c in allClubs) {
-            if (c.clubName == newClub) {
+            if (c.clubName == clubName) {
                 c.SetClubEquipped(true);
                 clubBag.Add(c);
             }

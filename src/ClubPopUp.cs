@@ -18,8 +18,8 @@ public class ClubPopUp : MonoBehaviour
     public GameObject errorPanel;
     public UILabel errorLabel;
 
-    private string error1 = "You must first hit at least 1 shot with a selected club before using the Club Compare feature.";
-    private string error2 = "You have reached the maximum number of comparison clubs for this session.";
+    private string noShotYetError = "You must first hit at least 1 shot with a selected club before using the Club Compare feature.";
+    private string maxCompareClubsError = "You have reached the maximum number of comparison clubs for this session.";
 
     [SerializeField]
     private ButtonImageToggle[] clubList = new ButtonImageToggle[12];
@@ -284,7 +284,7 @@ public class ClubPopUp : MonoBehaviour
         }
         else
         {
-            SetError(error2);
+            SetError(maxCompareClubsError);
         }
     }
 
@@ -320,7 +320,7 @@ public class ClubPopUp : MonoBehaviour
         return -1;
     }
 
-    public void SetClubColor(ButtonImageToggle cb, int index)
+    public void SetClubColor(ButtonImageToggle button, int index)
     {
 
         // Indexes past the palette wrap around, so with six colours index 7 gives "orange-dot".
@@ -329,9 +329,9 @@ public class ClubPopUp : MonoBehaviour
             index = index % dotColors.Length;
         }
 
-        if (cb != null)
+        if (button != null)
         {
-            cb.SetClubColorSprite(dotColors[index]);
+            button.SetClubColorSprite(dotColors[index]);
         }
     }
 

@@ -38,17 +38,17 @@ public class ClubRowUI : MonoBehaviour {
             return clubIconManager.isAddRemoveActive;
         }
     }
-    public void SetNameLabel(string newString){
-		clubNameLabel.text = newString;
+    public void SetNameLabel(string nameText){
+		clubNameLabel.text = nameText;
 		// The edit button covers the name text, so it takes one font size in height and width from
 		// the text length.
 		editClubButton.height = clubNameLabel.fontSize;
         // Rough text width of 0.75 × font size per character, capped at the label width; for
         // example 24 pt and "7 IRON" (6 chars) gives 108.
-        int desireWidth = (int)(clubNameLabel.fontSize * newString.Length * 0.75f);
-        if (desireWidth > clubNameLabel.width)
-            desireWidth = clubNameLabel.width;
-        editClubButton.width = desireWidth;
+        int desiredWidth = (int)(clubNameLabel.fontSize * nameText.Length * 0.75f);
+        if (desiredWidth > clubNameLabel.width)
+            desiredWidth = clubNameLabel.width;
+        editClubButton.width = desiredWidth;
 	}
 
     public void SetClubTypeAndNumber(string type, string number){

@@ -160,17 +160,17 @@ public class ClubUIManager : MonoBehaviour
     void PopulateClubRows()
     {
         // Stays empty for a state not listed below, so no rows are filled.
-        IList<Club> ClubHolder = new List<Club>();
+        IList<Club> clubs = new List<Club>();
 
         switch (clubPageState)
         {
             case MANAGE_CLUBS_STATE.MANAGE_CLUBS:
-                ClubHolder = ClubManager.instance.GetAllClubs();
-                SpawnRows((uint)ClubHolder.Count);
+                clubs = ClubManager.instance.GetAllClubs();
+                SpawnRows((uint)clubs.Count);
                 break;
             case MANAGE_CLUBS_STATE.MY_BAG:
             case MANAGE_CLUBS_STATE.CLUB_GRAPHS:
-                ClubHolder = ClubManager.instance.GetEquippedClubs();
+                clubs = ClubManager.instance.GetEquippedClubs();
                 // The bag view always shows maxInBag rows, and slots with no club stay empty.
                 SpawnRows((uint)ClubManager.instance.maxInBag);
                 break;
@@ -178,14 +178,14 @@ public class ClubUIManager : MonoBehaviour
                 break;
         }
 
-        if (ClubHolder.Count == 0)
+        if (clubs.Count == 0)
         {
             Debug.Log("call to GetAllClubs returned an empty list!!");
         }
 
         // Each club fills the row with the same index; in the bag view, equipped clubs beyond the
         // maxInBag rows are left out.
-        for (int i = 0; i < ClubHolder.Count; i++)
+        for (int i = 0; i < clubs.Count; i++)
         {
             if (i >= clubRows.Count)
             {
@@ -193,7 +193,7 @@ public class ClubUIManager : MonoBehaviour
                 break;
             }
 
-            clubRows[i].SetUpRowData(ClubHolder[i]);
+            clubRows[i].SetUpRowData(clubs[i]);
         }
     }
     #endregion
