@@ -37,7 +37,7 @@ public class GreenTargetView : MonoBehaviour {
 	[SerializeField]
 	private GameObject _drivingPin;
 	
-	private GameObject _greenSpritePrefab;
+	private GameObject _greenSpriteObject;
 	
 	private TargetPracticeTargetView _practiceTargetView;
 	
@@ -68,22 +68,22 @@ public class GreenTargetView : MonoBehaviour {
 	/// </summary>
 	private void CreateGreenSprite(float distance, Vector2 size, string spriteName)
 	{
-		if(_greenSpritePrefab == null)
+		if(_greenSpriteObject == null)
 		{
-			_greenSpritePrefab = NGUITools.AddChild(_offlineSprite.gameObject, 
+			_greenSpriteObject = NGUITools.AddChild(_offlineSprite.gameObject, 
 				Resources.Load(string.Format("{0}/{1}", PrefabsFolder, TargetGreenSpritePrefabName)) as GameObject);
 		}
-		if(_greenSpritePrefab != null)
+		if(_greenSpriteObject != null)
 		{
-			_greenSpritePrefab.SetActive(true);
+			_greenSpriteObject.SetActive(true);
 
-			_greenSpritePrefab.transform.localPosition = GetGreenSpritePosition(distance);
-			var tmpSprite = _greenSpritePrefab.GetComponent<UISprite>();
+			_greenSpriteObject.transform.localPosition = GetGreenSpritePosition(distance);
+			var greenSprite = _greenSpriteObject.GetComponent<UISprite>();
 			// Casting to int truncates, so the drawn size can be up to one pixel smaller than the
 			// scaled value.
-			tmpSprite.width = (int)size.x;
-			tmpSprite.height = (int)size.y;
-			tmpSprite.spriteName = spriteName;
+			greenSprite.width = (int)size.x;
+			greenSprite.height = (int)size.y;
+			greenSprite.spriteName = spriteName;
 		}
 	}
 	
@@ -92,23 +92,23 @@ public class GreenTargetView : MonoBehaviour {
 		string prefabName = GetPrefabNameFromType(greenField);
 		
 		// The spawn position is overwritten below, so only the final position matters.
-		GameObject targetPrefab = Instantiate(Resources.Load(prefabName), new Vector3(118.0f, 0.05f, 60.0f), Quaternion.identity) as GameObject;
-	    if(targetPrefab == null)
+		GameObject targetObject = Instantiate(Resources.Load(prefabName), new Vector3(118.0f, 0.05f, 60.0f), Quaternion.identity) as GameObject;
+	    if(targetObject == null)
 	    {
 			throw new System.Exception("Target prefab not created");
 		}
 		
 		// Rotates the prefab to lie flat on the ground plane.
-		targetPrefab.transform.eulerAngles = new Vector3(90.0f, 0.0f, 0.0f);
+		targetObject.transform.eulerAngles = new Vector3(90.0f, 0.0f, 0.0f);
 		// The target sits straight down the z axis from the pin at distance yards, converted at
 		// 0.9144 m per yard, just above the ground.
-		targetPrefab.transform.position = new Vector3(_drivingPin.transform.position.x,
+		targetObject.transform.position = new Vector3(_drivingPin.transform.position.x,
 			0.01f, _drivingPin.transform.position.z + distance * 0.9144f);
-		targetPrefab.transform.localScale = size;
+		targetObject.transform.localScale = size;
 		
 		// The prefab must carry TargetPracticeTargetView, and the previous view reference is
 		// overwritten without being removed.
-		_practiceTargetView = targetPrefab.GetComponent<TargetPracticeTargetView>();
+		_practiceTargetView = targetObject.GetComponent<TargetPracticeTargetView>();
 		_practiceTargetView.Init(hitResultReceiver);
 	}
 	
@@ -192,8 +192,8 @@ public class GreenTargetView : MonoBehaviour {
 	private Vector2 GetGreenSpriteSize(Vector3 size)
 	{
 		// Sizes are in metres and the scale is per yard.
-		var coef = GetPixelsPerUnit() / 0.9144f;
-		return new Vector2(size.x * coef, size.y * coef);
+		var pixelsPerMetre = GetPixelsPerUnit() / 0.9144f;
+		return new Vector2(size.x * pixelsPerMetre, size.y * pixelsPerMetre);
 	}
 
 	/// <summary>
@@ -203,10 +203,10 @@ public class GreenTargetView : MonoBehaviour {
 	private float GetPixelsPerUnit()
 	{
 		var boundsZeroSprite = _offlineSprite.FindChild("0");
-		var boundsZeroHundredSprite = _offlineSprite.FindChild("350");
+		var bounds350Sprite = _offlineSprite.FindChild("350");
 		// If the markers share the same y, the scale is zero and every sprite collapses to
 		// nothing.
-		var distanceInPx = boundsZeroHundredSprite.localPosition.y - boundsZeroSprite.localPosition.y;
+		var distanceInPx = bounds350Sprite.localPosition.y - boundsZeroSprite.localPosition.y;
 		return distanceInPx / 350.0f;
 	}
  
@@ -216,9 +216,9 @@ public class GreenTargetView : MonoBehaviour {
 		{
 			_practiceTargetView.Remove();
 		}
-		if(_greenSpritePrefab != null)
+		if(_greenSpriteObject != null)
 		{
-			_greenSpritePrefab.SetActive(false);
+			_greenSpriteObject.SetActive(false);
 		}
 	}
 	

@@ -263,9 +263,9 @@ public class TargetPracticeController : MonoBehaviour, ITargetGreenState, ITarge
                 continue;
             }
 
-            Dictionary<string, List<Shot>> ShotsSplittedByClub = SplitShotsByClubName(fieldData);
+            Dictionary<string, List<Shot>> shotsSplittedByClub = SplitShotsByClubName(fieldData);
 
-            foreach (KeyValuePair<string, List<Shot>> kvpairByClub in ShotsSplittedByClub)
+            foreach (KeyValuePair<string, List<Shot>> kvpairByClub in shotsSplittedByClub)
             {
                 Dictionary<int, List<Shot>> shotsSplittedByDistance = SplitShotsByDistance(kvpairByClub.Value);
 
@@ -277,9 +277,9 @@ public class TargetPracticeController : MonoBehaviour, ITargetGreenState, ITarge
             }
         }
 
-        foreach (TargetGreenPerformanceData perfomanr in resultList)
+        foreach (TargetGreenPerformanceData performance in resultList)
         {
-            Debug.Log(perfomanr);
+            Debug.Log(performance);
         }
         return resultList;
     }

@@ -193,10 +193,10 @@ public class TargetPracticeSettingsView : MonoBehaviour
     /// </summary>
     private void LoadLastUsedFieldsType()
     {
-        FieldComplexity f = FieldComplexity.Easy;
+        FieldComplexity fieldComplexity = FieldComplexity.Easy;
         try
         {
-            f = (FieldComplexity)System.Enum.Parse(typeof(FieldComplexity), PlayerPrefs.GetString(FieldComplexityKey, FieldComplexity.Easy.ToString()));
+            fieldComplexity = (FieldComplexity)System.Enum.Parse(typeof(FieldComplexity), PlayerPrefs.GetString(FieldComplexityKey, FieldComplexity.Easy.ToString()));
         }
         catch (System.ArgumentException)
         {
@@ -205,7 +205,7 @@ public class TargetPracticeSettingsView : MonoBehaviour
             PlayerPrefs.DeleteKey(FieldComplexityKey);
         }
 
-        switch (f)
+        switch (fieldComplexity)
         {
             case FieldComplexity.Easy:
                 ChangeTooglesState(true, false, false);
