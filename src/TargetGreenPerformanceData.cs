@@ -18,7 +18,7 @@ public static class TargetGreenFieldExtensions
 	public static int ToIndex(this TargetGreenField targetGreenField)
 	{
 		// Only valid for defined members. Any other value gives an index outside 0 to 8.
-		return (int)targetGreenField - 201;
+		return (int)targetGreenField - (int)TargetGreenField.Easy1;
 	}
 }
 
