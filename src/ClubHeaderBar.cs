@@ -53,7 +53,7 @@ public class ClubHeaderBar : MonoBehaviour {
             columnDividers.Add(columnDivider);
             // Total dividers is columns - 1: the given sprite plus clones from 1 up.
             for (int i = 1; i < columns - 1; i++) {
-                GameObject clone = (GameObject) Instantiate(columnDivider.gameObject);
+                GameObject clone = Instantiate(columnDivider.gameObject);
                 clone.transform.parent = columnDivider.transform.parent;
                 clone.transform.localPosition = Vector3.zero;
                 clone.transform.localScale = Vector3.one;
@@ -107,8 +107,8 @@ public class ClubHeaderBar : MonoBehaviour {
             SetLabelToXPosition(columnCenter, labels[i]);
         }
     }
-    private void SetLabelToXPosition(float newXPosition, GameObject gObj) {
-        gObj.transform.localPosition = new Vector3(newXPosition, gObj.transform.localPosition.y, gObj.transform.localPosition.z);
+    private void SetLabelToXPosition(float newXPosition, GameObject label) {
+        label.transform.localPosition = new Vector3(newXPosition, label.transform.localPosition.y, label.transform.localPosition.z);
     }
     public Vector3 GetColumnDividerPosition(int index) {
         if (index < 0 || index >= columnDividers.Count) {
