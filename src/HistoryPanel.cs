@@ -211,7 +211,7 @@ public class HistoryPanel : MonoBehaviour
 
             var data = _historyActivityDatas[indexOnPage];
 
-            var go = (GameObject)Instantiate(historyRow);
+            var go = Instantiate(historyRow);
 
             var uiLabels = go.GetComponent<HistoryRowLabels>();
 
@@ -227,7 +227,7 @@ public class HistoryPanel : MonoBehaviour
             // them instead of querying again.
             if(data.ShotsData == null)
             {
-                data.ShotsData = GetHistoryShotsAsFlightData((int)data.MainActivityId);
+                data.ShotsData = GetHistoryShotsAsFlightData(data.MainActivityId);
             }
 
             // get number of shots for this activity
@@ -251,10 +251,10 @@ public class HistoryPanel : MonoBehaviour
             uiLabels.HistoryActivityData = data;
             uiLabels.dateTime = data.StartTime;
 
-            uiLabels.SetLabels(uiLabels.dateTime.ToString("g"), CreateFormattedTimeEntry((int)data.DurationInSeconds), 
+            uiLabels.SetLabels(uiLabels.dateTime.ToString("g"), CreateFormattedTimeEntry(data.DurationInSeconds), 
                 data.ClubsUsed.Length.ToString(), shotCount.ToString());
 
-            uiLabels.ActivityId = (int)data.MainActivityId;
+            uiLabels.ActivityId = data.MainActivityId;
             uiLabels.HistoryManager = this;
 
             switch(_selectedHistoryType)

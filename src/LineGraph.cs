@@ -123,7 +123,7 @@ public class LineGraph : MonoBehaviour {
             endPosition = flightData[flightData.Count - 1].location - startPosition;            
         if (startDot == null)
         {
-            startDot = GameObject.Instantiate(dotPrefab) as GameObject;
+            startDot = GameObject.Instantiate(dotPrefab);
             startDot.name = "StartDot";
             startDot.transform.parent = lr.transform;
             startDot.transform.localPosition = Vector3.zero;
@@ -132,7 +132,7 @@ public class LineGraph : MonoBehaviour {
         }
         if (endDot == null)
         {
-            endDot = GameObject.Instantiate(dotPrefab) as GameObject;
+            endDot = GameObject.Instantiate(dotPrefab);
             endDot.name = "EndDot";
             endDot.transform.parent = lr.transform;
             endDot.transform.localScale = Vector3.one;

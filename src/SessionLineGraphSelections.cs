@@ -44,7 +44,7 @@ public class SessionLineGraphSelections : MonoBehaviour
             }
 
             //add the bottom shadow at the end after all the swing rows have been made
-            GameObject shadow = (GameObject)Instantiate(bottomShadow);
+            GameObject shadow = Instantiate(bottomShadow);
             shadow.transform.parent = rowPanel.transform;
             // By now endHeight sits below the last swing row, so the shadow closes off the list.
             shadow.transform.localPosition = new Vector3(0, endHeight, 0);
@@ -54,7 +54,7 @@ public class SessionLineGraphSelections : MonoBehaviour
         }
         else
         {
-            GameObject rowClubSelect = (GameObject)Instantiate(clubRow);
+            GameObject rowClubSelect = Instantiate(clubRow);
             rowClubSelect.transform.parent = rowPanel.transform;
             rowClubSelect.transform.localPosition = Vector3.zero;
             rowClubSelect.transform.localScale = Vector3.one;
@@ -63,7 +63,7 @@ public class SessionLineGraphSelections : MonoBehaviour
             row.Add(rowClubSelect);
 
             //add the bottom shadow at the end after all the swing rows have been made
-            GameObject shadow = (GameObject)Instantiate(bottomShadow);
+            GameObject shadow = Instantiate(bottomShadow);
             shadow.transform.parent = rowPanel.transform;
             // The placeholder sits at zero, so the shadow goes one swing row height below it.
             shadow.transform.localPosition = new Vector3(0, -swingRowHieght, 0);
@@ -78,7 +78,7 @@ public class SessionLineGraphSelections : MonoBehaviour
     void AddClubRow(string name)
     {
         // Each club row is placed at endHeight and added to row so CloseGraph can destroy it.
-        GameObject rowClub = (GameObject)Instantiate(clubRow);
+        GameObject rowClub = Instantiate(clubRow);
         rowClub.transform.parent = rowPanel.transform;
         rowClub.transform.localPosition = new Vector3(0, endHeight, 0);
         rowClub.transform.localScale = Vector3.one;
@@ -96,7 +96,7 @@ public class SessionLineGraphSelections : MonoBehaviour
         int dataPosition = 0;
         foreach (SessionRow swings in data.dataListSessionRow)
         {
-            GameObject s = (GameObject)Instantiate(swingrow);
+            GameObject s = Instantiate(swingrow);
             s.transform.parent = rowPanel.transform;
             // Row n of a group sits n swing heights below endHeight. For example, with endHeight
             // -40 and a height of 30, the rows go at -40, -70 and -100.
