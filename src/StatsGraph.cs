@@ -19,23 +19,23 @@ public class StatsGraph : MonoBehaviour {
 	private LineRenderer CreateLine()
 	{
 		// Add Line Renderer to the GameObject
-		var line = new GameObject();
+		var lineObject = new GameObject();
 
-		var previewline = line.AddMissingComponent<LineRenderer>();
+		var lineRenderer = lineObject.AddMissingComponent<LineRenderer>();
 
 		// Set the width of the Line Renderer
-		var testLine = gameObject.GetComponent<LineRenderer>();
-		previewline.material = testLine.material;
-		previewline.SetColors(graphLineGreen, graphLineGreen);
-		previewline.SetWidth(lineWidth, lineWidth);
-		previewline.useWorldSpace = false;
-		previewline.transform.parent = gameObject.transform;
-		previewline.transform.localPosition = Vector3.zero;
-		previewline.transform.localEulerAngles = Vector3.zero;
-		previewline.transform.localScale = Vector3.one;
+		var templateLine = gameObject.GetComponent<LineRenderer>();
+		lineRenderer.material = templateLine.material;
+		lineRenderer.SetColors(graphLineGreen, graphLineGreen);
+		lineRenderer.SetWidth(lineWidth, lineWidth);
+		lineRenderer.useWorldSpace = false;
+		lineRenderer.transform.parent = gameObject.transform;
+		lineRenderer.transform.localPosition = Vector3.zero;
+		lineRenderer.transform.localEulerAngles = Vector3.zero;
+		lineRenderer.transform.localScale = Vector3.one;
 
-		lineRenderers.Add(previewline);
-		return previewline;
+		lineRenderers.Add(lineRenderer);
+		return lineRenderer;
 	}
 
 	// Destroy all created Line Renderers
@@ -85,19 +85,19 @@ public class StatsGraph : MonoBehaviour {
 		foreach (var point in points) {
 			float xPos = xDistance * point.x - halfXDistance;
 			float yPos = yDistance * point.y;
-			var yesitworks = new Vector3(xPos, yPos, 0);
-			pointsToPlace.Add(yesitworks);
+			var position = new Vector3(xPos, yPos, 0);
+			pointsToPlace.Add(position);
 		}
 
 		// -- SORT VECTOR3 LIST IN CASE IT IS NEEDED -- //
 		bool bAgain = true;
 		while (bAgain) {
 			bool bSwap = false;
-			for (int timey = 1; timey < pointsToPlace.Count; timey++) {
-				if (pointsToPlace[timey - 1].x > pointsToPlace[timey].x) {
-					var swappySwaps = pointsToPlace[timey];
-					pointsToPlace[timey] = pointsToPlace[timey - 1];
-					pointsToPlace[timey - 1] = swappySwaps;
+			for (int i = 1; i < pointsToPlace.Count; i++) {
+				if (pointsToPlace[i - 1].x > pointsToPlace[i].x) {
+					var point = pointsToPlace[i];
+					pointsToPlace[i] = pointsToPlace[i - 1];
+					pointsToPlace[i - 1] = point;
 					bSwap = true;
 				}
 			}
@@ -171,19 +171,19 @@ public class StatsGraph : MonoBehaviour {
 
 			//percentage to position
 			float xPos = xScale - (xScale * hoursOffsetPercentage);
-			var yesitworks = new Vector3(xPos, 0, 0);
-			pointsToPlace.Add(yesitworks);
+			var position = new Vector3(xPos, 0, 0);
+			pointsToPlace.Add(position);
 		}
 
 		// -- SORT VECTOR3 LIST IN CASE IT IS NEEDED -- //
 		bool bAgain = true;
 		while (bAgain) {
 			bool bSwap = false;
-			for (int timey = 1; timey < pointsToPlace.Count; timey++) {
-				if (pointsToPlace[timey - 1].x > pointsToPlace[timey].x) {
-					var swappySwaps = pointsToPlace[timey];
-					pointsToPlace[timey] = pointsToPlace[timey - 1];
-					pointsToPlace[timey - 1] = swappySwaps;
+			for (int i = 1; i < pointsToPlace.Count; i++) {
+				if (pointsToPlace[i - 1].x > pointsToPlace[i].x) {
+					var point = pointsToPlace[i];
+					pointsToPlace[i] = pointsToPlace[i - 1];
+					pointsToPlace[i - 1] = point;
 					bSwap = true;
 				}
 			}
