@@ -152,7 +152,7 @@ public class StatsManager : MonoBehaviour
     /// </summary>
     public void openStats()
     {
-        KillsStuff();
+        ClearGraphObjects();
         if (practiceToggle.value)
         {
             unsortedList = DatabaseManager.GetReportForPractice().ToList();
@@ -215,11 +215,11 @@ public class StatsManager : MonoBehaviour
         }
 
         //skip the first grid line and end at 5
-        for (int tod = 0; tod < 5; tod++)
+        for (int week = 0; week < 5; week++)
         {
-            if (tod % 5 != 0)
+            if (week % 5 != 0)
             {
-                CreateVerticalGridLine(tod * xDistance);
+                CreateVerticalGridLine(week * xDistance);
             }
         }
         
@@ -397,12 +397,12 @@ public class StatsManager : MonoBehaviour
         CreateXAxisBG(0, ((12 - changeYearIndex) * xDistance));
         CreateXAxisBG((12 - changeYearIndex) * xDistance, (changeYearIndex + 2) * xDistance);
 
-        GameObject spawnedLine = Instantiate(lineLabel);
-        spawnedLine.transform.parent = spawnParent;
-        spawnedLine.transform.localPosition = new Vector3(lineLabel.transform.localPosition.x + ((12 - changeYearIndex) * xDistance), lineLabel.transform.localPosition.y, lineLabel.transform.localPosition.z);
-        spawnedLine.transform.localScale = Vector3.one;
-        spawnedLine.GetComponent<SetRowLabel>().SetLabel(DateTime.Today.Year.ToString());
-        objectList.Add(spawnedLine);
+        GameObject yearLabel = Instantiate(lineLabel);
+        yearLabel.transform.parent = spawnParent;
+        yearLabel.transform.localPosition = new Vector3(lineLabel.transform.localPosition.x + ((12 - changeYearIndex) * xDistance), lineLabel.transform.localPosition.y, lineLabel.transform.localPosition.z);
+        yearLabel.transform.localScale = Vector3.one;
+        yearLabel.GetComponent<SetRowLabel>().SetLabel(DateTime.Today.Year.ToString());
+        objectList.Add(yearLabel);
 
         //Deal With the Graph
         DrawGraphViaPoints(points);
@@ -430,11 +430,11 @@ public class StatsManager : MonoBehaviour
 
     void CreateVerticalGridLine(float xOffset)
     {
-        GameObject spawnedMonthLine = Instantiate(line);
-        spawnedMonthLine.transform.parent = spawnParent;
-        spawnedMonthLine.transform.localPosition = new Vector3(line.transform.localPosition.x + xOffset, line.transform.localPosition.y, line.transform.localPosition.z);
-        spawnedMonthLine.transform.localScale = Vector3.one;
-        objectList.Add(spawnedMonthLine);
+        GameObject spawnedGridLine = Instantiate(line);
+        spawnedGridLine.transform.parent = spawnParent;
+        spawnedGridLine.transform.localPosition = new Vector3(line.transform.localPosition.x + xOffset, line.transform.localPosition.y, line.transform.localPosition.z);
+        spawnedGridLine.transform.localScale = Vector3.one;
+        objectList.Add(spawnedGridLine);
     }
 
     /// <summary>
@@ -463,9 +463,9 @@ public class StatsManager : MonoBehaviour
     /// </summary>
     void UpdateYAxisLabels(int maxValue)
     {
-        int val = maxValue / YAxisLabels.Length;
+        int step = maxValue / YAxisLabels.Length;
         for (int i = 0; i < YAxisLabels.Length; i++) {
-            YAxisLabels[i].text = (val * (i + 1)).ToString();
+            YAxisLabels[i].text = (step * (i + 1)).ToString();
         }
     }
 
@@ -510,16 +510,16 @@ public class StatsManager : MonoBehaviour
     /// Destroys every spawned label, background and grid line so a redraw never stacks on the old
     /// one.
     /// </summary>
-    void KillsStuff()
+    void ClearGraphObjects()
     {
         overallPoints.Clear();
         practicePoints.Clear();
         challengePoints.Clear();
         // destroy created objects
 
-        foreach (var v in objectList)
+        foreach (var spawnedObject in objectList)
         {
-            DestroyImmediate(v);
+            DestroyImmediate(spawnedObject);
         }
         objectList.Clear();
     }
