@@ -483,8 +483,7 @@ public class StatsManager : MonoBehaviour
         }
         
         // The span runs back to the window start, as it must be positive for the graph to draw.
-        TimeSpan timeSpan = new TimeSpan();
-        timeSpan = DateTime.Today - startDate;
+        TimeSpan timeSpan = DateTime.Today - startDate;
 
         int maxYAxisValue = GetMaxYAxisValue(points);
         UpdateYAxisLabels(maxYAxisValue);
@@ -500,8 +499,7 @@ public class StatsManager : MonoBehaviour
 			startDate = GetStartDateWeeks ();
 		}
 		
-		TimeSpan timeSpan = new TimeSpan();
-		timeSpan = DateTime.Today - startDate;
+		TimeSpan timeSpan = DateTime.Today - startDate;
 
 		graph.CreateGraph(dataPoints, timeSpan);
 	}
