@@ -215,23 +215,23 @@ public class StatsManager : MonoBehaviour
         }
 
         //skip the first grid line and end at 5
-        for (int week = 0; week < 5; week++)
+        for (int week = 0; week < numWeeksToShow; week++)
         {
-            if (week % 5 != 0)
+            if (week % numWeeksToShow != 0)
             {
                 CreateVerticalGridLine(week * xDistance);
             }
         }
         
         //xAxisBG
-        var spawnedXDist = 352;
+        var spawnedXDist = xDistance;
         // Five full 352-wide backgrounds plus a half-width one at 1760 pad the right edge.
         var spawnedHalfXDist = spawnedXDist / 2;
-        for (int i = 0; i < 5; i++) {
+        for (int i = 0; i < numWeeksToShow; i++) {
             CreateXAxisBG(i * spawnedXDist, spawnedXDist);
         }
 
-        CreateXAxisBG(5 * spawnedXDist, spawnedHalfXDist);
+        CreateXAxisBG(numWeeksToShow * spawnedXDist, spawnedHalfXDist);
 
         //graph
         DrawGraphViaPoints(points);
@@ -530,7 +530,7 @@ public class StatsManager : MonoBehaviour
     {
         int daysInMonth = 30;
         // Months are approximated as 30 days, so the span is 240 days.
-        TimeSpan goBackXMonthsTimespan = new TimeSpan(8 * daysInMonth, 0, 0, 0);
+        TimeSpan goBackXMonthsTimespan = new TimeSpan(numMonthsToDisplay * daysInMonth, 0, 0, 0);
         DateTime startday = DateTime.Today.Subtract(goBackXMonthsTimespan);
         return startday;
     }
