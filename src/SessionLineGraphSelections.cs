@@ -19,7 +19,7 @@ public class SessionLineGraphSelections : MonoBehaviour
     public float swingRowHieght; //the hieght of a swing row to dtermine the the shifting of each swing row
 
     private float endHeight; //the end position of the last row created (to determine shadow position and should starting position)
-    private List<GameObject> row = new List<GameObject>(); // the storage list of created rows to destroy them later
+    private List<GameObject> rows = new List<GameObject>(); // the storage list of created rows to destroy them later
     private List<LineGraphSwingSelection> currentSelection = new List<LineGraphSwingSelection>(); //the storage list of swing rows to be able to deactivate them when one or more is currently activated
     private List<SessionDataSort> sortedData = new List<SessionDataSort>(); //the storage list of serted flight data
 
@@ -50,7 +50,7 @@ public class SessionLineGraphSelections : MonoBehaviour
             shadow.transform.localPosition = new Vector3(0, endHeight, 0);
             shadow.transform.localScale = Vector3.one;
 
-            row.Add(shadow);
+            rows.Add(shadow);
         }
         else
         {
@@ -60,7 +60,7 @@ public class SessionLineGraphSelections : MonoBehaviour
             rowClubSelect.transform.localScale = Vector3.one;
             rowClubSelect.GetComponent<SetRowLabel>().SetLabel("SELECT SHOT");
 
-            row.Add(rowClubSelect);
+            rows.Add(rowClubSelect);
 
             //add the bottom shadow at the end after all the swing rows have been made
             GameObject shadow = Instantiate(bottomShadow);
@@ -69,7 +69,7 @@ public class SessionLineGraphSelections : MonoBehaviour
             shadow.transform.localPosition = new Vector3(0, -swingRowHieght, 0);
             shadow.transform.localScale = Vector3.one;
 
-            row.Add(shadow);
+            rows.Add(shadow);
         }
     }
 
@@ -84,7 +84,7 @@ public class SessionLineGraphSelections : MonoBehaviour
         rowClub.transform.localScale = Vector3.one;
         rowClub.GetComponent<SetRowLabel>().SetLabel(name);
 
-        row.Add(rowClub);
+        rows.Add(rowClub);
 
         //keep track how much clubrowhieght to make shift in swing rows
         endHeight -= clubRowHieght;
@@ -94,25 +94,25 @@ public class SessionLineGraphSelections : MonoBehaviour
     void AddSelectionRow(SessionDataSort data)
     {
         int dataPosition = 0;
-        foreach (SessionRow swings in data.dataListSessionRow)
+        foreach (SessionRow swing in data.dataListSessionRow)
         {
-            GameObject s = Instantiate(swingrow);
-            s.transform.parent = rowPanel.transform;
+            GameObject swingRow = Instantiate(swingrow);
+            swingRow.transform.parent = rowPanel.transform;
             // Row n of a group sits n swing heights below endHeight. For example, with endHeight
             // -40 and a height of 30, the rows go at -40, -70 and -100.
-            s.transform.localPosition = new Vector3(0, -(swingRowHieght * dataPosition) + endHeight, 0);
-            s.transform.localScale = Vector3.one;
+            swingRow.transform.localPosition = new Vector3(0, -(swingRowHieght * dataPosition) + endHeight, 0);
+            swingRow.transform.localScale = Vector3.one;
 
-            row.Add(s);
+            rows.Add(swingRow);
 
-            LineGraphSwingSelection select = s.GetComponent<LineGraphSwingSelection>();
-            select.SetLabels(swings.shotNum.text, swings.totalLabel.text);
-            select.rowData = swings;
+            LineGraphSwingSelection selection = swingRow.GetComponent<LineGraphSwingSelection>();
+            selection.SetLabels(swing.shotNum.text, swing.totalLabel.text);
+            selection.rowData = swing;
 
             // currentSelection collects rows from every group, so index 0 below is always the
             // first swing of the first group.
-            currentSelection.Add(select);
-            select.Unselected();
+            currentSelection.Add(selection);
+            selection.Unselected();
 
             dataPosition++;
         }
@@ -127,21 +127,21 @@ public class SessionLineGraphSelections : MonoBehaviour
     //sets all swing selections to false
     public void UnSelectAll()
     {
-        foreach (LineGraphSwingSelection c in currentSelection)
+        foreach (LineGraphSwingSelection selection in currentSelection)
         {
-            c.Unselected();
+            selection.Unselected();
         }
     }
 
     //destroys the created rows and clears the data storage
     public void CloseGraph()
     {
-        foreach (GameObject c in row)
+        foreach (GameObject rowObject in rows)
         {
             // Rows are destroyed immediately, so they are gone before a rebuild in the same frame.
-            DestroyImmediate(c);
+            DestroyImmediate(rowObject);
         }
-        row.Clear();
+        rows.Clear();
         sortedData.Clear();
         currentSelection.Clear();
         // Resetting endHeight makes the next OpenGraph start placing rows at the top again.
@@ -163,17 +163,17 @@ public class SessionLineGraphSelections : MonoBehaviour
                                  //if list is empty - create new stuct before adding.
             if (sortedData.Count == 0)
             {
-                SessionDataSort temp = new SessionDataSort(selections[i].flightData.clubName, selections[i].flightData); //creates a new struct of data with the club name
-                sortedData.Add(temp); //adds new struct to the storage list
+                SessionDataSort group = new SessionDataSort(selections[i].flightData.clubName, selections[i].flightData); //creates a new struct of data with the club name
+                sortedData.Add(group); //adds new struct to the storage list
             }
             else
             {
-                foreach (SessionDataSort d in sortedData)
+                foreach (SessionDataSort group in sortedData)
                 {
                     //if data sort list name match the selection name - add the swing to the club group list (struct)
-                    if (d.clubLabel.Equals(selections[i].flightData.clubName))
+                    if (group.clubLabel.Equals(selections[i].flightData.clubName))
                     {
-                        d.dataListTFlightData.Add(selections[i].flightData);
+                        group.dataListTFlightData.Add(selections[i].flightData);
                         create = false;
                         break; //no need to keep going with a enumerable list if already found match
                     }
@@ -187,8 +187,8 @@ public class SessionLineGraphSelections : MonoBehaviour
                 //if a struct for the club has not been made yet - create a new strct based on the club
                 if (create)
                 {
-                    SessionDataSort temp = new SessionDataSort(selections[i].flightData.clubName, selections[i].flightData); //creates a new struct of data with the club name
-                    sortedData.Add(temp);
+                    SessionDataSort group = new SessionDataSort(selections[i].flightData.clubName, selections[i].flightData); //creates a new struct of data with the club name
+                    sortedData.Add(group);
                     create = false;
                 }
             }
@@ -198,12 +198,12 @@ public class SessionLineGraphSelections : MonoBehaviour
         for(int j = 0; j < selections.Length;j++)
         {
             //iterate though sorted data to add the data to the the right club label and keep them together
-            foreach (SessionDataSort d in sortedData)
+            foreach (SessionDataSort group in sortedData)
             {
                 //if data sort list name match the selection name - add the swing to the club group list (struct)
-                if (selections[j].flightData.clubName == d.clubLabel)
+                if (selections[j].flightData.clubName == group.clubLabel)
                 {
-                    d.dataListSessionRow.Add(selections[j]);
+                    group.dataListSessionRow.Add(selections[j]);
                 }
             }
         }
