@@ -90,7 +90,7 @@ public class LineGraph : MonoBehaviour {
         Vector3 startPosition = flightData[0].location;
         Vector3 endPosition = Vector3.zero;
 
-        Vector3 tempPosition = Vector3.zero;
+        Vector3 relativePosition = Vector3.zero;
 				
 		for (int i = 0; i < pointsCount; i++) 
 		{
@@ -100,10 +100,10 @@ public class LineGraph : MonoBehaviour {
             if (dir.x > 63.0f || dir.x < -63.0f)
             {
                 lr.SetVertexCount(i + 1);
-                tempPosition = flightData[samplingThrottle * i].location - startPosition;
-                lr.SetPosition(i, new Vector3(tempPosition.x * flattenModifier.x * scale,
-                                                 tempPosition.y * flattenModifier.y * scale,
-                                                 tempPosition.z * flattenModifier.z * scale));
+                relativePosition = flightData[samplingThrottle * i].location - startPosition;
+                lr.SetPosition(i, new Vector3(relativePosition.x * flattenModifier.x * scale,
+                                                 relativePosition.y * flattenModifier.y * scale,
+                                                 relativePosition.z * flattenModifier.z * scale));
                 break;
 
             }
@@ -111,12 +111,12 @@ public class LineGraph : MonoBehaviour {
             // The last vertex uses the final flight point, so the line ends where the flight does
             // despite sampling.
             if (i + 1 == pointsCount)
-                tempPosition = flightData[flightData.Count - 1].location - startPosition;
+                relativePosition = flightData[flightData.Count - 1].location - startPosition;
             else
-                tempPosition = flightData[samplingThrottle * i].location - startPosition;
-            lr.SetPosition(i, new Vector3(tempPosition.x * flattenModifier.x * scale,
-                                                 tempPosition.y * flattenModifier.y * scale,
-                                                 tempPosition.z * flattenModifier.z * scale));		
+                relativePosition = flightData[samplingThrottle * i].location - startPosition;
+            lr.SetPosition(i, new Vector3(relativePosition.x * flattenModifier.x * scale,
+                                                 relativePosition.y * flattenModifier.y * scale,
+                                                 relativePosition.z * flattenModifier.z * scale));		
 
 		}   
         if (flightData.Count > 0)
@@ -255,15 +255,15 @@ public class LineGraph : MonoBehaviour {
     {
         if (startDot != null)
         {
-            UIWidget temp = startDot.GetComponent<UIWidget>();
-            temp.width = size;
-            temp.height = size;
+            UIWidget widget = startDot.GetComponent<UIWidget>();
+            widget.width = size;
+            widget.height = size;
         }
         if (endDot != null)
         {
-            UIWidget temp = endDot.GetComponent<UIWidget>();
-            temp.width = size;
-            temp.height = size;
+            UIWidget widget = endDot.GetComponent<UIWidget>();
+            widget.width = size;
+            widget.height = size;
 
         }
     }

@@ -35,14 +35,14 @@ public class LineGraphManager : MonoBehaviour
                 newLineGraph.RenderLine(ref flightData.trajectory, false, 1f);
             else
             {
-                List<TFlightPoint> tmpList = TFlightData.GenerateMissingTrajectory( flightData );
-                newLineGraph.RenderLine(ref tmpList, false, 1f); 
+                List<TFlightPoint> trajectory = TFlightData.GenerateMissingTrajectory( flightData );
+                newLineGraph.RenderLine(ref trajectory, false, 1f); 
             }
         }
         else
         {
-            List<TFlightPoint> tmpList = TFlightData.GenerateMissingTrajectory( flightData ); 
-            newLineGraph.RenderLine(ref tmpList, false, 1f);
+            List<TFlightPoint> trajectory = TFlightData.GenerateMissingTrajectory( flightData ); 
+            newLineGraph.RenderLine(ref trajectory, false, 1f);
         }
 
 		// Newest graph goes at index 0; DrawLines relies on this order.
@@ -110,16 +110,16 @@ public class LineGraphManager : MonoBehaviour
 
     public void DisableAllLines()
     {
-        foreach (LineGraph lineGraph in lineGraphList)
-            lineGraph.gameObject.SetActive(false);
+        foreach (LineGraph graph in lineGraphList)
+            graph.gameObject.SetActive(false);
     }
 
     public void DeleteLines()
     {
         // DestroyImmediate removes the objects before the list is cleared, so no stale graphs stay
         // in the scene.
-        foreach (LineGraph lineGraph in lineGraphList)
-            DestroyImmediate(lineGraph.gameObject);
+        foreach (LineGraph graph in lineGraphList)
+            DestroyImmediate(graph.gameObject);
         lineGraphList.Clear();
     }
 }
