@@ -70,16 +70,16 @@ public class SessionRowLabel : MonoBehaviour
         // Tinting works on a copy, so other widgets sharing the original texture keep their
         // colour.
         Texture2D swatchTexture = Instantiate(swatchObject.mainTexture) as Texture2D;
-        Color32[] color = swatchTexture.GetPixels32();
+        Color32[] pixels = swatchTexture.GetPixels32();
         // Only RGB is replaced; each pixel keeps its alpha, so the swatch's shape and transparency
         // survive. A new copy is made on every call, and the one it replaces is destroyed.
-        for (int i = 0; i < color.Length; i++)
+        for (int i = 0; i < pixels.Length; i++)
         {
-            color[i].r = swatchColor.r;
-            color[i].g = swatchColor.g;
-            color[i].b = swatchColor.b;
+            pixels[i].r = swatchColor.r;
+            pixels[i].g = swatchColor.g;
+            pixels[i].b = swatchColor.b;
         }
-        swatchTexture.SetPixels32(color);
+        swatchTexture.SetPixels32(pixels);
         swatchTexture.Apply();
         swatchObject.mainTexture = swatchTexture;
         if (swatchCopy != null)
@@ -89,7 +89,7 @@ public class SessionRowLabel : MonoBehaviour
 
     public void SetCollapseButtonLabel(string labelText)
     {
-        UILabel tlabel = collapseButton.GetComponent<UILabel>();
-        tlabel.text = labelText;
+        UILabel collapseLabel = collapseButton.GetComponent<UILabel>();
+        collapseLabel.text = labelText;
     }
 }
