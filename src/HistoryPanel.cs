@@ -171,13 +171,13 @@ public class HistoryPanel : MonoBehaviour
     {
         currentYearSelected = year;
         // Zero-pads to "MM-DD", e.g. March 5 gives "03-05".
-        string day2 = day.ToString();
-        string month2 = month.ToString();
+        string dayText = day.ToString();
+        string monthText = month.ToString();
         if (day < 10)
-            day2 = "0" + day.ToString();
+            dayText = "0" + day.ToString();
         if (month < 10)
-            month2 = "0" + month.ToString();
-        currentMonthDaySelected = month2 + "-" + day2;
+            monthText = "0" + month.ToString();
+        currentMonthDaySelected = monthText + "-" + dayText;
     }
 
     public void DeleteSession()
@@ -263,8 +263,8 @@ public class HistoryPanel : MonoBehaviour
                     uiLabels.SetPGAvailable(DatabaseManager.QueryExistsSubActivity(data.MainActivityId));
                     break;
                 case DatabaseManager.QueryType.Challenges:
-                    var queryReturn = DatabaseManager.DoesChallengeHaveLeaderboard(data.MainActivityId);
-                    uiLabels.SetChallengeIcon(data.ActivityType, !queryReturn);
+                    var hasLeaderboard = DatabaseManager.DoesChallengeHaveLeaderboard(data.MainActivityId);
+                    uiLabels.SetChallengeIcon(data.ActivityType, !hasLeaderboard);
                     break;
                 case DatabaseManager.QueryType.GameImprovements:
                     uiLabels.SetSkillsAssessmentIcon(false);

@@ -143,11 +143,11 @@ public class SessionRow : MonoBehaviour
     private void SetColor(UISprite[] rows, Color color)
     {
         // The color is applied to every UIWidget under backgroundParent, inactive ones included.
-        UIWidget[] obj = backgroundParent.GetComponentsInChildren<UIWidget>(true);
+        UIWidget[] widgets = backgroundParent.GetComponentsInChildren<UIWidget>(true);
 
-        foreach(UIWidget j in obj)
+        foreach(UIWidget widget in widgets)
         {
-            j.color = color;
+            widget.color = color;
         }
     }
     //functions to color the text in a selected row to be green or blue
