@@ -287,7 +287,7 @@ public class HistoryPanel : MonoBehaviour
     public void OpenSessionHistory()
     {
         sessionHistoryPanel.OpenTable();
-        gameObject.transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     public void OpenSessionHistory(int activityId, DateTime sessionDate, string uiLabel, HistoryActivityData historyActivityData)
@@ -412,7 +412,7 @@ public class HistoryPanel : MonoBehaviour
 
         for (int i = 0; i < challengeScores.Length; i++)
         {
-            var formattedScore = CGameScoreCard.GetFormattedScore(challengeScores[i].Score, pointsType); ;
+            var formattedScore = CGameScoreCard.GetFormattedScore(challengeScores[i].Score, pointsType);
 
             ChallengeLeaderboardView.UpdateRow(i, challengeScores[i].Date, formattedScore, false);
         }

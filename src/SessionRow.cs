@@ -20,7 +20,7 @@ public class SessionRow : MonoBehaviour
     // reference to the session that this row is representing
     public TFlightData flightData;
     /// <summary>
-    /// Text colors for a selected row. SetBlueTextColor builds the same blue value locally.
+    /// Text colors for a selected row.
     /// </summary>
     public readonly Color32 BlueColor = new Color32(0, 185, 247, 255);
     public readonly Color32 GreenColor = new Color32(138, 196, 0, 255);
@@ -171,7 +171,7 @@ public class SessionRow : MonoBehaviour
     }
     public void SetBlueTextColor()
     {
-        Color32 blue = new Color32(0, 185, 247, 255);
+        Color32 blue = BlueColor;
         ballSpeedLabel.color = blue;
         clubSpeedLabel.color = blue;
         launchAngleLabel.color = blue;
