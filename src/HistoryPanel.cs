@@ -171,13 +171,13 @@ public class HistoryPanel : MonoBehaviour
     {
         currentYearSelected = year;
         // Zero-pads to "MM-DD", e.g. March 5 gives "03-05".
-        string day2 = day.ToString();
-        string month2 = month.ToString();
+        string dayText = day.ToString();
+        string monthText = month.ToString();
         if (day < 10)
-            day2 = "0" + day.ToString();
+            dayText = "0" + day.ToString();
         if (month < 10)
-            month2 = "0" + month.ToString();
-        currentMonthDaySelected = month2 + "-" + day2;
+            monthText = "0" + month.ToString();
+        currentMonthDaySelected = monthText + "-" + dayText;
     }
 
     public void DeleteSession()
@@ -211,7 +211,7 @@ public class HistoryPanel : MonoBehaviour
 
             var data = _historyActivityDatas[indexOnPage];
 
-            var go = (GameObject)Instantiate(historyRow);
+            var go = Instantiate(historyRow);
 
             var uiLabels = go.GetComponent<HistoryRowLabels>();
 
@@ -227,7 +227,7 @@ public class HistoryPanel : MonoBehaviour
             // them instead of querying again.
             if(data.ShotsData == null)
             {
-                data.ShotsData = GetHistoryShotsAsFlightData((int)data.MainActivityId);
+                data.ShotsData = GetHistoryShotsAsFlightData(data.MainActivityId);
             }
 
             // get number of shots for this activity
@@ -251,10 +251,10 @@ public class HistoryPanel : MonoBehaviour
             uiLabels.HistoryActivityData = data;
             uiLabels.dateTime = data.StartTime;
 
-            uiLabels.SetLabels(uiLabels.dateTime.ToString("g"), CreateFormattedTimeEntry((int)data.DurationInSeconds), 
+            uiLabels.SetLabels(uiLabels.dateTime.ToString("g"), CreateFormattedTimeEntry(data.DurationInSeconds), 
                 data.ClubsUsed.Length.ToString(), shotCount.ToString());
 
-            uiLabels.ActivityId = (int)data.MainActivityId;
+            uiLabels.ActivityId = data.MainActivityId;
             uiLabels.HistoryManager = this;
 
             switch(_selectedHistoryType)
@@ -263,8 +263,8 @@ public class HistoryPanel : MonoBehaviour
                     uiLabels.SetPGAvailable(DatabaseManager.QueryExistsSubActivity(data.MainActivityId));
                     break;
                 case DatabaseManager.QueryType.Challenges:
-                    var queryReturn = DatabaseManager.DoesChallengeHaveLeaderboard(data.MainActivityId);
-                    uiLabels.SetChallengeIcon(data.ActivityType, !queryReturn);
+                    var hasLeaderboard = DatabaseManager.DoesChallengeHaveLeaderboard(data.MainActivityId);
+                    uiLabels.SetChallengeIcon(data.ActivityType, !hasLeaderboard);
                     break;
                 case DatabaseManager.QueryType.GameImprovements:
                     uiLabels.SetSkillsAssessmentIcon(false);
@@ -287,7 +287,7 @@ public class HistoryPanel : MonoBehaviour
     public void OpenSessionHistory()
     {
         sessionHistoryPanel.OpenTable();
-        gameObject.transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     public void OpenSessionHistory(int activityId, DateTime sessionDate, string uiLabel, HistoryActivityData historyActivityData)
@@ -412,7 +412,7 @@ public class HistoryPanel : MonoBehaviour
 
         for (int i = 0; i < challengeScores.Length; i++)
         {
-            var formattedScore = CGameScoreCard.GetFormattedScore(challengeScores[i].Score, pointsType); ;
+            var formattedScore = CGameScoreCard.GetFormattedScore(challengeScores[i].Score, pointsType);
 
             ChallengeLeaderboardView.UpdateRow(i, challengeScores[i].Date, formattedScore, false);
         }

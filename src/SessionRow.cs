@@ -20,7 +20,7 @@ public class SessionRow : MonoBehaviour
     // reference to the session that this row is representing
     public TFlightData flightData;
     /// <summary>
-    /// Text colors for a selected row. SetBlueTextColor builds the same blue value locally.
+    /// Text colors for a selected row.
     /// </summary>
     public readonly Color32 BlueColor = new Color32(0, 185, 247, 255);
     public readonly Color32 GreenColor = new Color32(138, 196, 0, 255);
@@ -143,11 +143,11 @@ public class SessionRow : MonoBehaviour
     private void SetColor(UISprite[] rows, Color color)
     {
         // The color is applied to every UIWidget under backgroundParent, inactive ones included.
-        UIWidget[] obj = backgroundParent.GetComponentsInChildren<UIWidget>(true);
+        UIWidget[] widgets = backgroundParent.GetComponentsInChildren<UIWidget>(true);
 
-        foreach(UIWidget j in obj)
+        foreach(UIWidget widget in widgets)
         {
-            j.color = color;
+            widget.color = color;
         }
     }
     //functions to color the text in a selected row to be green or blue
@@ -171,7 +171,7 @@ public class SessionRow : MonoBehaviour
     }
     public void SetBlueTextColor()
     {
-        Color32 blue = new Color32(0, 185, 247, 255);
+        Color32 blue = BlueColor;
         ballSpeedLabel.color = blue;
         clubSpeedLabel.color = blue;
         launchAngleLabel.color = blue;
