@@ -196,14 +196,14 @@ public abstract class IGameTypeInterface
 
         allRoundsComplete = false;
 
-        tee = (GameObject)CManagerTrackedGameObjects.instance.FindGameObject("Prop_Tee");
-        pin = (GameObject)CManagerTrackedGameObjects.instance.FindGameObject("PinManager");
+        tee = CManagerTrackedGameObjects.instance.FindGameObject("Prop_Tee");
+        pin = CManagerTrackedGameObjects.instance.FindGameObject("PinManager");
 
         ktWatchBall = new CKitchenTimer(2.0f);
         ktWatchWinnerScreen = new CKitchenTimer(2.0f);
         KTWatchNextUp = new CKitchenTimer(2.0f);
 
-        uiDialsHUD = (GameObject)CManagerTrackedGameObjects.instance.FindGameObject("HudPanel");
+        uiDialsHUD = CManagerTrackedGameObjects.instance.FindGameObject("HudPanel");
         NumericDisplays.instance.SetPanels();
 
         if (CGameManager.instance.currentGameType != CGameManager.GAME_RULES_TYPE.Practice || CGameManager.instance.currentGameType != CGameManager.GAME_RULES_TYPE.SkillsAssessment)
@@ -211,7 +211,7 @@ public abstract class IGameTypeInterface
             // always fade out the practice game
             PanelFade.instance.FadeOut();
         }
-        winnerName = (UILabel)CManagerTrackedGameObjects.instance.FindGameObject("Label_WinnerName").GetComponent<UILabel>();
+        winnerName = CManagerTrackedGameObjects.instance.FindGameObject("Label_WinnerName").GetComponent<UILabel>();
         winnerName.gameObject.transform.parent.gameObject.SetActive(false);
 
         scoreCard = CGameScoreCard.instance;
@@ -219,22 +219,22 @@ public abstract class IGameTypeInterface
         
         UI_PreShot.instance.SetActive(false);
 
-        uiLaunchButton = (GameObject)CManagerTrackedGameObjects.instance.FindGameObject("Panel_LaunchButton");
+        uiLaunchButton = CManagerTrackedGameObjects.instance.FindGameObject("Panel_LaunchButton");
         uiLaunchButton.SetActive(false);
 
-        uiClubSelect = (GameObject)CManagerTrackedGameObjects.instance.FindGameObject("ClubPopUpPrefab");
+        uiClubSelect = CManagerTrackedGameObjects.instance.FindGameObject("ClubPopUpPrefab");
         uiClubSelect.SetActive(false);
 
         uiLeaderboardExitButtons =
-            (UIPanel)CManagerTrackedGameObjects.instance.FindGameObject("Panel_UI_ChallengesLBandExit").GetComponent<UIPanel>();
+            CManagerTrackedGameObjects.instance.FindGameObject("Panel_UI_ChallengesLBandExit").GetComponent<UIPanel>();
         uiLeaderboardExitButtons.gameObject.SetActive(true);
 
-        uiMiniScoreBoard = (MiniScoreBoardManager)CManagerTrackedGameObjects.instance.FindGameObject("Panel_MiniScoreBoard").GetComponent<MiniScoreBoardManager>();
+        uiMiniScoreBoard = CManagerTrackedGameObjects.instance.FindGameObject("Panel_MiniScoreBoard").GetComponent<MiniScoreBoardManager>();
 
-        uiPillPanel = (UI_PillPanelManager)CManagerTrackedGameObjects.instance.FindGameObject("Panel_UI_PreAndPostShotPill").GetComponent<UI_PillPanelManager>();
+        uiPillPanel = CManagerTrackedGameObjects.instance.FindGameObject("Panel_UI_PreAndPostShotPill").GetComponent<UI_PillPanelManager>();
         uiPillPanel.Display(false);
 
-        golfCameraManager = (CGolfCamera)CManagerTrackedGameObjects.instance.FindGameObject("Camera").GetComponent<CGolfCamera>();
+        golfCameraManager = CManagerTrackedGameObjects.instance.FindGameObject("Camera").GetComponent<CGolfCamera>();
 
         // make sure pause button is active
         CManagerTrackedGameObjects.instance.FindGameObject("PauseButton").gameObject.SetActive(true);

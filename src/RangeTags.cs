@@ -62,7 +62,7 @@ public class RangeTags : MonoBehaviour
     {
         if (GUICamera != null)
         {
-            GameObject tempFlag = (GameObject)GameObject.Instantiate(rangeTag);
+            GameObject tempFlag = GameObject.Instantiate(rangeTag);
             tempFlag.transform.parent = parentObj;
             // Reset after parenting so the parent's scale does not shrink or grow the tag.
             tempFlag.transform.localScale = Vector3.one;
