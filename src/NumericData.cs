@@ -377,7 +377,7 @@ public class NumericData : MonoBehaviour {
 	public string GetTitle() {
 		return titleText.text;
 	}
-	public void SetTitle(string val) {
-		titleText.text = val;
+	public void SetTitle(string title) {
+		titleText.text = title;
 	}
 }

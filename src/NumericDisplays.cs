@@ -205,18 +205,18 @@ public class NumericDisplays : MonoBehaviour
             float roll = YardsConverter.Instance.GetDistance(mostRecentFlight.roll);
             // Carry and roll are rounded separately before summing, so total always equals the two
             // shown parts; 10.4 carry and 5.4 roll show 15, not 16.
-            float tempCarry = Mathf.RoundToInt(carry);
-            float tempRoll = Mathf.RoundToInt(roll);
+            float roundedCarry = Mathf.RoundToInt(carry);
+            float roundedRoll = Mathf.RoundToInt(roll);
 
             if (isMainDistanceTotalDistance)
             {
-                mainDistanceDisplay.UpdateData(tempCarry + tempRoll, maxYardage);
-                secondaryDistanceDisplay.UpdateData(tempCarry, maxYardage);
+                mainDistanceDisplay.UpdateData(roundedCarry + roundedRoll, maxYardage);
+                secondaryDistanceDisplay.UpdateData(roundedCarry, maxYardage);
             }
             else
             {
-                mainDistanceDisplay.UpdateData(tempCarry, maxYardage);
-                secondaryDistanceDisplay.UpdateData(tempCarry + tempRoll, maxYardage);
+                mainDistanceDisplay.UpdateData(roundedCarry, maxYardage);
+                secondaryDistanceDisplay.UpdateData(roundedCarry + roundedRoll, maxYardage);
             }
         }
     }
@@ -449,14 +449,14 @@ public class NumericDisplays : MonoBehaviour
         {
             case CGameManager.GAME_RULES_TYPE.Practice:
             case CGameManager.GAME_RULES_TYPE.SkillsAssessment:
-                foreach (GameObject obj in challengePanels)
+                foreach (GameObject panel in challengePanels)
                 {
-                    obj.SetActive(false);
+                    panel.SetActive(false);
                 }
 
-                foreach (GameObject obj in practicePanels)
+                foreach (GameObject panel in practicePanels)
                 {
-                    obj.SetActive(true);
+                    panel.SetActive(true);
                 }
 
                 // mainDistanceDisplay is reassigned per layout, so the serialized value is
@@ -469,14 +469,14 @@ public class NumericDisplays : MonoBehaviour
             case CGameManager.GAME_RULES_TYPE.LongDrive:
             case CGameManager.GAME_RULES_TYPE.ClosestToPin:
             case CGameManager.GAME_RULES_TYPE.Bullseye:
-                foreach (GameObject obj in practicePanels)
+                foreach (GameObject panel in practicePanels)
                 {
-                    obj.SetActive(false);
+                    panel.SetActive(false);
                 }
 
-                foreach (GameObject obj in challengePanels)
+                foreach (GameObject panel in challengePanels)
                 {
-                    obj.SetActive(true);
+                    panel.SetActive(true);
                 }
 
                 offline = challengeOffline;

@@ -30,26 +30,26 @@ public class RangeTags : MonoBehaviour
     {
         if (GUICamera != null && (flags != null))
         {
-            foreach (RT f in flags)
+            foreach (RT entry in flags)
             {
-                if (f.ball != null)
+                if (entry.ball != null)
                 {
                     // Follows the ball only while its renderer is visible to some camera;
                     // otherwise the tag is hidden but kept.
-                    if (f.ball.GetComponent<Renderer>().isVisible)
+                    if (entry.ball.GetComponent<Renderer>().isVisible)
                     {
-                        f.tagGo.SetActive(true);
+                        entry.tagGo.SetActive(true);
                         // Viewport coordinates range 0..1, so the parent transform must be scaled
                         // to map them onto the screen.
-                        Vector3 v = GUICamera.WorldToViewportPoint(f.ball.transform.position);
-                        f.tagGo.transform.localPosition = v;
+                        Vector3 viewportPosition = GUICamera.WorldToViewportPoint(entry.ball.transform.position);
+                        entry.tagGo.transform.localPosition = viewportPosition;
                     }
                     else
-                        f.tagGo.SetActive(false);
+                        entry.tagGo.SetActive(false);
                 }
                 else
                 {
-                    f.tagGo.SetActive(false);
+                    entry.tagGo.SetActive(false);
                 }
             }
         }
@@ -62,17 +62,17 @@ public class RangeTags : MonoBehaviour
     {
         if (GUICamera != null)
         {
-            GameObject tempFlag = GameObject.Instantiate(rangeTag);
-            tempFlag.transform.parent = parentObj;
+            GameObject newTag = GameObject.Instantiate(rangeTag);
+            newTag.transform.parent = parentObj;
             // Reset after parenting so the parent's scale does not shrink or grow the tag.
-            tempFlag.transform.localScale = Vector3.one;
+            newTag.transform.localScale = Vector3.one;
 
-            Vector3 v = GUICamera.WorldToViewportPoint(ballPosition.position);
-            tempFlag.transform.localPosition = v;
-            RT temp = new RT();
-            temp.ball = ball;
-            temp.tagGo = tempFlag;
-            flags.Add(temp);
+            Vector3 viewportPosition = GUICamera.WorldToViewportPoint(ballPosition.position);
+            newTag.transform.localPosition = viewportPosition;
+            RT entry = new RT();
+            entry.ball = ball;
+            entry.tagGo = newTag;
+            flags.Add(entry);
         }
         else
             Debug.Log("UI camera is null");
