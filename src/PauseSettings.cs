@@ -355,12 +355,12 @@ public class PauseSettings : MonoBehaviour
 
         }
         else if (isSAMode) {
-            string tempCameraValue = GetSetting(eSettings.eSACameraValue);
+            string saCameraValue = GetSetting(eSettings.eSACameraValue);
             // An SA camera value that has never been saved falls back to the follow-ball view.
-            if (String.IsNullOrEmpty(tempCameraValue)) {
-                tempCameraValue = CCameraAngleFollowBall;
+            if (String.IsNullOrEmpty(saCameraValue)) {
+                saCameraValue = CCameraAngleFollowBall;
             }
-            cameraAngleMenu.value = tempCameraValue;
+            cameraAngleMenu.value = saCameraValue;
             SetCamera();
 
             // In skills assessment, handedness always comes from the player profile rather than
@@ -533,7 +533,7 @@ public class PauseSettings : MonoBehaviour
             return false;
         }
 
-        string loggedInUserEmailPrefix;
+        string settingsKey;
         const string sessionSettingsSuffix = "|JsonSessionSettings";
 
         try {
@@ -544,14 +544,14 @@ public class PauseSettings : MonoBehaviour
             if (userLoggedIn) {
                 // Settings are stored per player under "<email>|JsonSessionSettings". Signed-out
                 // sessions share one key, so they all see the same saved settings.
-                loggedInUserEmailPrefix = ApplicationDataManager.instance.currentPlayerProfile.email + sessionSettingsSuffix;
+                settingsKey = ApplicationDataManager.instance.currentPlayerProfile.email + sessionSettingsSuffix;
 
             } else {
-                loggedInUserEmailPrefix = "NoLoggedInUser" + sessionSettingsSuffix;
+                settingsKey = "NoLoggedInUser" + sessionSettingsSuffix;
             }
 
-            if (PlayerPrefs.HasKey(loggedInUserEmailPrefix)) {
-                string savedSettings = PlayerPrefs.GetString(loggedInUserEmailPrefix);
+            if (PlayerPrefs.HasKey(settingsKey)) {
+                string savedSettings = PlayerPrefs.GetString(settingsKey);
                 JsonSettings = new JSONObject(savedSettings);
 
                 // For a signed-in player, the handedness stored in the profile replaces the
@@ -578,20 +578,20 @@ public class PauseSettings : MonoBehaviour
             return;
         }
 
-        string loggedInUserEmailPrefix;
+        string settingsKey;
         const string sessionSettingsSuffix = "|JsonSessionSettings";
 
         bool userLoggedIn = ApplicationDataManager.instance.currentPlayerProfile != null && ApplicationDataManager.instance.isUserLoggedIn;
         if (userLoggedIn) {
-            loggedInUserEmailPrefix = ApplicationDataManager.instance.currentPlayerProfile.email + sessionSettingsSuffix;
+            settingsKey = ApplicationDataManager.instance.currentPlayerProfile.email + sessionSettingsSuffix;
 
         } else {
-            loggedInUserEmailPrefix = "NoLoggedInUser" + sessionSettingsSuffix;
+            settingsKey = "NoLoggedInUser" + sessionSettingsSuffix;
         }
 
         // The whole JSON object is written on every change, so the last setter to run decides what
         // is stored.
-        PlayerPrefs.SetString(loggedInUserEmailPrefix, JsonSettings.ToString ());
+        PlayerPrefs.SetString(settingsKey, JsonSettings.ToString ());
     }
 
     void SetMembershipFlags()
@@ -1094,10 +1094,10 @@ public class PauseSettings : MonoBehaviour
 
     #region Private Helper Functions
   
-    private void UpdatePopups(UIPopupList listObj, string defaultValue)
+    private void UpdatePopups(UIPopupList popupList, string defaultValue)
     {
-        listObj.value = defaultValue;
-        listObj.GetComponentInChildren<UpdateMenuItemName>().ChangeTxt();
+        popupList.value = defaultValue;
+        popupList.GetComponentInChildren<UpdateMenuItemName>().ChangeTxt();
     }
 
     private string GetSetting(eSettings setting)
