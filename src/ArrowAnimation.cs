@@ -37,7 +37,7 @@ public class ArrowAnimation : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		if (HaveChachedBallArrowSprite())
+		if (HaveCachedBallArrowSprite())
 			_ballArrowSprite.alpha = 0f;
 		
 		if (HaveCachedArrowSprite()) {
@@ -67,7 +67,7 @@ public class ArrowAnimation : MonoBehaviour {
 	}
 		
 	
-	private bool HaveChachedBallArrowSprite() {
+	private bool HaveCachedBallArrowSprite() {
 	
 		if (ballArrow == null)
 			return false;
@@ -82,7 +82,7 @@ public class ArrowAnimation : MonoBehaviour {
 	
 	public void Init() {
 		
-		if (HaveChachedBallArrowSprite())
+		if (HaveCachedBallArrowSprite())
 			_ballArrowSprite.alpha = 0f;
 		
 	}

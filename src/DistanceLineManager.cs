@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Draws a distance line from this object to lookAtTarget: arrow at the start, arrow2 at the far
+/// Draws a distance line from this object to lookAtTarget: arrow at the start, endArrow at the far
 /// end, square stretched between.
 /// </summary>
 public class DistanceLineManager : MonoBehaviour {
@@ -9,7 +9,7 @@ public class DistanceLineManager : MonoBehaviour {
     public GameObject arrow;
     public GameObject square;
 
-    private GameObject arrow2;
+    private GameObject endArrow;
 
     private GameObject lastAttachee;
     private Vector3 lastAttacheeOffset;
@@ -44,9 +44,9 @@ public class DistanceLineManager : MonoBehaviour {
     //Called from SceneSetup.cs.
     public void SetUp()
     {
-        arrow2 = InstantiateToParent(arrow, arrow.transform.parent.gameObject);
+        endArrow = InstantiateToParent(arrow, arrow.transform.parent.gameObject);
         // The copy is turned 180 degrees about y so it points back toward the first arrow.
-        arrow2.transform.localEulerAngles = new Vector3(arrow.transform.eulerAngles.x, 180, arrow.transform.eulerAngles.z);
+        endArrow.transform.localEulerAngles = new Vector3(arrow.transform.eulerAngles.x, 180, arrow.transform.eulerAngles.z);
 
 
         squareMaterial = square.GetComponent<Renderer>().material;
@@ -56,7 +56,7 @@ public class DistanceLineManager : MonoBehaviour {
 
         //Don't start presentations until a subject is chosen.
         arrow.SetActive(false);
-        arrow2.SetActive(false);
+        endArrow.SetActive(false);
         square.SetActive(false);
     }
 
@@ -77,24 +77,24 @@ public class DistanceLineManager : MonoBehaviour {
         // Facing the target first makes local +z run along the line, so the z offsets below
         // measure distance toward it.
         gameObject.transform.LookAt(lookAtTarget.transform);
-        arrow2.transform.localPosition = Vector3.zero;
+        endArrow.transform.localPosition = Vector3.zero;
 
         //The vector between the two points.
-        float directLength = Mathf.Abs((lookAtTarget.transform.position - arrow2.transform.position).magnitude);
+        float directLength = Mathf.Abs((lookAtTarget.transform.position - endArrow.transform.position).magnitude);
 
         //Set x, y scales for all segments.
         arrow.transform.localScale = new Vector3(lineWidth, 1, 1);
-        arrow2.transform.localScale = new Vector3(lineWidth, 1, 1);
+        endArrow.transform.localScale = new Vector3(lineWidth, 1, 1);
 
         //Snug up to each other!
-        arrow2.transform.localPosition = new Vector3(0, 0.01f, directLength - segmentDepth/2.0f );
+        endArrow.transform.localPosition = new Vector3(0, 0.01f, directLength - segmentDepth/2.0f );
 
         //The actual length and renderSquare offset.
         square.transform.localPosition = new Vector3(0, 0.01f, directLength /2.0f);
 
         // Arrow heads are subtracted so the strip spans only the gap, e.g. distance 10 with arrow
         // y scales 1 and 1 gives 8.
-        float squareLength = directLength - ( arrow.transform.localScale.y + arrow2.transform.localScale.y );
+        float squareLength = directLength - ( arrow.transform.localScale.y + endArrow.transform.localScale.y );
         square.transform.localScale = new Vector3(lineWidth, squareLength, 1);
 
 
@@ -106,7 +106,7 @@ public class DistanceLineManager : MonoBehaviour {
         //Begin presentation.
         gameObject.SetActive(true);
         arrow.SetActive(true);
-        arrow2.SetActive(true);
+        endArrow.SetActive(true);
         square.SetActive(true);
     }
 
@@ -138,9 +138,9 @@ public class DistanceLineManager : MonoBehaviour {
         gameObject.SetActive(false);
         arrow.SetActive(false);
 
-        // arrow2 exists only after SetUp, so Hide may run before it.
-        if (arrow2 != null)
-            arrow2.SetActive(false);
+        // endArrow exists only after SetUp, so Hide may run before it.
+        if (endArrow != null)
+            endArrow.SetActive(false);
 
         square.SetActive(false);
     }

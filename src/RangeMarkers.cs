@@ -33,14 +33,14 @@ public class RangeMarkers : MonoBehaviour {
 	/// Sideways offset in world metres, set once per enable: 15. Switching units does not
 	/// recompute it.
 	/// </summary>
-	private float tempMetersFromCenterLine;
+	private float offsetFromCenterLine;
 
 	void OnEnable()
 	{
 		// Subscribe before the first placement so later unit switches also move the markers.
 		YardsConverter.Instance.OnUnitsChanged += OnDistanceUnitsChanged;
 
-		tempMetersFromCenterLine = metersFromCenterLine;
+		offsetFromCenterLine = metersFromCenterLine;
 		// Place the markers now rather than waiting for the first unit switch.
 		OnDistanceUnitsChanged();
 	}
@@ -56,32 +56,32 @@ public class RangeMarkers : MonoBehaviour {
 	{
 		// Left markers all take marker50L's height and sit at pin x minus the offset,
 		// GetDistance(n) ahead of the pin along z.
-		marker50L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(50f));
-		marker100L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(100f));
-		marker150L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(150f));
-		marker200L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(200f));
-		marker250L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(250f));
-		marker300L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(300f));
-		marker350L.transform.position = new Vector3(drivingPin.transform.position.x - tempMetersFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(350f));
+		marker50L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(50f));
+		marker100L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(100f));
+		marker150L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(150f));
+		marker200L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(200f));
+		marker250L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(250f));
+		marker300L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(300f));
+		marker350L.transform.position = new Vector3(drivingPin.transform.position.x - offsetFromCenterLine, marker50L.transform.position.y, drivingPin.transform.position.z + GetDistance(350f));
 
 		// The right side mirrors the left at pin x plus the offset, using marker50R's height.
-		marker50R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(50f));
-		marker100R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(100f));
-		marker150R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(150f));
-		marker200R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(200f));
-		marker250R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(250f));
-		marker300R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(300f));
-		marker350R.transform.position = new Vector3(drivingPin.transform.position.x + tempMetersFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(350f));
+		marker50R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(50f));
+		marker100R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(100f));
+		marker150R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(150f));
+		marker200R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(200f));
+		marker250R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(250f));
+		marker300R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(300f));
+		marker350R.transform.position = new Vector3(drivingPin.transform.position.x + offsetFromCenterLine, marker50R.transform.position.y, drivingPin.transform.position.z + GetDistance(350f));
 	}
 
 	/// <summary>
 	/// In metric mode the value is returned unchanged; otherwise it is read as yards and converted.
 	/// </summary>
-	float GetDistance(float distanceInMeters)
+	float GetDistance(float markerDistance)
 	{
 		if (YardsConverter.Instance.IsMetricsEnabled)
-			return distanceInMeters;
+			return markerDistance;
 		else
-			return distanceInMeters * YARD_TO_METER;
+			return markerDistance * YARD_TO_METER;
 	}
 }
