@@ -244,9 +244,9 @@ public class NumericDisplayStatic : MonoBehaviour
         }
 
         // Ball data
-        backSpin.AnimateData(mostRecentFlight.backSpin, 10000);
+        backSpin.AnimateData(mostRecentFlight.backSpin, backSpinMaxCap);
         // This animation range is 90, while the dial was initialized with a maximum of 180.
-        launchAngle.AnimateData(mostRecentFlight.launchAngle, 90);
+        launchAngle.AnimateData(mostRecentFlight.launchAngle, NumericDisplays.launchAngleEuler);
         float ballSpeedMPH = YardsConverter.Instance.GetSpeed(mostRecentFlight.totalSpeedMPH);
         ballSpeed.AnimateData(ballSpeedMPH, 250);
 
