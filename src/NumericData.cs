@@ -83,13 +83,13 @@ public class NumericData : MonoBehaviour {
 
         NGUITools.MarkParentAsChanged(this.gameObject);
     }
-	public void Initialize(int startingAmount, int maxAmount = 1, string title="", string measurment="",  bool canCenter=false, string special="") {
+	public void Initialize(int startingAmount, int maxAmount = 1, string title="", string measurement="",  bool canCenter=false, string special="") {
 		specialChar = special;
 		if(titleText != null){
 			titleText.text = title;
 		}
 		if(measurementText != null){
-			measurementText.text = measurment;
+			measurementText.text = measurement;
 		}
 		if (dataAmount != null) {
 			// Records the label's designed size before the "CENTER" state shrinks it to 50, so

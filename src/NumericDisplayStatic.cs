@@ -323,10 +323,10 @@ public class NumericDisplayStatic : MonoBehaviour
     /// When true, the cached averages are reloaded from storage and shown without animation before
     /// AnimateData runs. AnimateData then requests animation and calls SetDisplayForAvg again.
     /// </summary>
-    public void ResetDials(bool resetAvglDisplays)
+    public void ResetDials(bool resetAvgDisplays)
     {
         ResetDials();
-        if (resetAvglDisplays)
+        if (resetAvgDisplays)
         {
             lastKnownGoodAvgDistance = CFlightDataStorage.instance.GetAVGTotalDistance();
             lastKnownGoodAvgCarry = CFlightDataStorage.instance.GetAVGTotalCarry();

@@ -373,13 +373,13 @@ public class NumericDisplays : MonoBehaviour
     }
 
 	// resets the dial to zero before new graph is put in
-	public void ResetDials(bool resetAvglDisplays)
+	public void ResetDials(bool resetAvgDisplays)
 	{
 		// Reset runs before AnimateData so each dial animates up from zero rather than from the
 		// previous shot.
 		ResetDials();
 
-		if (resetAvglDisplays)
+		if (resetAvgDisplays)
 		{
 			lastKnownGoodAvgDistance = CFlightDataStorage.instance.GetAVGTotalDistance();
 			lastKnownGoodAvgCarry = CFlightDataStorage.instance.GetAVGTotalCarry();
