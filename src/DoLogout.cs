@@ -5,7 +5,7 @@ public class DoLogout : MonoBehaviour {
 	public void DoLogoutNow() {
 		// Looks up the object tracked as "Login" each call, so it must still be tracked when the
 		// button is pressed.
-		LoginManager lm = CManagerTrackedGameObjects.instance.FindGameObject("Login").GetComponent<LoginManager>();
-		lm.DoLogOut();
+		LoginManager loginManager = CManagerTrackedGameObjects.instance.FindGameObject("Login").GetComponent<LoginManager>();
+		loginManager.DoLogOut();
 	}
 }

@@ -12,13 +12,13 @@ public class HandnessToggle : MonoBehaviour {
 	}
 
 	void OnToggleLeft(){
-		if (VerifyProfileNotNull()) {
+		if (VerifyDataManagerNotNull()) {
 			ApplicationDataManager.instance.SetPlayerHandednessIsLefty(true, true);
 		}
 	}
 
 	void OnToggleRight(){
-		if (VerifyProfileNotNull()) {
+		if (VerifyDataManagerNotNull()) {
 			ApplicationDataManager.instance.SetPlayerHandednessIsLefty(false, true);
 		}
 	}
@@ -26,14 +26,14 @@ public class HandnessToggle : MonoBehaviour {
 	/// <summary>
 	/// Only checks that the data manager singleton exists, not that a player profile is loaded.
 	/// </summary>
-	private bool VerifyProfileNotNull(){
-		bool isProfileNotNull = false;
+	private bool VerifyDataManagerNotNull(){
+		bool isDataManagerNotNull = false;
 		if (ApplicationDataManager.instance != null) {
-			isProfileNotNull = true;
+			isDataManagerNotNull = true;
 		} else {
-			isProfileNotNull = false;
+			isDataManagerNotNull = false;
 		}
 
-		return isProfileNotNull;
+		return isDataManagerNotNull;
 	}
 }

@@ -21,10 +21,10 @@ public class EtceteraMailWriter :IEmailSender
     {
         // Keeps only the file name after the last forward slash; a path with no slash gives the
         // whole string, since LastIndexOf returns -1.
-        string path = pathToAttach.Substring (pathToAttach.LastIndexOf ('/') + 1);
+        string fileName = pathToAttach.Substring (pathToAttach.LastIndexOf ('/') + 1);
 
         UnityEngine.Debug.Log (pathToAttach);
-        UnityEngine.Debug.Log (path);
+        UnityEngine.Debug.Log (fileName);
     }
 }
 

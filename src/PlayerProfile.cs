@@ -222,7 +222,7 @@ public class PlayerProfile
     /// Maps text keys to account levels; several keys share level 0, so the mapping cannot be
     /// reversed uniquely.
     /// </summary>
-    private static Dictionary<string, int> kv = new Dictionary<string, int>
+    private static Dictionary<string, int> accountLevels = new Dictionary<string, int>
     {
        {"WIN_LINUX_OSX_WEBGL_MAC", 0},
        {"Guest", 0},
@@ -236,7 +236,7 @@ public class PlayerProfile
     /// <summary>
     /// Maps "where did you find us" sources to numeric codes.
     /// </summary>
-    private static Dictionary<string, int> kw = new Dictionary<string, int>
+    private static Dictionary<string, int> findUsSources = new Dictionary<string, int>
     {
          {"Apple_original", 0},
          {"Radio_original", 1},

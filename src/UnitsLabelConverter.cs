@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(UILabel))]
 public class UnitsLabelConverter : MonoBehaviour
 {
-    private UILabel _cashedLabel;
+    private UILabel _cachedLabel;
 
     /// <summary>
     /// Subscribing in Awake and unsubscribing in OnDestroy means even disabled labels keep
@@ -11,7 +11,7 @@ public class UnitsLabelConverter : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        _cashedLabel = GetComponent<UILabel>();
+        _cachedLabel = GetComponent<UILabel>();
         YardsConverter.Instance.OnUnitsChanged += OnUnitsChanged;
     }
 
@@ -22,7 +22,7 @@ public class UnitsLabelConverter : MonoBehaviour
 
     void OnUnitsChanged()
     {
-        _cashedLabel.text = YardsConverter.Instance.GetUnits(_cashedLabel.text);
+        _cachedLabel.text = YardsConverter.Instance.GetUnits(_cachedLabel.text);
     }
 
     private void OnDestroy()

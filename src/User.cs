@@ -36,15 +36,15 @@ public class User : APIBaseClass {
         if (string.IsNullOrEmpty(esn))
             return;
 
-        string cmd = "update";
+        string action = "update";
         if (create)
-            cmd = "add";
+            action = "add";
 
         JSONObject fullData = new JSONObject();
 
         JSONObject dataKey = new JSONObject();
         dataKey.AddField("esn", esn);
-        dataKey.AddField("action", cmd);
+        dataKey.AddField("action", action);
 
         dataKey.AddField("customerid", profile.customerID);
         dataKey.AddField("username", profile.selviZoUserName);
