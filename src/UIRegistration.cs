@@ -220,17 +220,17 @@ public class UIRegistration : MonoBehaviour
     /// </summary>
     private void ReadStateCodes()
     {
-        TextAsset countryNames =
+        TextAsset stateNames =
                 Resources.Load<TextAsset>("Configs/StateCodes");
 
-        if (countryNames == null)
+        if (stateNames == null)
         {
             AppLog.Log("Error. Config StateCodes was not found!");
             _stateCodes = new Dictionary<string, string>();
             return;
         }
 
-        JSONObject stateJSON = new JSONObject(countryNames.text);
+        JSONObject stateJSON = new JSONObject(stateNames.text);
         _stateCodes = stateJSON.ToDictionary();
     }
 
@@ -786,14 +786,14 @@ public class UIRegistration : MonoBehaviour
 				return;
 			}
              
-            bool dex = false;
+            bool isLefty = false;
             // -1 is a sentinel meaning the preference was never stored, in which case the player
             // counts as right-handed.
             if (PlayerPrefs.GetInt("OfflineModeIsLefty", -1) != -1)
             {
-				dex = PlayerPrefsX.GetBool("OfflineModeIsLefty");
+				isLefty = PlayerPrefsX.GetBool("OfflineModeIsLefty");
             }
-			ApplicationDataManager.instance.SetUserDataFromRegistration(EmailUsernameReg.text, dex);
+			ApplicationDataManager.instance.SetUserDataFromRegistration(EmailUsernameReg.text, isLefty);
 
 			// The handler is attached after the request is sent, so a response that arrives
 			// synchronously would be missed. Each submit adds one handler, which removes itself
