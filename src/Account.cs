@@ -139,12 +139,11 @@ public class Account : APIBaseClass
 	{
 		
 		// Ends the queued call before the success check so both paths release it.
-		APIQueueObject dataLayer = EndWebServiceCall();
+		EndWebServiceCall();
 		
 		if (!response.Success) {
 			
-			var val = "ERROR: " + response.Message;
-			ApplicationDataManager.instance.CALLBACK_GetUserInfoError(val);
+			ApplicationDataManager.instance.CALLBACK_GetUserInfoError("ERROR: " + response.Message);
 			return;
 		}
 		

@@ -8,7 +8,6 @@ public static class ExtensionsMethods
 	{
 		// Absolute tolerance 1e-6, suited to values near unit scale; large floats rarely compare
 		// equal.
-		var result = Math.Abs(a - b) < epsilon;
-		return result;
+		return Math.Abs(a - b) < epsilon;
 	}
 }

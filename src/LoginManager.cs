@@ -193,8 +193,7 @@ public class LoginManager : MonoBehaviour
 				{
 					selviZo360UserName = userCheck.JalviTiaUserName;
 					// convert password so to hash and see if we match
-					string hashPW = string.Empty;
-					hashPW = User.ConvertPasswordToHash(selviZo360PassWord);
+					string hashPW = User.ConvertPasswordToHash(selviZo360PassWord);
 					// check local credentials
 					string localHashedPW = string.Empty;
 					if (!string.IsNullOrEmpty(PlayerPrefs.GetString(sES2HashedPass + selviZo360UserName, string.Empty)))

@@ -31,13 +31,12 @@ public static class Messenger
 
     public static void Broadcast(MESSAGE_EVENTS eventType)
     {
-        Delegate d;
+        Delegate callback;
         // Events never added, or whose handlers were all removed, are ignored. Handlers added or
         // removed during the call do not change this invocation; a throwing handler stops the
         // rest.
-        if (eventTable.TryGetValue(eventType, out d))
+        if (eventTable.TryGetValue(eventType, out callback))
         {
-            Delegate callback = d;
             if (callback != null)
             {
                 callback();
@@ -67,10 +66,9 @@ public static class Messenger<T>
 
     public static void Broadcast(MESSAGE_EVENTS eventType, T arg1)
     {
-        Delegate<T> d;
-        if (eventTable.TryGetValue(eventType, out d))
+        Delegate<T> callback;
+        if (eventTable.TryGetValue(eventType, out callback))
         {
-            Delegate<T> callback = d;
             if (callback != null)
             {
                 callback(arg1);
@@ -99,10 +97,9 @@ public static class Messenger<T, U> {
 
     public static void Broadcast(MESSAGE_EVENTS eventType, T arg1, U arg2)
     {
-        Delegate<T, U> d;
-        if (eventTable.TryGetValue(eventType, out d))
+        Delegate<T, U> callback;
+        if (eventTable.TryGetValue(eventType, out callback))
         {
-            Delegate<T, U> callback = d;
             if (callback != null)
             {
                 callback(arg1, arg2);
@@ -131,10 +128,9 @@ public static class Messenger<T, U, V> {
 
     public static void Broadcast(MESSAGE_EVENTS eventType, T arg1, U arg2, V arg3)
     {
-        Delegate<T, U, V> d;
-        if (eventTable.TryGetValue(eventType, out d))
+        Delegate<T, U, V> callback;
+        if (eventTable.TryGetValue(eventType, out callback))
         {
-            Delegate<T, U, V> callback = d;
             if (callback != null)
             {
                 callback(arg1, arg2, arg3);

@@ -18,8 +18,7 @@ public static class Validator
     internal static bool EmailIsValid(string emailAddress)
     {
         // IsMatch throws on null input.
-        bool validated = ValidEmailRegex.IsMatch(emailAddress);
-        return validated;
+        return ValidEmailRegex.IsMatch(emailAddress);
     }
 
 }
