@@ -146,7 +146,7 @@ public class LoginManager : MonoBehaviour
 
 	public void UICALL_SubmitCredentials()
 	{
-		AppLog.Log(string.Format ("Send login request"), true);
+		AppLog.Log("Send login request", true);
 		loadingScreen.SetActive(true);
 		if (authenticationWaiting == true)
 		{
@@ -172,7 +172,7 @@ public class LoginManager : MonoBehaviour
 			// special case for quick login without verifying connection
 			if (UserAuthenticationDebugManager.Instance.DoNotUseWebAuthentication)
 			{
-				AppLog.Log(string.Format("Login::UICALL_SubmitCredentials, DoNotUseWebAuthentication"), true);
+				AppLog.Log("Login::UICALL_SubmitCredentials, DoNotUseWebAuthentication", true);
 				ApplicationDataManager.instance.SetOfflineModeTo(true);
 				ApplicationDataManager.instance.BuildPlayerProfile(selviZo360UserName); 
 				LoginComplete();

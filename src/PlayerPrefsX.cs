@@ -11,7 +11,7 @@ public class PlayerPrefsX
 	public static bool GetBool(string name)
 	{
 		// A missing key and any stored int other than 1 both read as false.
-		return PlayerPrefs.GetInt (name) == 1 ? true : false;
+		return PlayerPrefs.GetInt (name) == 1;
 	}
 
 

@@ -813,7 +813,7 @@ public class UIRegistration : MonoBehaviour
 		Account.Instance.CreateAccountResponced -= OnCreateAccountResponced; 	                                                                                                      
 		if (isSuccessfull)
 		{ 
-			AppLog.Log (string.Format("Account is successfully created"));
+			AppLog.Log ("Account is successfully created");
 		}
 		else
 		{  
