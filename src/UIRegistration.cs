@@ -839,7 +839,7 @@ public class UIRegistration : MonoBehaviour
 
         // Reads the same preference as CreateAccount but without the -1 check; when the key is
         // absent, GetBool gives false, so "R" is sent.
-        parameters.Add("dexterity", (PlayerPrefsX.GetBool("OfflineModeIsLefty")) ? "L" : "R");
+        parameters.Add("dexterity", (PlayerPrefsX.GetBool("OfflineModeIsLefty")) ? PlayerProfile.SPlayerIsLefty : PlayerProfile.SPlayerIsRighty);
 
         // optional fields
         if (!string.IsNullOrEmpty(WhereFindUs.value)
