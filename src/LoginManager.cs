@@ -146,7 +146,7 @@ public class LoginManager : MonoBehaviour
 
 	public void UICALL_SubmitCredentials()
 	{
-		AppLog.Log(string.Format ("Send login request"), true);
+		AppLog.Log("Send login request", true);
 		loadingScreen.SetActive(true);
 		if (authenticationWaiting == true)
 		{
@@ -172,7 +172,7 @@ public class LoginManager : MonoBehaviour
 			// special case for quick login without verifying connection
 			if (UserAuthenticationDebugManager.Instance.DoNotUseWebAuthentication)
 			{
-				AppLog.Log(string.Format("Login::UICALL_SubmitCredentials, DoNotUseWebAuthentication"), true);
+				AppLog.Log("Login::UICALL_SubmitCredentials, DoNotUseWebAuthentication", true);
 				ApplicationDataManager.instance.SetOfflineModeTo(true);
 				ApplicationDataManager.instance.BuildPlayerProfile(selviZo360UserName); 
 				LoginComplete();
@@ -193,8 +193,7 @@ public class LoginManager : MonoBehaviour
 				{
 					selviZo360UserName = userCheck.JalviTiaUserName;
 					// convert password so to hash and see if we match
-					string hashPW = string.Empty;
-					hashPW = User.ConvertPasswordToHash(selviZo360PassWord);
+					string hashPW = User.ConvertPasswordToHash(selviZo360PassWord);
 					// check local credentials
 					string localHashedPW = string.Empty;
 					if (!string.IsNullOrEmpty(PlayerPrefs.GetString(sES2HashedPass + selviZo360UserName, string.Empty)))
