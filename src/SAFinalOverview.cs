@@ -46,7 +46,7 @@ public class SAFinalOverview : MonoBehaviour
     [SerializeField]
     private UIEventListener _testUpdateViewButton;
 
-    private float yardsToPixelsKoef;
+    private float yardsToPixelsFactor;
 
     /// <summary>
     /// Returns the widget one level above the graph, not the graph widget itself.
@@ -64,8 +64,8 @@ public class SAFinalOverview : MonoBehaviour
     {
         // Awake may run before any Init, so the pixels-per-yard factor is worked out here too, from
         // the same graph height.
-        yardsToPixelsKoef = _graphWidget.height / (float)MaxDistance;
-        CreateAsixMarking();
+        yardsToPixelsFactor = _graphWidget.height / (float)MaxDistance;
+        CreateAxisMarking();
     }
 
     public void Init(SAGameData gameData)
@@ -78,7 +78,7 @@ public class SAFinalOverview : MonoBehaviour
         }
         // Pixels per yard. Example: a 700 px graph gives 700 / 350 = 2, so a 150 yard target sits
         // 300 px up.
-        yardsToPixelsKoef = _graphWidget.height / (float)MaxDistance;
+        yardsToPixelsFactor = _graphWidget.height / (float)MaxDistance;
         _gameData = gameData;
         UpdateView();
     }
@@ -183,7 +183,7 @@ public class SAFinalOverview : MonoBehaviour
         CreateTendencyPoint(targetSetup.Distance, targetSetup.AvgLeftRight, targetSetup.AvgShortLong);
     }
 
-    private void CreateAsixMarking()
+    private void CreateAxisMarking()
     {
         // With a 350 yard maximum this gives 14 markers, at 25, 50, … 350 yards.
         int step = 25;  // yards
@@ -193,7 +193,7 @@ public class SAFinalOverview : MonoBehaviour
             GameObject stepMarker = NGUITools.AddChild(_xAxis.transform.parent.gameObject, _xAxis.gameObject);
             // Each marker is offset from the template's position, so the template marks the zero
             // line.
-            stepMarker.transform.localPosition += new Vector3(0, step * yardsToPixelsKoef * i, 0);
+            stepMarker.transform.localPosition += new Vector3(0, step * yardsToPixelsFactor * i, 0);
             UILabel label = stepMarker.transform.FindChild("Label").GetComponent<UILabel>();
             label.text = (i * step).ToString("F0");
         }
@@ -204,9 +204,9 @@ public class SAFinalOverview : MonoBehaviour
         GameObject targetGreen = NGUITools.AddChild(_greenTarget.transform.parent.gameObject, _greenTarget.gameObject);
         UILabel label = targetGreen.transform.GetChild(0).GetComponent<UILabel>();
         label.text = targetNumber.ToString();
-        targetGreen.transform.localPosition = new Vector3(0, targetDistance * yardsToPixelsKoef);
+        targetGreen.transform.localPosition = new Vector3(0, targetDistance * yardsToPixelsFactor);
         // The green sprite is as wide as 30 yards at chart scale, e.g. 60 px at 2 px per yard.
-        targetGreen.GetComponent<UISprite>().width = (int)(30 * yardsToPixelsKoef);
+        targetGreen.GetComponent<UISprite>().width = (int)(30 * yardsToPixelsFactor);
         targetGreen.SetActive(true);
         _objectsForClear.Add(targetGreen);
     }
@@ -216,12 +216,12 @@ public class SAFinalOverview : MonoBehaviour
         GameObject tendency = NGUITools.AddChild(_tendencyPoint.transform.parent.gameObject, _tendencyPoint.gameObject);
         // X is the left/right bias and Y is target distance plus short/long bias, both scaled by
         // the same factor so the chart is not stretched.
-        tendency.transform.localPosition = new Vector3(leftRight * yardsToPixelsKoef, (targetDistance + longShort) * yardsToPixelsKoef);
+        tendency.transform.localPosition = new Vector3(leftRight * yardsToPixelsFactor, (targetDistance + longShort) * yardsToPixelsFactor);
         tendency.SetActive(true);
 
         UISprite localTendencyConnectLine = NGUITools.AddChild(_tendencyConnectLine.transform.parent.gameObject, _tendencyConnectLine.gameObject).GetComponent<UISprite>();
 
-        Vector3 targetPoint = new Vector3(0, targetDistance * yardsToPixelsKoef);
+        Vector3 targetPoint = new Vector3(0, targetDistance * yardsToPixelsFactor);
         Vector3 targetToTendency = tendency.transform.localPosition - targetPoint;
         float lineAngle = SkillAssessmentTargetSetup.CalculateAngle(targetToTendency);
         localTendencyConnectLine.transform.localRotation = Quaternion.Euler(0, 0, lineAngle);
@@ -246,10 +246,10 @@ public class SAFinalOverview : MonoBehaviour
 
         // The ellipse texture is centred on the graph, so half the graph height is taken off to
         // turn a bottom-based offset into a centre-based one.
-        Vector2 ellipseStart = new Vector2(0, target.Distance * yardsToPixelsKoef) - new Vector2(0, _graphWidget.height * 0.5f);
-        Vector2 ellipseCenterOffset = target.EllipseCenterPoint * yardsToPixelsKoef;
+        Vector2 ellipseStart = new Vector2(0, target.Distance * yardsToPixelsFactor) - new Vector2(0, _graphWidget.height * 0.5f);
+        Vector2 ellipseCenterOffset = target.EllipseCenterPoint * yardsToPixelsFactor;
         Vector2 ellipseCenterPoint = ellipseStart + ellipseCenterOffset;
-        return new EllipseData(target.EllipseAYards * yardsToPixelsKoef, target.EllipseBYards * yardsToPixelsKoef, target.EllipseAngle, ellipseCenterPoint);
+        return new EllipseData(target.EllipseAYards * yardsToPixelsFactor, target.EllipseBYards * yardsToPixelsFactor, target.EllipseAngle, ellipseCenterPoint);
     }
 
     private void DrawDispersionEllipses(EllipseData[] ellipseDatas)

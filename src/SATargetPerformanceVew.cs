@@ -53,7 +53,7 @@ public class SATargetPerformanceVew : MonoBehaviour
 	[SerializeField]
 	private GameObject _hGridLinePrefab;
 
-	private float yardsToPixelsKoef;
+	private float yardsToPixelsFactor;
 
 	private SkillAssessmentTargetSetup _targetSetup;
 	private int _targetNumber;
@@ -194,7 +194,7 @@ public class SATargetPerformanceVew : MonoBehaviour
 
 	private void DrawGraph()
 	{
-		yardsToPixelsKoef = _graphWidget.height / (float)FieldWidth;
+		yardsToPixelsFactor = _graphWidget.height / (float)FieldWidth;
 
 		_centerPoint = Vector2.zero;
 
@@ -218,22 +218,22 @@ public class SATargetPerformanceVew : MonoBehaviour
 		{
 			GameObject verticalLineLeft = NGUITools.AddChild(_vGridLinePrefab.transform.parent.gameObject, _vGridLinePrefab);
 			verticalLineLeft.SetActive(true);
-			verticalLineLeft.transform.localPosition = new Vector3(-linesOffset * yardsToPixelsKoef * i, 0);
+			verticalLineLeft.transform.localPosition = new Vector3(-linesOffset * yardsToPixelsFactor * i, 0);
 
 			GameObject verticalLineRight = NGUITools.AddChild(_vGridLinePrefab.transform.parent.gameObject, _vGridLinePrefab);
 			verticalLineRight.SetActive(true);
-			verticalLineRight.transform.localPosition = new Vector3(linesOffset * yardsToPixelsKoef * i, 0);
+			verticalLineRight.transform.localPosition = new Vector3(linesOffset * yardsToPixelsFactor * i, 0);
 		}
 
 		for (int i = 1; i <= linesNumber; i++)
 		{
 			GameObject horizontalLineUp = NGUITools.AddChild(_hGridLinePrefab.transform.parent.gameObject, _hGridLinePrefab);
 			horizontalLineUp.SetActive(true);
-			horizontalLineUp.transform.localPosition = new Vector3(0, linesOffset * yardsToPixelsKoef * i);
+			horizontalLineUp.transform.localPosition = new Vector3(0, linesOffset * yardsToPixelsFactor * i);
 
 			GameObject horizontalLineDown = NGUITools.AddChild(_hGridLinePrefab.transform.parent.gameObject, _hGridLinePrefab);
 			horizontalLineDown.SetActive(true);
-			horizontalLineDown.transform.localPosition = new Vector3(0, -linesOffset * yardsToPixelsKoef * i);
+			horizontalLineDown.transform.localPosition = new Vector3(0, -linesOffset * yardsToPixelsFactor * i);
 		}
 
 		_gridAlreadyDrawn = true;
@@ -241,9 +241,9 @@ public class SATargetPerformanceVew : MonoBehaviour
 
 	private void DrawGreenTarget()
 	{
-		_greenTarget.transform.localPosition = new Vector3(-_centerPoint.x * yardsToPixelsKoef, -_centerPoint.y * yardsToPixelsKoef);
-		_greenTarget.width = (int)(30f * yardsToPixelsKoef * 1.1f);
-		_greenTarget.height = (int)(30f * yardsToPixelsKoef * 1.1f);
+		_greenTarget.transform.localPosition = new Vector3(-_centerPoint.x * yardsToPixelsFactor, -_centerPoint.y * yardsToPixelsFactor);
+		_greenTarget.width = (int)(30f * yardsToPixelsFactor * 1.1f);
+		_greenTarget.height = (int)(30f * yardsToPixelsFactor * 1.1f);
 		_greenTarget.gameObject.SetActive(true);
 	}
 
@@ -255,7 +255,7 @@ public class SATargetPerformanceVew : MonoBehaviour
 			return;
 		}
 
-		Vector3 tendencyPointPosition = new Vector3((_targetSetup.AvgLeftRight - _centerPoint.x) * yardsToPixelsKoef, (_targetSetup.AvgShortLong - _centerPoint.y) * yardsToPixelsKoef);
+		Vector3 tendencyPointPosition = new Vector3((_targetSetup.AvgLeftRight - _centerPoint.x) * yardsToPixelsFactor, (_targetSetup.AvgShortLong - _centerPoint.y) * yardsToPixelsFactor);
 		if (!IsPointInGraphArea(tendencyPointPosition))
 		{
 			_tendencyPoint.gameObject.SetActive(false);
@@ -270,7 +270,7 @@ public class SATargetPerformanceVew : MonoBehaviour
 	{
 		foreach (SkillAssessmentShotData shot in _targetSetup.Shots)
 		{
-			Vector3 newPointPosition = new Vector3((shot.LeftRightDistance - _centerPoint.x) * yardsToPixelsKoef, (shot.ShortLongDistance - _centerPoint.y) * yardsToPixelsKoef);
+			Vector3 newPointPosition = new Vector3((shot.LeftRightDistance - _centerPoint.x) * yardsToPixelsFactor, (shot.ShortLongDistance - _centerPoint.y) * yardsToPixelsFactor);
 			if (!IsPointInGraphArea(newPointPosition))
 			{
 				continue;
@@ -302,7 +302,7 @@ public class SATargetPerformanceVew : MonoBehaviour
 			return;
 		}
 
-		_dispersionEllipse.DrawEllipse(_graphWidget.width, _graphWidget.width, new EllipseData(_targetSetup.EllipseAYards * yardsToPixelsKoef, _targetSetup.EllipseBYards * yardsToPixelsKoef, _targetSetup.EllipseAngle, _targetSetup.EllipseCenterPoint * yardsToPixelsKoef));
+		_dispersionEllipse.DrawEllipse(_graphWidget.width, _graphWidget.width, new EllipseData(_targetSetup.EllipseAYards * yardsToPixelsFactor, _targetSetup.EllipseBYards * yardsToPixelsFactor, _targetSetup.EllipseAngle, _targetSetup.EllipseCenterPoint * yardsToPixelsFactor));
 		_dispersionEllipse.gameObject.SetActive(true);
 	}
 
