@@ -206,7 +206,7 @@ public class SAFinalOverview : MonoBehaviour
         label.text = targetNumber.ToString();
         targetGreen.transform.localPosition = new Vector3(0, targetDistance * yardsToPixelsFactor);
         // The green sprite is as wide as 30 yards at chart scale, e.g. 60 px at 2 px per yard.
-        targetGreen.GetComponent<UISprite>().width = (int)(30 * yardsToPixelsFactor);
+        targetGreen.GetComponent<UISprite>().width = (int)(SkillsAssessmentController.SA_TARGET_DIAMETER * yardsToPixelsFactor);
         targetGreen.SetActive(true);
         _objectsForClear.Add(targetGreen);
     }

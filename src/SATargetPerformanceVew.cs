@@ -242,8 +242,8 @@ public class SATargetPerformanceVew : MonoBehaviour
 	private void DrawGreenTarget()
 	{
 		_greenTarget.transform.localPosition = new Vector3(-_centerPoint.x * yardsToPixelsFactor, -_centerPoint.y * yardsToPixelsFactor);
-		_greenTarget.width = (int)(30f * yardsToPixelsFactor * 1.1f);
-		_greenTarget.height = (int)(30f * yardsToPixelsFactor * 1.1f);
+		_greenTarget.width = (int)(SkillsAssessmentController.SA_TARGET_DIAMETER * yardsToPixelsFactor * 1.1f);
+		_greenTarget.height = (int)(SkillsAssessmentController.SA_TARGET_DIAMETER * yardsToPixelsFactor * 1.1f);
 		_greenTarget.gameObject.SetActive(true);
 	}
 
