@@ -183,9 +183,9 @@ public class SATargetPerformanceVew : MonoBehaviour
 
 	private void ClearObjects()
 	{
-		foreach (GameObject obj in _objectForClear)
+		foreach (GameObject createdObject in _objectForClear)
 		{
-			Destroy(obj);
+			Destroy(createdObject);
 		}
 
 		_objectForClear.Clear();
