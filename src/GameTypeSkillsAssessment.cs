@@ -51,15 +51,15 @@ public class GameTypeSkillsAssessment : IGameTypeInterface
         uiDialsHUD.SetActive(true);
         uiClubSelect.SetActive(true);
 
-        PinManager PM = pin.GetComponent<PinManager>();
-        if (PM != null)
+        PinManager pinManager = pin.GetComponent<PinManager>();
+        if (pinManager != null)
         {
-            PM.pinAndFlag.SetActive(false);
-            PM.theGreen.SetActive(false);
-            PM.targetRings.SetActive(false);
-            PM.yardMarkers.SetActive(true);
+            pinManager.pinAndFlag.SetActive(false);
+            pinManager.theGreen.SetActive(false);
+            pinManager.targetRings.SetActive(false);
+            pinManager.yardMarkers.SetActive(true);
 
-            PM.SetToggleToMarkers();
+            pinManager.SetToggleToMarkers();
         }
         
         CManagerTrackedGameObjects.instance.FindGameObject("PauseButton").gameObject.SetActive(true);

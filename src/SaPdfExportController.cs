@@ -152,9 +152,9 @@ public class SaPdfExportController : PdfExportController {
             string lrPrefix = target.AvgLeftRight > 0f ? "+" : "-";
             float lrDist = YardsConverter.Instance.GetDistance(target.AvgLeftRight);
             exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, i, 3), string.Format("{0}{1}", lrPrefix, Mathf.Abs(lrDist).ToString("F1"))); // lr
-            string lpPrefix = target.AvgShortLong > 0f ? "+" : "-";
-            float lpDist = YardsConverter.Instance.GetDistance(target.AvgShortLong);
-            exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, i, 4), string.Format("{0}{1}", lpPrefix, Mathf.Abs(lpDist).ToString("F1"))); // short/long
+            string slPrefix = target.AvgShortLong > 0f ? "+" : "-";
+            float slDist = YardsConverter.Instance.GetDistance(target.AvgShortLong);
+            exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, i, 4), string.Format("{0}{1}", slPrefix, Mathf.Abs(slDist).ToString("F1"))); // short/long
             exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, i, 5), target.GreenAccuracy.ToString("P1")); // gr%
             exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, i, 6), YardsConverter.Instance.GetDistance(target.Dispersion).ToString("F1")); // disp
             exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, i, 7), SkillAssessmentTargetSetup.GetHandicapString(target.AvgHandicapValue)); // dyn
@@ -163,12 +163,12 @@ public class SaPdfExportController : PdfExportController {
 		exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 0), "AVG");
         exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 1), YardsConverter.Instance.GetDistance(gameData.AvgTargetDistance).ToString("F0")); // distance
         exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 2), ConvertYardsToFeet(gameData.AvgDistanceToPin).ToString("F1")); // distance to pin
-        string lrPrefixFinal = gameData.AvgLeftRight > 0f ? "+" : "-";
-        float lrDistFinal = YardsConverter.Instance.GetDistance(gameData.AvgLeftRight);
-        exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 3), string.Format("{0}{1}", lrPrefixFinal, Mathf.Abs(lrDistFinal).ToString("F1"))); // lr
-        string lpPrefixFinal = gameData.AvgShortLong > 0f ? "+" : "-";
-        float lpDistFinal = YardsConverter.Instance.GetDistance(gameData.AvgShortLong);
-        exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 4), string.Format("{0}{1}", lpPrefixFinal, Mathf.Abs(lpDistFinal).ToString("F1"))); // short/long
+        string avgLrPrefix = gameData.AvgLeftRight > 0f ? "+" : "-";
+        float avgLrDist = YardsConverter.Instance.GetDistance(gameData.AvgLeftRight);
+        exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 3), string.Format("{0}{1}", avgLrPrefix, Mathf.Abs(avgLrDist).ToString("F1"))); // lr
+        string avgSlPrefix = gameData.AvgShortLong > 0f ? "+" : "-";
+        float avgSlDist = YardsConverter.Instance.GetDistance(gameData.AvgShortLong);
+        exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 4), string.Format("{0}{1}", avgSlPrefix, Mathf.Abs(avgSlDist).ToString("F1"))); // short/long
         exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 5), gameData.AvgAccuracy.ToString("P1")); // gr%
         exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 6), YardsConverter.Instance.GetDistance(gameData.AvgDispersion).ToString("F1")); // disp
         exportData.Add(string.Format(TABLE_CELL_TEMPLATE, 1, AvgTableRowIndex, 7), SkillAssessmentTargetSetup.GetHandicapString(gameData.AvgHandicap)); // dyn
@@ -233,9 +233,9 @@ public class SaPdfExportController : PdfExportController {
 				float lrDist = YardsConverter.Instance.GetDistance(target.Shots[j].LeftRightDistance);
 				exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 2), string.Format("{0}{1}", lrPrefix, Mathf.Abs(lrDist).ToString("F1"))); // lr
 
-				string lpPrefix = target.Shots[j].ShortLongDistance > 0f ? "+" : "-";
-				float lpDist = YardsConverter.Instance.GetDistance(target.Shots[j].ShortLongDistance);
-				exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 3), string.Format("{0}{1}", lpPrefix, Mathf.Abs(lpDist).ToString("F1"))); // short/long
+				string slPrefix = target.Shots[j].ShortLongDistance > 0f ? "+" : "-";
+				float slDist = YardsConverter.Instance.GetDistance(target.Shots[j].ShortLongDistance);
+				exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 3), string.Format("{0}{1}", slPrefix, Mathf.Abs(slDist).ToString("F1"))); // short/long
 
 				// Hit and miss are written as 1/0 per shot, so each column adds up to the Hits and
 				// Misses shown in the AVG row.
@@ -247,13 +247,13 @@ public class SaPdfExportController : PdfExportController {
 			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 0), "AVG");
             exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 1), ConvertYardsToFeet(target.AvgDistanceToPin).ToString("F1")); // dtp
 
-			string lrPrefix1 = target.AvgLeftRight > 0f ? "+" : "-";
-			float lrDist1 = YardsConverter.Instance.GetDistance(target.AvgLeftRight);
-			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 2), string.Format("{0}{1}", lrPrefix1, Mathf.Abs(lrDist1).ToString("F1"))); // lr
+			string avgLrPrefix = target.AvgLeftRight > 0f ? "+" : "-";
+			float avgLrDist = YardsConverter.Instance.GetDistance(target.AvgLeftRight);
+			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 2), string.Format("{0}{1}", avgLrPrefix, Mathf.Abs(avgLrDist).ToString("F1"))); // lr
 
-			string lpPrefix1 = target.AvgShortLong > 0f ? "+" : "-";
-			float lpDist1 = YardsConverter.Instance.GetDistance(target.AvgShortLong);
-			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 3), string.Format("{0}{1}", lpPrefix1, Mathf.Abs(lpDist1).ToString("F1"))); // short/long
+			string avgSlPrefix = target.AvgShortLong > 0f ? "+" : "-";
+			float avgSlDist = YardsConverter.Instance.GetDistance(target.AvgShortLong);
+			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 3), string.Format("{0}{1}", avgSlPrefix, Mathf.Abs(avgSlDist).ToString("F1"))); // short/long
 
 			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 4), target.Hits.ToString()); // hit
 			exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, AvgTableRowIndex, 5), target.Misses.ToString()); // miss
@@ -328,47 +328,47 @@ public class SaPdfExportController : PdfExportController {
                     continue;
                 }
 
-                float _carry = YardsConverter.Instance.GetDistance(flight.carry);
-                float _offline = YardsConverter.Instance.GetDistance(flight.offline);
-                float _roll = YardsConverter.Instance.GetDistance(flight.roll);
-                float _height = YardsConverter.Instance.GetDistance(flight.maxHeight);
-                float _totalSpeed = YardsConverter.Instance.GetSpeed(flight.totalSpeedMPH);
-                float _clubSpeed = YardsConverter.Instance.GetSpeed(flight.clubSpeed);
+                float carry = YardsConverter.Instance.GetDistance(flight.carry);
+                float offline = YardsConverter.Instance.GetDistance(flight.offline);
+                float roll = YardsConverter.Instance.GetDistance(flight.roll);
+                float height = YardsConverter.Instance.GetDistance(flight.maxHeight);
+                float totalSpeed = YardsConverter.Instance.GetSpeed(flight.totalSpeedMPH);
+                float clubSpeed = YardsConverter.Instance.GetSpeed(flight.clubSpeed);
 
 				exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 0), (j+1).ToString()); // #
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 1), Mathf.RoundToInt(_totalSpeed).ToString()); // ball speed
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 2), Mathf.RoundToInt(_clubSpeed).ToString()); // club speed
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 1), Mathf.RoundToInt(totalSpeed).ToString()); // ball speed
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 2), Mathf.RoundToInt(clubSpeed).ToString()); // club speed
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 3), flight.launchAngle.ToString("F1")); // launch angle
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 4), flight.side.ToString("F1")); // side angle
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 5), Mathf.RoundToInt(flight.backSpin).ToString()); // backspin
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 6), Mathf.RoundToInt(flight.sideSpin).ToString()); // side spin
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 7), flight.travelTime.ToString("F2")); // travel time
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 8), Mathf.RoundToInt(flight.descentAngle).ToString()); // descent angle
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 9), Mathf.RoundToInt(_height).ToString("F1")); // max height
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 9), Mathf.RoundToInt(height).ToString("F1")); // max height
                 exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 10), flight.smashFactor.ToString("F2")); // smash factor
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 11), Mathf.RoundToInt(_offline).ToString()); // offline
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 12), Mathf.RoundToInt(_carry).ToString()); // carry
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 13), Mathf.RoundToInt(_roll).ToString()); // roll
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 11), Mathf.RoundToInt(offline).ToString()); // offline
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 12), Mathf.RoundToInt(carry).ToString()); // carry
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 13), Mathf.RoundToInt(roll).ToString()); // roll
                 // Total is carry plus roll after each is rounded, so the printed total always
                 // equals the two printed cells.
-                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 14), (Mathf.RoundToInt(_carry) + Mathf.RoundToInt(_roll)).ToString()); // total
+                exportData.Add(string.Format(TABLE_CELL_TEMPLATE, detailNum, j, 14), (Mathf.RoundToInt(carry) + Mathf.RoundToInt(roll)).ToString()); // total
 
                 // Integer sums take the rounded per-shot values, so the averages match the numbers
                 // printed in the rows. Angle, side, time and smash sums stay unrounded floats.
-                ballSpeedAvg += Mathf.RoundToInt(_totalSpeed);
-                clubSpeedAvg += Mathf.RoundToInt(_clubSpeed);
+                ballSpeedAvg += Mathf.RoundToInt(totalSpeed);
+                clubSpeedAvg += Mathf.RoundToInt(clubSpeed);
                 backSpinAvg += Mathf.RoundToInt(flight.backSpin);
                 sideSpinAvg += Mathf.RoundToInt(flight.sideSpin);
-                carryAvg += Mathf.RoundToInt(_carry);
-                offlineAvg += Mathf.RoundToInt(_offline);
-                rollAvg += Mathf.RoundToInt(_roll);
+                carryAvg += Mathf.RoundToInt(carry);
+                offlineAvg += Mathf.RoundToInt(offline);
+                rollAvg += Mathf.RoundToInt(roll);
                 spinAxisAvg += Mathf.RoundToInt(flight.spinAxis);
                 totalSpinAvg += Mathf.RoundToInt(flight.totalSpin);
                 descentAngleAvg += Mathf.RoundToInt(flight.descentAngle);
                 launchAngleAvg += flight.launchAngle;
                 sideAvg += flight.side;
                 travelTimeAvg += flight.travelTime;
-                maxHeightAvg += Mathf.RoundToInt(_height);
+                maxHeightAvg += Mathf.RoundToInt(height);
                 smashFactorAvg += flight.smashFactor;
 			}
 

@@ -13,9 +13,9 @@ public class SharpPdfService : PdfCreatorService
     private pdfDocument _pdfDocument;
     private List<pdfPage> _pdfPages;
     
-    private pdfTable _myTable;
+    private pdfTable _table;
 
-    private int _currenPageIndex;
+    private int _currentPageIndex;
     private int _pageWidth;
     private int _pageHeight;
     private int _tableX;
@@ -67,7 +67,7 @@ public class SharpPdfService : PdfCreatorService
         _pdfDocument = new pdfDocument(title, author);
         _pdfPages = new List<pdfPage>();
         // Starts at -1 so the first AddPage moves it to index 0.
-        _currenPageIndex = -1;
+        _currentPageIndex = -1;
     }
 
     void PdfCreatorService.AddPage(int width, int height)
@@ -77,7 +77,7 @@ public class SharpPdfService : PdfCreatorService
         var page = _pdfDocument.addPage(height, width);
         _pdfPages.Add(page);
 
-        _currenPageIndex++;
+        _currentPageIndex++;
 
         _pageWidth = page.width;
         _pageHeight = page.height;
@@ -85,7 +85,7 @@ public class SharpPdfService : PdfCreatorService
         var pageHeaderHeight = Convert.ToInt16(_pageHeight * 0.05f);
 
         // Prints the page number, counted from 1, at 5% of the height, near the bottom edge.
-        _pdfPages[_currenPageIndex].addParagraph(string.Format("{0}", _currenPageIndex + 1), 0, pageHeaderHeight, predefinedFont.csCOURIER, 12, _pageWidth, 1, predefinedAlignment.csCENTER);
+        _pdfPages[_currentPageIndex].addParagraph(string.Format("{0}", _currentPageIndex + 1), 0, pageHeaderHeight, predefinedFont.csCOURIER, 12, _pageWidth, 1, predefinedAlignment.csCENTER);
 
         _tableX = Convert.ToInt16(_pageWidth * 0.1f);
         // New pages start laying out content at 95% of the height, just under the top edge.
@@ -119,17 +119,17 @@ public class SharpPdfService : PdfCreatorService
         // The height argument here is headerY plus 12.5% of the page height, not the 12.5% alone.
         var headerHeight = headerY + Convert.ToInt16(_pageHeight * 0.125f);
 
-        _pdfPages[_currenPageIndex].drawRectangle(headerX, headerY, headerWidth, headerHeight, predefinedColor.csLIGHTGREY, predefinedColor.csLIGHTGREY);
+        _pdfPages[_currentPageIndex].drawRectangle(headerX, headerY, headerWidth, headerHeight, predefinedColor.csLIGHTGREY, predefinedColor.csLIGHTGREY);
 
         var headerTitleX = Convert.ToInt16(_pageWidth * 0.375f);
         var headerTitleY = Convert.ToInt16(_pageHeight * 0.75f);
 
-        _pdfPages[_currenPageIndex].addParagraph(header, 0, headerTitleY, predefinedFont.csCOURIER, size, _pageWidth, 1, predefinedAlignment.csCENTER);
+        _pdfPages[_currentPageIndex].addParagraph(header, 0, headerTitleY, predefinedFont.csCOURIER, size, _pageWidth, 1, predefinedAlignment.csCENTER);
 
         headerTitleX = Convert.ToInt16(_pageWidth * 0.41f);
         headerTitleY = Convert.ToInt16(_pageHeight * 0.70f);
 
-        _pdfPages[_currenPageIndex].addParagraph("User: " + userName, 0, headerTitleY, predefinedFont.csCOURIER, Convert.ToInt16(size * 0.7f), _pageWidth, 1, predefinedAlignment.csCENTER);
+        _pdfPages[_currentPageIndex].addParagraph("User: " + userName, 0, headerTitleY, predefinedFont.csCOURIER, Convert.ToInt16(size * 0.7f), _pageWidth, 1, predefinedAlignment.csCENTER);
 
         // Content after the header starts at 65% of the height, below the grey band.
         _currentHeight = Convert.ToInt16(_pageHeight * 0.65f);
@@ -143,15 +143,15 @@ public class SharpPdfService : PdfCreatorService
         var appNameY = Convert.ToInt16(_pageHeight * 0.9f);
         var tmY = Convert.ToInt16(_pageHeight * 0.925f);
 
-        _pdfPages[_currenPageIndex].addParagraph("DALVIREL", 0, appNameY, predefinedFont.csCOURIER, 48, _pageWidth, 1, predefinedAlignment.csCENTER);
-        _pdfPages[_currenPageIndex].addParagraph("TM", appNameX, tmY, predefinedFont.csCOURIER, 15, _pageWidth, 1, predefinedAlignment.csLEFT);
+        _pdfPages[_currentPageIndex].addParagraph("DALVIREL", 0, appNameY, predefinedFont.csCOURIER, 48, _pageWidth, 1, predefinedAlignment.csCENTER);
+        _pdfPages[_currentPageIndex].addParagraph("TM", appNameX, tmY, predefinedFont.csCOURIER, 15, _pageWidth, 1, predefinedAlignment.csLEFT);
     }
 
     void PdfCreatorService.CreateTable(string date, string clubName, List<string> headers = null)
     {
-        _myTable = new pdfTable();
-        _myTable.borderSize = 1;
-        _myTable.borderColor = predefinedColor.csBLACK;
+        _table = new pdfTable();
+        _table.borderSize = 1;
+        _table.borderColor = predefinedColor.csBLACK;
 
         var dateYoffset = Convert.ToInt16(_pageHeight * 0.1f);
 
@@ -160,7 +160,7 @@ public class SharpPdfService : PdfCreatorService
 
         if (!string.IsNullOrEmpty(date))
         {
-            _pdfPages[_currenPageIndex].addParagraph(date, _tableX, _currentHeight, predefinedFont.csCOURIER, 18, _pageWidth, 1, predefinedAlignment.csLEFT);
+            _pdfPages[_currentPageIndex].addParagraph(date, _tableX, _currentHeight, predefinedFont.csCOURIER, 18, _pageWidth, 1, predefinedAlignment.csLEFT);
         }
 
         var titleYoffset = Convert.ToInt16(_pageHeight * 0.025f);
@@ -169,7 +169,7 @@ public class SharpPdfService : PdfCreatorService
 
         if (!string.IsNullOrEmpty(clubName))
         {
-            _pdfPages[_currenPageIndex].addParagraph(clubName, _tableX, _currentHeight, predefinedFont.csCOURIER, 18, _pageWidth, 1, predefinedAlignment.csLEFT);
+            _pdfPages[_currentPageIndex].addParagraph(clubName, _tableX, _currentHeight, predefinedFont.csCOURIER, 18, _pageWidth, 1, predefinedAlignment.csLEFT);
         }
 
         _currentHeight = _currentHeight - titleYoffset;
@@ -178,7 +178,7 @@ public class SharpPdfService : PdfCreatorService
         {
             foreach (var header in headers)
             {
-                _myTable.tableHeader.addColumn(new pdfTableColumn(header, predefinedAlignment.csCENTER, 62));
+                _table.tableHeader.addColumn(new pdfTableColumn(header, predefinedAlignment.csCENTER, 62));
             }
         }
         else
@@ -194,15 +194,15 @@ public class SharpPdfService : PdfCreatorService
 
     void PdfCreatorService.AddRow(List<string> data)
     {
-        var row = _myTable.createRow();
+        var row = _table.createRow();
 
         // data needs at least as many items as there are header columns; extra items are ignored.
-        for (int i = 0; i < _myTable.tableHeader.columnsCount; i++)
+        for (int i = 0; i < _table.tableHeader.columnsCount; i++)
         {
             row[i].columnValue = data[i];
         }
 
-        _myTable.addRow(row);
+        _table.addRow(row);
 
         _currentHeight = _currentHeight - _heightRequiredForTableRow;
     }
@@ -211,12 +211,12 @@ public class SharpPdfService : PdfCreatorService
     {
         UnityEngine.Debug.Log(string.Format("Add table x:{0} y:{1}", _tableX, _tableCreationHeight));
 
-        _myTable.rowStyle = new pdfTableRowStyle(predefinedFont.csHELVETICA_BOLDOBLIQUE, 8, predefinedColor.csBLACK, predefinedColor.csWHITE);
-        _myTable.alternateRowStyle = new pdfTableRowStyle(predefinedFont.csHELVETICA_BOLDOBLIQUE, 8, predefinedColor.csBLACK, predefinedColor.csLIGHTGREY);
-        _myTable.cellpadding = 10;
+        _table.rowStyle = new pdfTableRowStyle(predefinedFont.csHELVETICA_BOLDOBLIQUE, 8, predefinedColor.csBLACK, predefinedColor.csWHITE);
+        _table.alternateRowStyle = new pdfTableRowStyle(predefinedFont.csHELVETICA_BOLDOBLIQUE, 8, predefinedColor.csBLACK, predefinedColor.csLIGHTGREY);
+        _table.cellpadding = 10;
 
         // Draws the table at the height recorded in CreateTable; rows added after this call do not
         // appear.
-        _pdfPages[_currenPageIndex].addTable(_myTable, _tableX, _tableCreationHeight);
+        _pdfPages[_currentPageIndex].addTable(_table, _tableX, _tableCreationHeight);
     }
 }

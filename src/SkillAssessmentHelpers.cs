@@ -497,15 +497,15 @@ public class SkillAssessmentTargetSetup
 				continue;
 			}
 
-			float findedResultB = EllipseTexture.CalcEllipseB(_shots[i].LeftRightDistance, _shots[i].ShortLongDistance, ellipseCenterPoint.x, ellipseCenterPoint.y, angle, ellipseA);
-			if (float.IsInfinity(findedResultB) || float.IsNaN(findedResultB))
+			float shotB = EllipseTexture.CalcEllipseB(_shots[i].LeftRightDistance, _shots[i].ShortLongDistance, ellipseCenterPoint.x, ellipseCenterPoint.y, angle, ellipseA);
+			if (float.IsInfinity(shotB) || float.IsNaN(shotB))
 			{
 				continue;
 			}
 
-			if (findedResultB > resultB)
+			if (shotB > resultB)
 			{
-				resultB = findedResultB;
+				resultB = shotB;
 			}
 		}
 

@@ -394,9 +394,9 @@ public class SkillsAssessmentSetupView : MonoBehaviour
 			}
 			var numberOfTargets = new UICustomPopupListItemData(distancesList.Count.ToString(), _popupBackgroundAtlas, PopupsBackgroundSpriteName);
 			var bestShots = new UICustomPopupListItemData(bestShotsSelected.ToString(), _popupBackgroundAtlas, PopupsBackgroundSpriteName);
-			var shotsPerTartget = new UICustomPopupListItemData(shotsPerTarget.ToString(), _popupBackgroundAtlas, PopupsBackgroundSpriteName);
+			var shotsPerTargetItem = new UICustomPopupListItemData(shotsPerTarget.ToString(), _popupBackgroundAtlas, PopupsBackgroundSpriteName);
 			_numberOfTargetsPopup.Value = numberOfTargets;
-			_shotsPerTargetPopup.Value = shotsPerTartget;
+			_shotsPerTargetPopup.Value = shotsPerTargetItem;
 			_bestShotsSelectedPopup.Value = bestShots;
 
 			_leftHandToggle.value = isLeftHanded;
@@ -451,12 +451,12 @@ public class SkillsAssessmentSetupView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The yardage popup has a single slider item whose value is edited in place, starting at item.
+	/// The yardage popup has a single slider item whose value is edited in place, starting at startValue.
 	/// </summary>
-	private void SetUpPopUpSlider(UICustomPopupList popup, int item, int minValue, int maxValue)
+	private void SetUpPopUpSlider(UICustomPopupList popup, int startValue, int minValue, int maxValue)
 	{
 		var itemDatas = new List<UICustomPopupItemData>(1);
-		var data = new UICustomPopupSliderItemData(item, minValue, maxValue, YardagePopupHeader);
+		var data = new UICustomPopupSliderItemData(startValue, minValue, maxValue, YardagePopupHeader);
 		itemDatas.Add(data);
 		popup.SetItems(itemDatas);
 		popup.Value = popup.Items[0].ItemData;
@@ -497,14 +497,14 @@ public class SkillsAssessmentSetupView : MonoBehaviour
 	private void OnNumberOfTargetsChanged()
 	{
 		var itemValue = _numberOfTargetsPopup.Value.ItemValue;
-		int val;
-		var success = int.TryParse(itemValue, out val);
+		int numberOfTargets;
+		var success = int.TryParse(itemValue, out numberOfTargets);
 		if (success)
 		{
 			for (var i = 0; i < _yardagePopups.Length; i++)
 			{
-				_yardagePopups[i].disabled = val <= i;
-				_clubsPopups[i].disabled = val <= i;
+				_yardagePopups[i].disabled = numberOfTargets <= i;
+				_clubsPopups[i].disabled = numberOfTargets <= i;
 			}
 		}
 	}
@@ -516,8 +516,8 @@ public class SkillsAssessmentSetupView : MonoBehaviour
 	private void OnShotsPerTargetChanged()
 	{
 		var newValues = new List<string>();
-		var selfIndex = int.Parse(UICustomPopupList.Current.Value.ItemValue);
-		for (var i = 3; i <= selfIndex; i++)
+		var shotsPerTarget = int.Parse(UICustomPopupList.Current.Value.ItemValue);
+		for (var i = 3; i <= shotsPerTarget; i++)
 		{
 			newValues.Add(i.ToString());
 		}
