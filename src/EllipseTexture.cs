@@ -10,7 +10,7 @@ public class EllipseTexture : MonoBehaviour
 	private UITexture _uiTexture;
 	private Texture2D _texture;
 	private Color[] _generatedColors;
-	private object lockObj = new object();
+	private object _colorsLock = new object();
 	
 	/// <summary>
 	/// Если false - текстура не генерилась еще.
@@ -128,7 +128,7 @@ public class EllipseTexture : MonoBehaviour
 				
 				if (checkPoint <= 1)
 				{
-					lock (lockObj)
+					lock (_colorsLock)
 					{
 						// Read inside the lock, so overlapping ellipses drawn in parallel keep each
 						// other's steps.

@@ -14,7 +14,7 @@ public class SkillsAssessmentController : ISkillsAssessmentState, ITargetHitResu
     /// Offset from the zero-based current index to the one-based number of the following target:
     /// index 0 shows "TARGET #2".
     /// </summary>
-    private const int _nextTargetIndex = 2;
+    private const int NextTargetNumberOffset = 2;
     /// <summary>
     /// Starts at -1 because StartGameplay calls NextTarget, which increments before use, so the
     /// first target played is index 0.
@@ -424,7 +424,7 @@ public class SkillsAssessmentController : ISkillsAssessmentState, ITargetHitResu
         }
 
         _targetInfoView.ShowButtons(false);
-        _nextTargetView.Show(this, NextTargetInList, _currentTarget + _nextTargetIndex);
+        _nextTargetView.Show(this, NextTargetInList, _currentTarget + NextTargetNumberOffset);
     }
 
     private void ShowFinalResult()

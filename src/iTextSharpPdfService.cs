@@ -226,11 +226,11 @@ public class iTextSharpPdfService
         _lastActivePage++;
         _pathList.Add(destinationPath);
 
-        var myGameObject = new UnityEngine.GameObject();
+        var hostObject = new UnityEngine.GameObject();
         // A temporary host object is needed to run the coroutine, since this class is not a
         // MonoBehaviour; GuageAnimations has nothing of its own (the bare MonoBehaviour can't be
         // added).
-        var behaviour = myGameObject.AddComponent<GuageAnimations>();
+        var behaviour = hostObject.AddComponent<GuageAnimations>();
 
         yield return behaviour.StartCoroutine(ReadPdfFromResources(templateName, (pathToTemplate) =>
         {
@@ -255,6 +255,6 @@ public class iTextSharpPdfService
         }));
 
         // The host is destroyed one second after the template has been filled.
-        UnityEngine.Object.Destroy(myGameObject.gameObject, 1);
+        UnityEngine.Object.Destroy(hostObject.gameObject, 1);
     }
 }
