@@ -174,7 +174,7 @@ public class EllipseTexture : MonoBehaviour
 	/// <returns>0 - if (x,y) is the center of the ellipse, &lt; 1 if (x,y) is inside the ellipse, =1 if (x,y) is on the ellipse, &gt; 1 if (x,y) is outside the ellipse.</returns>
 	private float CheckEllipsePoint(float x, float y, float h, float k, float ellipseA, float ellipseB, float angle)
 	{
-		float angleRad = 0.017453292f * angle; // (Mathf.PI / 180) * angle
+		float angleRad = Mathf.Deg2Rad * angle;
 		// Rotates the offset into the ellipse frame and sums squared normalized coordinates; 1
 		// means on the boundary.
 		float equation = Mathf.Pow(((x - h) * Mathf.Cos(angleRad) + (y - k) * Mathf.Sin(angleRad))/ellipseA, 2) + Mathf.Pow(((y - k) * Mathf.Cos(angleRad) - (x - h) * Mathf.Sin(angleRad))/ ellipseB , 2);
@@ -188,7 +188,7 @@ public class EllipseTexture : MonoBehaviour
 	/// <returns>Полуось овала Y</returns>
 	public static float CalcEllipseB(float x, float y, float h, float k, float angle, float ellipseA)
 	{
-		float angleRad = 0.017453292f * angle; // (Mathf.PI / 180) * angle
+		float angleRad = Mathf.Deg2Rad * angle;
 		// Solves the ellipse equation for B given the point; inf or NaN when the point lies at or
 		// beyond A along the major axis.
 		float B = Mathf.Pow((y - k) * Mathf.Cos(angleRad) - (x - h) * Mathf.Sin(angleRad), 2);

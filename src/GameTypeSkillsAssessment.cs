@@ -19,7 +19,7 @@ public class GameTypeSkillsAssessment : IGameTypeInterface
         // With no subactivity created, Close and Update below do nothing.
         if (subActivity == null) return;
 
-        subActivity.TypeId = 103;
+        subActivity.TypeId = Activity.GameImprovementTypeId;
         subActivity.SubTypeId = 201;
         subActivity.DistanceToTarget = SkillsAssessmentController.Instance.ActiveTargetDistance;
         

@@ -401,7 +401,7 @@ public class SkillsAssessmentController : ISkillsAssessmentState, ITargetHitResu
         _skillsAssessmentSetupView.BlockTarget(_currentTarget, false);
         // Shots are cleared for the target just finished, and counting starts again from the first
         // shot.
-        _currentShot = 1;
+        _currentShot = InitialShotIndex;
         UpdateTargetInfoPanel();
     }
 
