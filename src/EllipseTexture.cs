@@ -177,8 +177,7 @@ public class EllipseTexture : MonoBehaviour
 		float angleRad = Mathf.Deg2Rad * angle;
 		// Rotates the offset into the ellipse frame and sums squared normalized coordinates; 1
 		// means on the boundary.
-		float equation = Mathf.Pow(((x - h) * Mathf.Cos(angleRad) + (y - k) * Mathf.Sin(angleRad))/ellipseA, 2) + Mathf.Pow(((y - k) * Mathf.Cos(angleRad) - (x - h) * Mathf.Sin(angleRad))/ ellipseB , 2);
-		return equation;
+		return Mathf.Pow(((x - h) * Mathf.Cos(angleRad) + (y - k) * Mathf.Sin(angleRad))/ellipseA, 2) + Mathf.Pow(((y - k) * Mathf.Cos(angleRad) - (x - h) * Mathf.Sin(angleRad))/ ellipseB , 2);
 	}
 	
 	/// <summary>

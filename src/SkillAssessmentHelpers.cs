@@ -398,7 +398,7 @@ public class SkillAssessmentTargetSetup
 		_avgLeftRight /= _shots.Count;
 		_avgLongShort /= _shots.Count;
 		_avgOffline /= _shots.Count;
-		_greenAccuracy = (float)_hits / (float)_shots.Count;
+		_greenAccuracy = (float)_hits / _shots.Count;
 	}
 
 	private void CalculateTendency()

@@ -85,7 +85,7 @@ public class UICustomPopupSliderItem : UICustomPopupItemBase
             return (float)(convertedValue - sliderData.MinValue) / (sliderData.MaxValue - sliderData.MinValue);
         }
 
-        return (float)convertedValue * 0.01f;
+        return convertedValue * 0.01f;
     }
 
     public void OnSliderValueChanged()

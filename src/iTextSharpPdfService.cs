@@ -56,7 +56,7 @@ public class iTextSharpPdfService
         {
             var document = new Document();
 
-            PdfWriter writer = new PdfCopy(document, stream);
+            PdfCopy writer = new PdfCopy(document, stream);
             PdfReader reader = null;
 
             try
@@ -65,7 +65,7 @@ public class iTextSharpPdfService
                 foreach (string fileName in fileNames)
                 {
                     reader = new PdfReader(fileName);
-                    for (int page = 1; page <= reader.NumberOfPages; page++) ((PdfCopy) writer).AddPage(((PdfCopy) writer).GetImportedPage(reader, page));
+                    for (int page = 1; page <= reader.NumberOfPages; page++) writer.AddPage(writer.GetImportedPage(reader, page));
                     reader.Close();
                 }
             }
@@ -255,6 +255,6 @@ public class iTextSharpPdfService
         }));
 
         // The host is destroyed one second after the template has been filled.
-        UnityEngine.Object.Destroy(hostObject.gameObject, 1);
+        UnityEngine.Object.Destroy(hostObject, 1);
     }
 }
