@@ -398,7 +398,7 @@ public class SkillAssessmentTargetSetup
 		_avgLeftRight /= _shots.Count;
 		_avgLongShort /= _shots.Count;
 		_avgOffline /= _shots.Count;
-		_greenAccuracy = (float)_hits / (float)_shots.Count;
+		_greenAccuracy = (float)_hits / _shots.Count;
 	}
 
 	private void CalculateTendency()
@@ -497,15 +497,15 @@ public class SkillAssessmentTargetSetup
 				continue;
 			}
 
-			float findedResultB = EllipseTexture.CalcEllipseB(_shots[i].LeftRightDistance, _shots[i].ShortLongDistance, ellipseCenterPoint.x, ellipseCenterPoint.y, angle, ellipseA);
-			if (float.IsInfinity(findedResultB) || float.IsNaN(findedResultB))
+			float shotB = EllipseTexture.CalcEllipseB(_shots[i].LeftRightDistance, _shots[i].ShortLongDistance, ellipseCenterPoint.x, ellipseCenterPoint.y, angle, ellipseA);
+			if (float.IsInfinity(shotB) || float.IsNaN(shotB))
 			{
 				continue;
 			}
 
-			if (findedResultB > resultB)
+			if (shotB > resultB)
 			{
-				resultB = findedResultB;
+				resultB = shotB;
 			}
 		}
 
